@@ -1,0 +1,40 @@
+using UnityEngine;
+
+/// <summary>Registers every scene in build order (the order is the level index) and the resources the game loads.</summary>
+public static partial class Scenes
+{
+	public static void Register()
+	{
+		Host.RegisterScene("password", Password);
+		Host.RegisterScene("main_menu", MainMenuPlaceholder);
+		Host.RegisterScene("credits", Credits);
+	}
+
+	/// <summary>The password screen: GamePassword draws it with the GUI.</summary>
+	static void Password()
+	{
+		Build.Camera("Main Camera", true);
+		Build.Obj("GamePassword").AddComponent<GamePassword>();
+	}
+
+	/// <summary>Until the menu is built: a camera and nothing else.</summary>
+	static void MainMenuPlaceholder()
+	{
+		Build.Camera("Main Camera", true);
+	}
+
+	/// <summary>The credits: a scrolling text with the end-game movie and a back button on the UI camera.</summary>
+	static void Credits()
+	{
+		Build.Camera("Main Camera", true);
+		GameObject scroll = Build.Obj("Credits");
+		GameObject movie = Build.Obj("movie0", scroll);
+		movie.SetActive(false);
+		CreditsScroll credits = scroll.AddComponent<CreditsScroll>();
+		credits.movie0 = movie;
+		Build.Text("text", scroll, "Credits");
+		Camera ui = Build.Camera("CreditsUICamera", false, 1, 1 << 11);
+		ui.gameObject.AddComponent<CreditsUICamera>();
+		Build.Button("Back", ui.gameObject, ui.gameObject, "ReturnToMainMenu", "").gameObject.layer = 11;
+	}
+}

@@ -1,0 +1,135 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+/// <summary>
+/// The typed commands: each plays a player's or the engine's part for some frames and prints what was asked.
+/// </summary>
+public class Shell
+{
+	readonly TextWriter output;
+	public Shell(TextWriter output) { this.output = output; }
+
+	static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+	public void Run(string line)
+	{
+		line = line.Trim();
+		if (line.Length == 0 || line.StartsWith("#")) return;
+		int sp = line.IndexOf(' ');
+		string cmd = sp < 0 ? line : line.Substring(0, sp);
+		string rest = sp < 0 ? "" : line.Substring(sp + 1).Trim();
+		switch (cmd)
+		{
+			case "wait": Host.Run(rest.Length > 0 ? F(rest) : 1f); break;
+			case "click": Click(rest); break;
+			case "tap": Tap(rest); break;
+			case "drag":
+				{
+					float[] v = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(F).ToArray();
+					Drag(new Vector2(v[0], v[1]), new Vector2(v[2], v[3]));
+					break;
+				}
+			case "key": Host.PressKey(rest); Host.Frame(); Host.Frame(); break;
+			case "gui":
+				if (rest.Length == 0) foreach (string s in Host.GuiDrawn) output.WriteLine(s);
+				else { Host.PressGui(rest); Host.Frame(); }
+				break;
+			case "type": Host.Type(rest); Host.Frame(); break;
+			case "show": Show(rest); break;
+			case "prefs":
+				foreach (var kv in PlayerPrefs.All)
+					output.WriteLine(kv.Key + " = " + Convert.ToString(kv.Value, CultureInfo.InvariantCulture));
+				break;
+			case "scene": output.WriteLine("scene: " + Application.loadedLevelName); break;
+			default: output.WriteLine("unknown command: " + cmd); break;
+		}
+	}
+
+	GameObject Find(string path)
+	{
+		GameObject go = Host.FindAny(path);
+		if (go == null) output.WriteLine("no object at " + path);
+		return go;
+	}
+
+	void Click(string path)
+	{
+		GameObject go = Find(path);
+		if (go == null) return;
+		tk2dUIItem item = go.GetComponent<tk2dUIItem>();
+		if (item == null) { output.WriteLine(path + " is not a button"); return; }
+		item.Click();
+		Host.Frame();
+	}
+
+	/// <summary>The screen point of an object, seen by the main camera, or by the camera that shows its layer.</summary>
+	public static Vector2 ScreenPoint(GameObject go)
+	{
+		Camera cam = Camera.main;
+		if (cam == null || (cam.cullingMask & (1 << go.layer)) == 0)
+			foreach (GameObject o in Host.Objects)
+			{
+				Camera c = o.GetComponent<Camera>();
+				if (c != null && o.activeInHierarchy && (c.cullingMask & (1 << go.layer)) != 0) { cam = c; break; }
+			}
+		return cam.WorldToScreenPoint(go.transform.position);
+	}
+
+	void Tap(string rest)
+	{
+		string[] parts = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		Vector2 p;
+		if (parts.Length == 2 && float.TryParse(parts[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float x))
+			p = new Vector2(x, F(parts[1]));
+		else
+		{
+			GameObject go = Find(rest);
+			if (go == null) return;
+			p = ScreenPoint(go);
+		}
+		Touch(TouchPhase.Began, p, Vector2.zero);
+		Touch(TouchPhase.Ended, p, Vector2.zero);
+	}
+
+	/// <summary>A one-finger swipe: a touch begins, moves in ten steps, and ends.</summary>
+	void Drag(Vector2 from, Vector2 to)
+	{
+		Touch(TouchPhase.Began, from, Vector2.zero);
+		Vector2 last = from;
+		for (int i = 1; i <= 10; i++)
+		{
+			Vector2 p = from + (to - from) * (i / 10f);
+			Touch(TouchPhase.Moved, p, p - last);
+			last = p;
+		}
+		Touch(TouchPhase.Ended, to, Vector2.zero);
+	}
+
+	static void Touch(TouchPhase phase, Vector2 position, Vector2 delta)
+	{
+		Host.SetTouches(new Touch { fingerId = 0, phase = phase, position = position, deltaPosition = delta, deltaTime = Host.FrameTime, tapCount = 1 });
+		Host.Frame();
+	}
+
+	void Show(string path)
+	{
+		GameObject go = Find(path);
+		if (go == null) return;
+		Vector3 p = go.transform.position;
+		output.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0}: active={1} position=({2:0.##}, {3:0.##}, {4:0.##})",
+			path, go.activeInHierarchy, p.x, p.y, p.z));
+		foreach (TextMesh t in go.GetComponentsInChildren<TextMesh>(true))
+			output.WriteLine("  text " + t.name + ": " + t.text.Replace("\n", "\\n"));
+		foreach (tk2dBaseSprite s in go.GetComponentsInChildren<tk2dBaseSprite>(true))
+			output.WriteLine("  sprite " + s.name + ": " + (s.CurrentSprite != null ? s.CurrentSprite.name : "#" + s.spriteId));
+		foreach (tk2dUIItem b in go.GetComponentsInChildren<tk2dUIItem>(true))
+			if (!b.IsEnabled) output.WriteLine("  button " + b.name + ": disabled");
+		List<string> children = new List<string>();
+		foreach (Transform c in go.transform) children.Add(c.name + (c.gameObject.activeSelf ? "" : " (inactive)"));
+		if (children.Count > 0) output.WriteLine("  children: " + string.Join(", ", children));
+	}
+}
