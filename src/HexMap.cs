@@ -2715,6 +2715,19 @@ public class HexMap : MonoBehaviour
 		Swamp
 	}
 
+	// The codes IsValidHighlightHex returns, by what the AI makes of them (3 is a friendly unit).
+	public enum HexHighlight
+	{
+		NoEntry = 0,
+		Empty = 1,
+		Enemy = 2,
+		RunAway = 4,
+		Objective = 5,
+		BoostSupply = 6,
+		EnemyAmbush = 7,
+		EnemyArtilery = 8
+	}
+
 	public struct Hexagon
 	{
 		public bool isHighLighted;

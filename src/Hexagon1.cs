@@ -138,7 +138,7 @@ public class Hexagon1 : MonoBehaviour
         {
             infos = new List<TooltipHandler.Info>();
 
-            if (hexType != HexMap.HexType.Regular)
+            if (hexType != HexMap.HexType.Grasslands)
             {
                 infos.Add(new TooltipHandler.Info(TooltipHandler.Styles.SmallInfo, hexType.ToString()));
             }
@@ -252,7 +252,7 @@ public class Hexagon1 : MonoBehaviour
         }
 
         // In map
-        else if (hexType == HexMap.HexType.Regular)
+        else if (hexType == HexMap.HexType.Grasslands)
         {
             // These two colors are reached only on hexes without a depot.
             Gizmos.color = Color.green;

@@ -12,7 +12,8 @@ public class Player : MonoBehaviour
 		Ammo,
 		Gas,
 		SupplyUnit,
-		Unit
+		Unit,
+		BridgeDemolitionSet
 	}
 	
 	public class Supplies

@@ -294,7 +294,7 @@ public class UnitInterface : MonoBehaviour {
 		rect2.width = ammo / maxAmmo * width;
 		// Only Armor and Artilery show a fuel bar; for every other type it is drawn with zero
 		// width.
-		if (papa.unitType == WarUnit.UnitType.Armor || papa.unitType == WarUnit.UnitType.Artilery)
+		if (papa.unitType == WarUnit.UnitType.Tank || papa.unitType == WarUnit.UnitType.Artilery)
 			rect3.width = fuel / maxFuel * width;
 		else
 			rect3.width = 0;

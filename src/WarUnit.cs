@@ -733,10 +733,10 @@ public class WarUnit : MonoBehaviour
                     {
                         int x = (row);
                         int y = (column);
-                        for (int i = (movementList.Count - 1); i >= 0; i--)
+                        for (int k = (movementList.Count - 1); k >= 0; k--)
                         {
-                            x += (int)movementList[i].x;
-                            y += (int)movementList[i].y;
+                            x += (int)movementList[k].x;
+                            y += (int)movementList[k].y;
                         }
                         HexMap.Instance.NotifyDeath(x, y);
                         HexMap.Instance.RegisterWarUnit(this);

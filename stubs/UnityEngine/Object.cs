@@ -141,6 +141,14 @@ namespace UnityEngine
 			components.Add(c);
 		}
 
+		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
+		public void SendMessage(string methodName, object value, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+		{
+			if (options == SendMessageOptions.RequireReceiver) Engine.SendMessage(this, methodName, value);
+			else foreach (Component c in components.ToArray())
+				if (c is MonoBehaviour m && !m.destroyed && Engine.HasMethod(m, methodName)) Engine.CallMethod(m, methodName, value, value != null);
+		}
+
 		/// <summary>The active object with that name (or path of names from a root, joined by '/').</summary>
 		public static GameObject Find(string name)
 		{
@@ -332,6 +340,7 @@ namespace UnityEngine
 	}
 
 	public enum Space { World, Self }
+	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
