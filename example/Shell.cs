@@ -126,6 +126,11 @@ public class Shell
 			output.WriteLine("  text " + t.name + ": " + t.text.Replace("\n", "\\n"));
 		foreach (tk2dBaseSprite s in go.GetComponentsInChildren<tk2dBaseSprite>(true))
 			output.WriteLine("  sprite " + s.name + ": " + (s.CurrentSprite != null ? s.CurrentSprite.name : "#" + s.spriteId));
+		foreach (Renderer r in go.GetComponentsInChildren<Renderer>(true))
+			if (r.sharedMaterial != null && r.sharedMaterial.HasProperty("_Alpha"))
+				output.WriteLine(string.Format(CultureInfo.InvariantCulture, "  alpha {0}: {1:0.##}", r.name, r.sharedMaterial.GetFloat("_Alpha")));
+		foreach (AudioSource a in go.GetComponentsInChildren<AudioSource>(true))
+			output.WriteLine("  audio " + a.name + ": " + (a.isPlaying ? "playing" : "stopped"));
 		foreach (tk2dUIItem b in go.GetComponentsInChildren<tk2dUIItem>(true))
 			if (!b.IsEnabled) output.WriteLine("  button " + b.name + ": disabled");
 		List<string> children = new List<string>();
