@@ -5,6 +5,7 @@ public static partial class Scenes
 {
 	public static void Register()
 	{
+		Host.RegisterScene("logos", Logos);
 		Host.RegisterScene("password", Password);
 		Host.RegisterScene("main_menu", MainMenuPlaceholder);
 		Host.RegisterScene("credits", Credits);
