@@ -323,6 +323,13 @@ public class MainMenu : MonoBehaviour {
 
         naText = this.transform.FindChild("ButtonsCredits").FindChild("NA").GetComponentInChildren<TextMesh>();
 
+        // The six profile slots "1".."6" hold the labels that InputProfileName reads.
+        for (int i = 0; i < profiles.Length; i++) {
+
+            profiles[i] = this.transform.FindChild("ProfileSlots").FindChild((i + 1).ToString()).GetComponentInChildren<TextMesh>();
+
+        }
+
 
 
         // With no TextManager instance the labels fall back to English; otherwise they take the
