@@ -27,3 +27,124 @@ public class SplashTests : Play
 		Assert.Equal("main_menu", Scene);
 	}
 }
+
+public class MainMenuTests : Play
+{
+	static float MenuX { get { return Obj("MainMenu").transform.position.x; } }
+	static string Text(string path) { return Obj(path).GetComponentInChildren<TextMesh>().text; }
+
+	[Fact]
+	public void ArrowsSlideSevenUnitsAStep()
+	{
+		Start("main_menu");
+		Do("click MainMenu/ButtonsMain/Options");
+		Assert.Equal(-7, MenuX, 3);
+		Do("click MainMenu/ButtonsOptions/Profile");
+		Assert.Equal(-42, MenuX, 3);
+		Do("click MainMenu/ProfileReset/Back");
+		Assert.Equal(-7, MenuX, 3);
+		NoExceptions();
+	}
+
+	[Fact]
+	public void CampaignLoadsLevelSelect()
+	{
+		Start("main_menu");
+		Do("click MainMenu/ButtonsMain/Campaign", "wait 0.1");
+		Assert.Equal("Level_Select", Scene);
+		NoExceptions();
+	}
+
+	[Fact]
+	public void DifficultyStepsWithinOneToThree()
+	{
+		Start("main_menu");
+		Do("click MainMenu/Difficulty level/Next", "click MainMenu/Difficulty level/Next", "click MainMenu/Difficulty level/Next");
+		Assert.Equal(3, PlayerPrefs.GetInt("Difficulty"));
+		Assert.Equal("pr_wargamer", Obj("MainMenu/Difficulty level/Next/ButtonGraphic").GetComponent<tk2dSprite>().CurrentSprite.name);
+		Assert.Equal("rs_wargamer", Obj("MainMenu/Difficulty level2/Prev/ButtonGraphic").GetComponent<tk2dSprite>().CurrentSprite.name);
+		Assert.Equal("Wargamer", Text("MainMenu/Difficulty level2/1"));
+		Do("click MainMenu/Difficulty level2/Prev");
+		Assert.Equal(2, PlayerPrefs.GetInt("Difficulty"));
+		Assert.Equal("Normal", Text("MainMenu/Difficulty level/1"));
+		NoExceptions();
+	}
+
+	[Fact]
+	public void MusicAndSoundFxToggle()
+	{
+		Start("main_menu");
+		AudioSource music = Obj("background_music").GetComponent<AudioSource>();
+		Assert.True(music.isPlaying);
+		Do("click MainMenu/Sound/1", "click MainMenu/Sound/2");
+		Assert.Equal(-1, PlayerPrefs.GetInt("Music"));
+		Assert.False(music.isPlaying);
+		Assert.Equal("Music Off", Text("MainMenu/Sound/1"));
+		Assert.Equal("Sound effects Off", Text("MainMenu/Sound/2"));
+		Do("click MainMenu/Sound/1");
+		Assert.Equal(0, PlayerPrefs.GetInt("Music"));
+		Assert.True(music.isPlaying);
+		Assert.Equal("Music On", Text("MainMenu/Sound/1"));
+		NoExceptions();
+	}
+
+	[Fact]
+	public void LanguageRelabelsTheMenuAndIsKept()
+	{
+		Start("main_menu");
+		Do("click MainMenu/ButtonsLanguages/de");
+		Assert.Equal("Feldzug", Text("MainMenu/ButtonsMain/Campaign"));
+		Assert.Equal("Zurück", Text("MainMenu/Sound/Back"));
+		Assert.Equal("Musik An", Text("MainMenu/Sound/1"));
+		Assert.Equal("de", PlayerPrefs.GetString("loadedLanguage"));
+		Obj("MainMenu").GetComponent<MainMenu>().ChangeButtonsLanguage("xx");
+		Assert.Contains(Host.Log, l => l.StartsWith("Error:") && l.Contains("Languages/xx"));
+		Assert.Equal("Feldzug", Text("MainMenu/ButtonsMain/Campaign"));
+		Assert.Equal("de", PlayerPrefs.GetString("loadedLanguage"));
+		NoExceptions();
+	}
+
+	[Fact]
+	public void ResetKeepsOnlyThePurchases()
+	{
+		PlayerPrefs.SetInt("Purchase_Act2", 1);
+		PlayerPrefs.SetInt("mission_01_Brest", 1);
+		Start("main_menu");
+		Do("click MainMenu/ConfirmProfileReset/1");
+		Assert.False(PlayerPrefs.HasKey("mission_01_Brest"));
+		Assert.Equal(0, PlayerPrefs.GetInt("Difficulty"));
+		Assert.Equal(1, PlayerPrefs.GetInt("Purchase_Act2"));
+		Assert.True(PlayerPrefs.HasKey("Purchase_Act3"));
+		NoExceptions();
+	}
+
+	[Fact]
+	public void EmptySlotClearsForInputAnotherSlidesRight()
+	{
+		Start("main_menu");
+		Do("click MainMenu/ProfileSlots/2");
+		Assert.Equal("", Text("MainMenu/ProfileSlots/2"));
+		Assert.Equal(0, MenuX, 3);
+		Do("click MainMenu/ProfileSlots/1");
+		Assert.Equal(14, MenuX, 3);
+		NoExceptions();
+	}
+
+	[Fact]
+	public void CreditsLoadFromTheMenu()
+	{
+		Start("main_menu");
+		Do("click MainMenu/ButtonsMain/Credits", "wait 0.1");
+		Assert.Equal("credits", Scene);
+		NoExceptions();
+	}
+
+	[Fact]
+	public void EscapeQuits()
+	{
+		Start("main_menu");
+		Do("key escape");
+		Assert.True(Host.QuitRequested);
+		Assert.Equal(1000, Camera.main.transform.position.x, 3);
+	}
+}

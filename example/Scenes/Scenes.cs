@@ -7,8 +7,11 @@ public static partial class Scenes
 	{
 		Host.RegisterScene("logos", Logos);
 		Host.RegisterScene("password", Password);
-		Host.RegisterScene("main_menu", MainMenuPlaceholder);
+		Host.RegisterScene("main_menu", Menu);
 		Host.RegisterScene("credits", Credits);
+		Host.RegisterScene("Level_Select", LevelSelectPlaceholder);
+		// Placeholder: MainMenu.Start instantiates it; the level-select issue replaces it with the real LoadingScreen prefab.
+		Host.RegisterResource("LoadingScreen", () => new GameObject("LoadingScreen"));
 	}
 
 	/// <summary>The password screen: GamePassword draws it with the GUI.</summary>
@@ -18,8 +21,8 @@ public static partial class Scenes
 		Build.Obj("GamePassword").AddComponent<GamePassword>();
 	}
 
-	/// <summary>Until the menu is built: a camera and nothing else.</summary>
-	static void MainMenuPlaceholder()
+	/// <summary>Placeholder until the level-select issue lands: a camera, so that Campaign has a scene to arrive at.</summary>
+	static void LevelSelectPlaceholder()
 	{
 		Build.Camera("Main Camera", true);
 	}
