@@ -212,7 +212,7 @@ public class MainMenu : MonoBehaviour {
         // over into later scenes.
         if (GameObject.Find("LoadingScreen") == null) {
 
-            Instantiate(Resources.Load("LoadingScreen"), Vector3.zero, Quaternion.identity);
+            ((GameObject)Instantiate(Resources.Load("LoadingScreen"), Vector3.zero, Quaternion.identity)).name = "LoadingScreen";
 
         }
 
