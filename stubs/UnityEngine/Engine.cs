@@ -55,7 +55,7 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			foreach (GameObject go in objects.ToArray()) go.destroyed = true;
+			foreach (GameObject go in objects.ToArray()) { go.destroyed = true; foreach (Component c in go.components) c.destroyed = true; }
 			objects.Clear(); pendingWake.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear(); state.Clear();
 			Building = MakingAsset = false;
 			frame = fixedStep = 0;
