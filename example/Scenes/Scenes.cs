@@ -8,6 +8,10 @@ public static partial class Scenes
 		Host.RegisterScene("password", Password);
 		Host.RegisterScene("main_menu", MainMenuPlaceholder);
 		Host.RegisterScene("credits", Credits);
+		Host.RegisterScene("Level_Select", LevelSelectScene);
+		Host.RegisterScene("transitScene", TransitScene);
+		Host.RegisterScene("mission_01_Brest", MissionPlaceholder); // TEMPORARY: the mission scene replaces it
+		RegisterLoadingScreens();
 	}
 
 	/// <summary>The password screen: GamePassword draws it with the GUI.</summary>
