@@ -11,7 +11,20 @@ using UnityEngine;
 public class Shell
 {
 	readonly TextWriter output;
-	public Shell(TextWriter output) { this.output = output; }
+	bool sceneLoaded;
+
+	public Shell(TextWriter output)
+	{
+		this.output = output;
+		Host.SceneLoaded += name => sceneLoaded = true;
+	}
+
+	/// <summary>A scene's scripts start in its first frame: input comes after it, as on a device.</summary>
+	void Settle()
+	{
+		if (sceneLoaded) Host.Frame();
+		sceneLoaded = false;
+	}
 
 	static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
@@ -22,6 +35,7 @@ public class Shell
 		int sp = line.IndexOf(' ');
 		string cmd = sp < 0 ? line : line.Substring(0, sp);
 		string rest = sp < 0 ? "" : line.Substring(sp + 1).Trim();
+		if (cmd == "wait") sceneLoaded = false; else Settle();
 		switch (cmd)
 		{
 			case "wait": Host.Run(rest.Length > 0 ? F(rest) : 1f); break;

@@ -9,9 +9,10 @@ public static partial class Scenes
 		Host.RegisterScene("password", Password);
 		Host.RegisterScene("main_menu", Menu);
 		Host.RegisterScene("credits", Credits);
-		Host.RegisterScene("Level_Select", LevelSelectPlaceholder);
-		// Placeholder: MainMenu.Start instantiates it; the level-select issue replaces it with the real LoadingScreen prefab.
-		Host.RegisterResource("LoadingScreen", () => new GameObject("LoadingScreen"));
+		Host.RegisterScene("Level_Select", LevelSelectScene);
+		Host.RegisterScene("transitScene", TransitScene);
+		Host.RegisterScene("mission_01_Brest", MissionPlaceholder); // TEMPORARY: the mission scene replaces it
+		RegisterLoadingScreens();
 	}
 
 	/// <summary>The password screen: GamePassword draws it with the GUI.</summary>
@@ -19,12 +20,6 @@ public static partial class Scenes
 	{
 		Build.Camera("Main Camera", true);
 		Build.Obj("GamePassword").AddComponent<GamePassword>();
-	}
-
-	/// <summary>Placeholder until the level-select issue lands: a camera, so that Campaign has a scene to arrive at.</summary>
-	static void LevelSelectPlaceholder()
-	{
-		Build.Camera("Main Camera", true);
 	}
 
 	/// <summary>The credits: a scrolling text with the end-game movie and a back button on the UI camera.</summary>
