@@ -52,6 +52,8 @@ public class MainMenuTests : Play
 		Start("main_menu");
 		Do("click MainMenu/ButtonsMain/Campaign", "wait 0.1");
 		Assert.Equal("Level_Select", Scene);
+		// the loading screen made by the menu is found by its name and carried along
+		Assert.NotNull(GameObject.Find("LoadingScreen"));
 		NoExceptions();
 	}
 
