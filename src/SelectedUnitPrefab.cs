@@ -1,9 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// The selection marker, on the scene object "SelectedUnitPrefab". It stays active (units clone
-/// it by name) and is shown or hidden through its renderer; while something is selected it
-/// follows it.
+/// The selection marker, on the scene object "SelectedUnitPrefab". It stays active and visible,
+/// because units clone it by name for their own selection icons: it is shown by putting it on the
+/// selected object, which it then follows, and hidden by parking it off the map.
 /// </summary>
 public class SelectedUnitPrefab : MonoBehaviour
 {
@@ -15,11 +15,18 @@ public class SelectedUnitPrefab : MonoBehaviour
 		}
 	}
 
+	static readonly Vector3 parked = new Vector3(-1000f, -1000f, 0f);
+
 	GameObject selected;
 
+	/// <summary>
+	/// The copies units make run Awake too; only the first marker takes the instance.
+	/// </summary>
 	void Awake() {
-		instance = this;
-		Deselect();
+		if (instance == null) {
+			instance = this;
+			transform.position = parked;
+		}
 	}
 
 	void OnDestroy() {
@@ -35,12 +42,11 @@ public class SelectedUnitPrefab : MonoBehaviour
 	public void SelectUnit(GameObject unit) {
 		selected = unit;
 		transform.position = unit.transform.position + new Vector3(0, 0, 0.1f);
-		if (renderer != null) renderer.enabled = true;
 	}
 
 	public void Deselect() {
 		selected = null;
-		if (renderer != null) renderer.enabled = false;
+		transform.position = parked;
 	}
 
 	public GameObject GetSelected() {
