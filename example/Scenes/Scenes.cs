@@ -8,6 +8,8 @@ public static partial class Scenes
 		Host.RegisterScene("password", Password);
 		Host.RegisterScene("main_menu", MainMenuPlaceholder);
 		Host.RegisterScene("credits", Credits);
+		MissionScene.RegisterResources();
+		Host.RegisterScene("mission_01_Brest", () => MissionScene.Make(MissionScene.Brest));
 	}
 
 	/// <summary>The password screen: GamePassword draws it with the GUI.</summary>
