@@ -82,11 +82,4 @@ public static partial class Scenes
 	{
 		Build.Obj("Transit").AddComponent<Transit>();
 	}
-
-	/// <summary>TEMPORARY placeholder for mission_01_Brest, a camera only, so the way into a mission can be
-	/// tested; the mission scene built for issue 5 replaces it (delete this and its registration then).</summary>
-	static void MissionPlaceholder()
-	{
-		Build.Camera("Main Camera", true);
-	}
 }

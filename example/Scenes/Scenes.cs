@@ -11,8 +11,9 @@ public static partial class Scenes
 		Host.RegisterScene("credits", Credits);
 		Host.RegisterScene("Level_Select", LevelSelectScene);
 		Host.RegisterScene("transitScene", TransitScene);
-		Host.RegisterScene("mission_01_Brest", MissionPlaceholder); // TEMPORARY: the mission scene replaces it
+		Host.RegisterScene("mission_01_Brest", () => MissionScene.Make(MissionScene.Brest));
 		RegisterLoadingScreens();
+		MissionScene.RegisterResources();
 	}
 
 	/// <summary>The password screen: GamePassword draws it with the GUI.</summary>
