@@ -262,7 +262,12 @@ public class InputManager : MonoBehaviour {
 				
 				if (Physics.Raycast(ray, out hit2, 150, 1023)) {						
 					if (hit2.collider.name == "Diffusable"){	
-						Destroy(hit2.collider.transform.parent.gameObject);					
+						// The defuse goes through the map, which records the hex for the save.
+						Hexagon1[,] hexes = theMap.GetAllHexagons();
+						for (int i = 0; i < hexes.GetLength(0); i++)
+							for (int j = 0; j < hexes.GetLength(1); j++)
+								if (hexes[i, j].hiddenLandMine == hit2.collider.transform.parent.gameObject)
+									theMap.DestroyHiddenMineAtHex(i, j);
 					}
 
 					if (hit2.collider.GetComponent<WarUnit>()) {
