@@ -274,6 +274,8 @@ public static class MissionScene
 		GameObject bkg = Build.Obj("bkg", bar, 0, -0.06f);
 		bkg.layer = 11;
 		bkg.AddComponent<BoxCollider>().size = new Vector3(1.7f, 0.16f, 0.02f);
+		// behind its slots, so a held touch reaches the slot's tooltip
+		bkg.GetComponent<BoxCollider>().center = new Vector3(0, 0, 0.03f);
 		for (int i = 0; i <= 12; i++)
 		{
 			GameObject slot;
