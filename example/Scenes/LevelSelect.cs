@@ -62,6 +62,7 @@ public static partial class Scenes
 		Build.Text("PrestigeText", ui.gameObject, "", -1, 0.9f).gameObject.layer = 11;
 		Build.Button("Load", ui.gameObject, map, "Load", "loadMission", 1.2f, -0.8f);
 		Build.Button("Delete", ui.gameObject, map, "Load", "DELETE", -1.2f, -0.8f);
+		Build.Button("Tutorial", ui.gameObject, map, "Load", "tutorial", 0, -0.8f);
 
 		levelSelect.act2 = PurchasePanel("act2", cam, map);
 		levelSelect.act3 = PurchasePanel("act3", cam, map);

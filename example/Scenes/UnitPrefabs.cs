@@ -60,6 +60,9 @@ public static class UnitPrefabs
 		new Spec { Name = "Art_M30", Title = "122 mm M-30", Nation = Russian, Type = Artilery, Movement = 1, Ammo = 6, Fuel = 10, Health = 80,
 			Accuracy = 65, CannotShootAfterMove = true,
 			TankDamage = new[] { 20f, 30f, 30f }, InfantryDamage = new[] { 35f, 45f, 45f }, ArtileryDamage = new[] { 25f, 35f, 35f } },
+		new Spec { Name = "Inf_Pioneers", Title = "Pioneers", Nation = German, Type = Infantry, Movement = 2, Ammo = 6, IsSapper = true,
+			InfantryDamage = new[] { 30f }, TankDamage = new[] { 20f }, ArtileryDamage = new[] { 25f },
+			Ability1 = WarUnit.SpecialAbilities.Entrench },
 	};
 
 	public static Spec Find(string name)
