@@ -12,6 +12,8 @@ public class Shell
 {
 	readonly TextWriter output;
 	bool sceneLoaded;
+	/// <summary>Where a held finger rests (see <see cref="Hold"/>), until it is lifted.</summary>
+	Vector2? held;
 
 	public Shell(TextWriter output)
 	{
@@ -36,6 +38,7 @@ public class Shell
 		string cmd = sp < 0 ? line : line.Substring(0, sp);
 		string rest = sp < 0 ? "" : line.Substring(sp + 1).Trim();
 		if (cmd == "wait") sceneLoaded = false; else Settle();
+		if (held.HasValue && cmd != "show" && cmd != "prefs" && cmd != "scene" && !(cmd == "gui" && rest.Length == 0)) Lift();
 		switch (cmd)
 		{
 			case "wait": Host.Run(rest.Length > 0 ? F(rest) : 1f); break;
@@ -45,6 +48,13 @@ public class Shell
 				{
 					float[] v = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(F).ToArray();
 					Drag(new Vector2(v[0], v[1]), new Vector2(v[2], v[3]));
+					break;
+				}
+			case "hold": Hold(rest); break;
+			case "pinch":
+				{
+					float[] v = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(F).ToArray();
+					Pinch(new Vector2(v[0], v[1]), v[2], v[3]);
 					break;
 				}
 			case "key": Host.PressKey(rest); Host.Frame(); Host.Frame(); break;
@@ -58,7 +68,10 @@ public class Shell
 				foreach (var kv in PlayerPrefs.All)
 					output.WriteLine(kv.Key + " = " + Convert.ToString(kv.Value, CultureInfo.InvariantCulture));
 				break;
-			case "scene": output.WriteLine("scene: " + Application.loadedLevelName); break;
+			case "scene":
+				output.WriteLine("scene: " + Application.loadedLevelName);
+				output.WriteLine("time scale: " + Time.timeScale.ToString(CultureInfo.InvariantCulture));
+				break;
 			default: output.WriteLine("unknown command: " + cmd); break;
 		}
 	}
@@ -93,20 +106,63 @@ public class Shell
 		return cam.WorldToScreenPoint(go.transform.position);
 	}
 
-	void Tap(string rest)
+	/// <summary>The pixel X Y, or the screen point of the object at PATH.</summary>
+	Vector2? Point(string rest)
 	{
 		string[] parts = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-		Vector2 p;
 		if (parts.Length == 2 && float.TryParse(parts[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float x))
-			p = new Vector2(x, F(parts[1]));
-		else
+			return new Vector2(x, F(parts[1]));
+		GameObject go = Find(rest);
+		return go != null ? ScreenPoint(go) : (Vector2?)null;
+	}
+
+	void Tap(string rest)
+	{
+		Vector2? p = Point(rest);
+		if (p == null) return;
+		Touch(TouchPhase.Began, p.Value, Vector2.zero);
+		Touch(TouchPhase.Ended, p.Value, Vector2.zero);
+	}
+
+	/// <summary>A touch that stays still for S seconds (the last word) on a pixel or an object; the finger
+	/// stays down through show and gui, and is lifted by the next command that runs frames.</summary>
+	void Hold(string rest)
+	{
+		int sp = rest.LastIndexOf(' ');
+		Vector2? p = Point(rest.Substring(0, sp));
+		if (p == null) return;
+		Touch(TouchPhase.Began, p.Value, Vector2.zero);
+		int frames = Math.Max(1, (int)Math.Round(F(rest.Substring(sp + 1)) / Host.FrameTime));
+		for (int i = 0; i < frames; i++) Touch(TouchPhase.Stationary, p.Value, Vector2.zero);
+		held = p;
+	}
+
+	void Lift()
+	{
+		Touch(TouchPhase.Ended, held.Value, Vector2.zero);
+		held = null;
+	}
+
+	/// <summary>Two fingers side by side around a pixel, from one distance apart to another in ten steps.</summary>
+	void Pinch(Vector2 center, float from, float to)
+	{
+		Vector2 half = new Vector2(from / 2, 0);
+		Touches(TouchPhase.Began, center - half, center + half, Vector2.zero);
+		for (int i = 1; i <= 10; i++)
 		{
-			GameObject go = Find(rest);
-			if (go == null) return;
-			p = ScreenPoint(go);
+			Vector2 step = new Vector2((to - from) / 20, 0);
+			half += step;
+			Touches(TouchPhase.Moved, center - half, center + half, step);
 		}
-		Touch(TouchPhase.Began, p, Vector2.zero);
-		Touch(TouchPhase.Ended, p, Vector2.zero);
+		Touches(TouchPhase.Ended, center - half, center + half, Vector2.zero);
+	}
+
+	static void Touches(TouchPhase phase, Vector2 a, Vector2 b, Vector2 step)
+	{
+		Host.SetTouches(
+			new Touch { fingerId = 0, phase = phase, position = a, deltaPosition = Vector2.zero - step, deltaTime = Host.FrameTime, tapCount = 1 },
+			new Touch { fingerId = 1, phase = phase, position = b, deltaPosition = step, deltaTime = Host.FrameTime, tapCount = 1 });
+		Host.Frame();
 	}
 
 	/// <summary>A one-finger swipe: a touch begins, moves in ten steps, and ends.</summary>
@@ -136,6 +192,8 @@ public class Shell
 		Vector3 p = go.transform.position;
 		output.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0}: active={1} position=({2:0.##}, {3:0.##}, {4:0.##})",
 			path, go.activeInHierarchy, p.x, p.y, p.z));
+		Camera cam = go.GetComponent<Camera>();
+		if (cam != null) output.WriteLine(string.Format(CultureInfo.InvariantCulture, "  camera size {0:0.###}", cam.orthographicSize));
 		foreach (TextMesh t in go.GetComponentsInChildren<TextMesh>(true))
 			output.WriteLine("  text " + t.name + ": " + t.text.Replace("\n", "\\n"));
 		foreach (tk2dBaseSprite s in go.GetComponentsInChildren<tk2dBaseSprite>(true))
@@ -144,7 +202,7 @@ public class Shell
 			if (r.sharedMaterial != null && r.sharedMaterial.HasProperty("_Alpha"))
 				output.WriteLine(string.Format(CultureInfo.InvariantCulture, "  alpha {0}: {1:0.##}", r.name, r.sharedMaterial.GetFloat("_Alpha")));
 		foreach (AudioSource a in go.GetComponentsInChildren<AudioSource>(true))
-			output.WriteLine("  audio " + a.name + ": " + (a.isPlaying ? "playing" : "stopped"));
+			output.WriteLine(string.Format(CultureInfo.InvariantCulture, "  audio {0}: {1}, volume {2:0.###}", a.name, a.isPlaying ? "playing" : "stopped", a.volume));
 		foreach (tk2dUIItem b in go.GetComponentsInChildren<tk2dUIItem>(true))
 			if (!b.IsEnabled) output.WriteLine("  button " + b.name + ": disabled");
 		List<string> children = new List<string>();
