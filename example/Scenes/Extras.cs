@@ -42,7 +42,8 @@ public static class Extras
 		MaximumTurns = 10,
 	};
 
-	/// <summary>The hidden mines: one by the pioneers' way (its hex takes the second step) and one further on.</summary>
+	/// <summary>The hidden mines: one beside the hex the pioneers move to (they can defuse it from there) and one
+	/// two hexes further (they only reveal it).</summary>
 	public static readonly (int row, int column)[] TutorialMines = { (2, 3), (4, 3) };
 
 	/// <summary>The steps: the object each press must hit, and the text that asks for it.</summary>
