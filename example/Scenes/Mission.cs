@@ -410,8 +410,8 @@ public static class MissionScene
 	}
 
 	/// <summary>The roots Cities, RailStations and SupplyDepots with a child for each site, linked to its hex.
-	/// Stations offer the layout's reinforcements; depots ammo, fuel and strength (shown with the first
-	/// reinforcement's icon).</summary>
+	/// Stations offer the layout's reinforcements that come by rail; depots ammo, fuel and strength
+	/// (shown with the first reinforcement's icon).</summary>
 	static Dictionary<string, Component> Sites(MissionLayout m, Hexagon1[,] hexes)
 	{
 		Dictionary<string, Component> sites = new Dictionary<string, Component>();
@@ -429,6 +429,8 @@ public static class MissionScene
 		}
 
 		WarUnit[] offer = Array.ConvertAll(m.Reinforcements, r => UnitPrefabs.Prefab(r.unit));
+		// paratroopers and the air strike come by air, not by rail
+		var byRail = Array.FindAll(m.Reinforcements, r => r.unit != "Inf_Paratrooper" && r.unit != "Air_Bf109f");
 		GameObject stations = Build.Obj("RailStations");
 		foreach (MissionLayout.Site s in m.Stations)
 		{
@@ -436,9 +438,9 @@ public static class MissionScene
 			station.transform.position = HexPosition(s.Row, s.Column);
 			station.occupyingNation = s.Nation;
 			station.incomeOnCapture = s.Income;
-			station.reinforcements = offer;
-			station.reinforcementsCosts = Array.ConvertAll(m.Reinforcements, r => r.cost);
-			for (int i = 0; i < offer.Length; i++) Build.Text("reinf_cost", SiteButton(station.gameObject, i));
+			station.reinforcements = Array.ConvertAll(byRail, r => UnitPrefabs.Prefab(r.unit));
+			station.reinforcementsCosts = Array.ConvertAll(byRail, r => r.cost);
+			for (int i = 0; i < byRail.Length; i++) Build.Text("reinf_cost", SiteButton(station.gameObject, i));
 			hexes[s.Row, s.Column].station = station;
 			sites[s.Name] = station;
 		}
@@ -460,12 +462,16 @@ public static class MissionScene
 		return sites;
 	}
 
-	/// <summary>A station's or depot's purchase button (hidden until the site is clicked; a later issue wires it).</summary>
+	/// <summary>A station's or depot's purchase button Item{i} (hidden until the site is opened): it sends
+	/// Clicked(i) to the site. InputManager keeps an open station open on a tap of a name like "Item".</summary>
 	static GameObject SiteButton(GameObject site, int i)
 	{
-		GameObject button = Build.Obj(i.ToString(), site);
+		GameObject button = Build.Obj("Item" + i, site);
 		button.AddComponent<BoxCollider>().size = new Vector3(0.2f, 0.2f, 0.02f);
-		button.AddComponent<tk2dUIItem>();
+		tk2dUIItem item = button.AddComponent<tk2dUIItem>();
+		item.sendMessageTarget = site;
+		item.SendMessageOnClickMethodName = "Clicked";
+		item.SendMessageOnClickArgument = i;
 		Build.Sprite(Build.Obj("ButtonGraphic", button), "icon");
 		return button;
 	}

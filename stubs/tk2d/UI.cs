@@ -1,5 +1,5 @@
 // Stand-in for 2D Toolkit (tk2d) UI: buttons, tweened buttons and scrollable areas. A button, pressed by
-// the host, sends the message the scene gives it (a method name and a string argument) to its target.
+// the host, sends the message the scene gives it (a method name and an argument) to its target.
 using UnityEngine;
 
 public class tk2dUIBaseItemControl : MonoBehaviour
@@ -12,8 +12,9 @@ public class tk2dUIItem : MonoBehaviour
 	/// <summary>The object that receives the message (this one when unset).</summary>
 	public GameObject sendMessageTarget;
 	public string SendMessageOnClickMethodName = "";
-	/// <summary>The string the message carries; none when null.</summary>
-	public string SendMessageOnClickArgument;
+	/// <summary>The argument the message carries: a string, or a number for a receiver that takes an
+	/// int (a station's or depot's Clicked(int)); none when null.</summary>
+	public object SendMessageOnClickArgument;
 	[SerializeField] bool isEnabled = true;
 
 	public bool IsEnabled { get { return isEnabled; } }
