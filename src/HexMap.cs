@@ -1406,8 +1406,9 @@ public class HexMap : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Requires a selected unit. Only own-nation units fewer than 6 steps away are considered. On
-	/// deselect, units that return false are still reset to sprite 3 and told again.
+	/// With a selected unit (a supplier), only own-nation units fewer than 6 steps from it are
+	/// considered; with none (the supply bar, a depot), every own-nation unit. On deselect, units
+	/// that return false are still reset to sprite 3 and told again.
 	/// </summary>
 	public void HighLightSupplyHexes(bool select, int supplyType)
 	{
@@ -1415,7 +1416,7 @@ public class HexMap : MonoBehaviour
 		{
 			for (int j = 0; j < this.columns; j++)
 			{
-				bool flag = this.units[i, j] != null && this.units[i, j].nationType == this.players[this.currentPlayer].nation && this.ManhattanDistance(this.selectedUnit.row, this.selectedUnit.column, i, j) < 6;
+				bool flag = this.units[i, j] != null && this.units[i, j].nationType == this.players[this.currentPlayer].nation && (this.selectedUnit == null || this.ManhattanDistance(this.selectedUnit.row, this.selectedUnit.column, i, j) < 6);
 				if (flag)
 				{
 					bool flag2 = this.units[i, j].ShowSupplyInfo(select);

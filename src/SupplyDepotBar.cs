@@ -439,7 +439,8 @@ public class SupplyDepotBar : MonoBehaviour
 			}
 			param2.Add("time", 0.2f);
 			param2.Add("space", Space.Self);
-			param2.Add("oncomplete",param);
+			// Every close, "Untoggle" too, ends in FinishToggle, which shows the closed arrow.
+			param2.Add("oncomplete","FinishToggle");
 			param2.Add("oncompletetarget", gameObject);
 			iTween.MoveTo(gameObject, param2);
 

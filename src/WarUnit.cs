@@ -3472,8 +3472,8 @@ public class WarUnit : MonoBehaviour
         if (select)
         {
             TextMesh data = icon_supplyCost.GetComponentInChildren<TextMesh>();
-            // Ammo and fuel cost 10 each when below maximum, 0, 10 or 20 in total.
-            data.text = Mathf.CeilToInt((ammo < maxAmmo ? 10 : 0) + (fuel < maxFuel ? 10 : 0)).ToString();
+            // Ammo and fuel cost 30 each when below maximum, 0, 30 or 60 in total.
+            data.text = Mathf.CeilToInt((ammo < maxAmmo ? 30 : 0) + (fuel < maxFuel ? 30 : 0)).ToString();
         }
         return true;
     }
