@@ -284,6 +284,17 @@ public class InputManager : MonoBehaviour {
 							}
 						}
 
+						else if (selectedDepot) {
+							// An open depot gives its item to the unit tapped on a highlighted hex;
+							// any tap closes it.
+							Vector2 necklace = HexMap.Instance.GetHexagonOfUnit(hit2.collider.GetComponent<WarUnit>());
+							if (HexMap.Instance.IsHighlightedSupplyHex((int)necklace.x, (int)necklace.y)) {
+								selectedDepot.Deploy(hit2.collider.GetComponent<WarUnit>());
+							}
+							selectedDepot.DeClick();
+							selectedDepot = null;
+						}
+
 						else if (hit2.collider.GetComponent<WarUnit>().showsSupplyInfo) {						
 							WarUnit choice = hit2.collider.GetComponent<WarUnit>();
 							// Adds the smaller of the missing size and the medic power. Example:
@@ -455,6 +466,16 @@ public class InputManager : MonoBehaviour {
 									
 									SupplyDepotBar.Instance.Deploy((int) rowCol.x, (int) rowCol.y);
 									
+								}
+								// A tap on the hex of a station or depot selects it and opens its
+								// purchase buttons.
+								else if (hit2.collider.GetComponent<Hexagon1>() != null && hit2.collider.GetComponent<Hexagon1>().station != null) {
+									selectedStation = hit2.collider.GetComponent<Hexagon1>().station;
+									selectedStation.OnClick();
+								}
+								else if (hit2.collider.GetComponent<Hexagon1>() != null && hit2.collider.GetComponent<Hexagon1>().depot != null) {
+									selectedDepot = hit2.collider.GetComponent<Hexagon1>().depot;
+									selectedDepot.OnClick();
 								}
 								return;
 							}
