@@ -14,6 +14,8 @@ public static partial class Scenes
 		Host.RegisterScene("mission_01_Brest", () => MissionScene.Make(MissionScene.Brest));
 		RegisterLoadingScreens();
 		MissionScene.RegisterResources();
+		Host.RegisterScene("mission_04_Brody", SupplyMission.Make);
+		SupplyMission.RegisterResources();
 	}
 
 	/// <summary>The password screen: GamePassword draws it with the GUI.</summary>

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -23,6 +24,8 @@ public static class UnitPrefabs
 		/// <summary>The AI's order of targets; null gives no AIController (the unit holds its place).</summary>
 		public AIController.TargetType[] AttackPriority;
 		public int DetectionRange = 5, OptimalRange = 1;
+		/// <summary>Sprite names this kind needs beyond every unit's (the supply bar's paratrooper icon).</summary>
+		public string[] ExtraSprites = new string[0];
 
 		public string Folder { get { return Nation == WarUnit.Nation.German ? "Units/Allies/" : "Units/Axis/"; } }
 	}
@@ -60,6 +63,23 @@ public static class UnitPrefabs
 		new Spec { Name = "Art_M30", Title = "122 mm M-30", Nation = Russian, Type = Artilery, Movement = 1, Ammo = 6, Fuel = 10, Health = 80,
 			Accuracy = 65, CannotShootAfterMove = true,
 			TankDamage = new[] { 20f, 30f, 30f }, InfantryDamage = new[] { 35f, 45f, 45f }, ArtileryDamage = new[] { 25f, 35f, 35f } },
+
+		// medics and supply trucks are both isMedic: their first ability stays on while they move
+		new Spec { Name = "Inf_Sanitaeter", Title = "Medics", Nation = German, Type = Infantry, Movement = 2, Ammo = 4, IsMedic = true,
+			InfantryDamage = new[] { 10f }, TankDamage = new[] { 2f }, ArtileryDamage = new[] { 5f },
+			Ability1 = WarUnit.SpecialAbilities.Heal },
+		new Spec { Name = "Sup_OpelBlitz", Title = "Supply truck", Nation = German, Type = Tank, Movement = 3, Ammo = 4, Fuel = 20, Health = 80,
+			IsMedic = true, InfantryDamage = new[] { 5f }, TankDamage = new[] { 1f }, ArtileryDamage = new[] { 2f },
+			Ability1 = WarUnit.SpecialAbilities.Supply },
+		new Spec { Name = "Inf_Paratrooper", Title = "Paratroopers", Nation = German, Type = Infantry, Movement = 2, Ammo = 8,
+			InfantryDamage = new[] { 45f, 20f }, TankDamage = new[] { 15f }, ArtileryDamage = new[] { 35f },
+			Ability1 = WarUnit.SpecialAbilities.Charge, Ability2 = WarUnit.SpecialAbilities.ATGrenade, ExtraSprites = new[] { "inf_pratroopers_supply" } },
+		// the supply bar's air strike: only its icon is used, the fighter is the FighterPlane prefab
+		new Spec { Name = "Air_Bf109f", Title = "Bf 109 F", Nation = German, Type = Tank, Movement = 0, Ammo = 1,
+			TankDamage = new[] { 150f }, InfantryDamage = new[] { 150f }, ArtileryDamage = new[] { 150f } },
+		new Spec { Name = "AA_61K", Title = "61-K AA gun", Nation = Russian, Type = Artilery, Movement = 1, Ammo = 8, Fuel = 10, Health = 80,
+			Accuracy = 60, IsAntiAerial = true,
+			TankDamage = new[] { 25f, 10f }, InfantryDamage = new[] { 30f, 15f }, ArtileryDamage = new[] { 30f, 15f } },
 	};
 
 	public static Spec Find(string name)
@@ -108,7 +128,7 @@ public static class UnitPrefabs
 		GameObject unit = Build.Obj(s.Name);
 		BoxCollider box = unit.AddComponent<BoxCollider>();
 		box.size = new Vector3(0.24f, 0.2f, 0.1f);
-		Build.Sprite(unit, UnitSprites);
+		Build.Sprite(unit, s.ExtraSprites.Length == 0 ? UnitSprites : UnitSprites.Concat(s.ExtraSprites).ToArray());
 
 		WarUnit w = unit.AddComponent<WarUnit>();
 		w.nationType = s.Nation;
