@@ -50,7 +50,7 @@ public class Shell
 			case "key": Host.PressKey(rest); Host.Frame(); Host.Frame(); break;
 			case "gui":
 				if (rest.Length == 0) foreach (string s in Host.GuiDrawn) output.WriteLine(s);
-				else { Host.PressGui(rest); Host.Frame(); }
+				else { Host.PressGui(rest == "\"\"" ? "" : rest); Host.Frame(); }
 				break;
 			case "type": Host.Type(rest); Host.Frame(); break;
 			case "show": Show(rest); break;

@@ -57,7 +57,7 @@ public class MissionLayout
 /// The mission scenes: every root the mission scripts look up, built from a <see cref="MissionLayout"/>.
 /// Objects are made in wake order: an object another script's Awake asks for is made first.
 /// </summary>
-public static class MissionScene
+public static partial class MissionScene
 {
 	const WarUnit.Nation German = WarUnit.Nation.German, Russian = WarUnit.Nation.Russian;
 
@@ -72,6 +72,11 @@ public static class MissionScene
 		{ 'x', (HexMap.HexType.Hedgehogs, 100) },
 		{ '#', (HexMap.HexType.Blocked, 100) },
 		{ '_', (HexMap.HexType.BlackFuckingHole, 100) },
+		// grassland hexes with a feature (see Features): water, coast, barbed wire, a hidden mine
+		{ '~', (HexMap.HexType.Grasslands, 100) },
+		{ 'c', (HexMap.HexType.Grasslands, 100) },
+		{ 'w', (HexMap.HexType.Grasslands, 100) },
+		{ '*', (HexMap.HexType.Grasslands, 100) },
 	};
 
 	/// <summary>Hex (0,0) sits here; columns go right 0.3 apart, rows go down 0.22 apart, odd rows half a
@@ -403,6 +408,7 @@ public static class MissionScene
 				hex.AddComponent<BoxCollider>().size = new Vector3(HexWidth, HexHeight, 0.05f);
 				Hexagon1 h = hexes[r, c] = hex.AddComponent<Hexagon1>();
 				(h.hexType, h.defenseBonus) = Terrain[m.Map[r][c]];
+				Features(hex, h, m.Map[r][c]);
 				hex.AddComponent<ObjectHandler>();
 			}
 		}

@@ -14,6 +14,7 @@ public static partial class Scenes
 		Host.RegisterScene("mission_01_Brest", () => MissionScene.Make(MissionScene.Brest));
 		RegisterLoadingScreens();
 		MissionScene.RegisterResources();
+		Host.RegisterScene("mission_02_Alitus", MissionScene.MakeAlitus);
 	}
 
 	/// <summary>The password screen: GamePassword draws it with the GUI.</summary>

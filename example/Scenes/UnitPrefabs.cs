@@ -60,6 +60,24 @@ public static class UnitPrefabs
 		new Spec { Name = "Art_M30", Title = "122 mm M-30", Nation = Russian, Type = Artilery, Movement = 1, Ammo = 6, Fuel = 10, Health = 80,
 			Accuracy = 65, CannotShootAfterMove = true,
 			TankDamage = new[] { 20f, 30f, 30f }, InfantryDamage = new[] { 35f, 45f, 45f }, ArtileryDamage = new[] { 25f, 35f, 35f } },
+
+		// mission_02_Alitus: a sapper, a medic, an ambusher, motorised rifles and the Soviet militia
+		new Spec { Name = "Inf_Pioniere", Title = "Pioneers", Nation = German, Type = Infantry, Movement = 2, Ammo = 6, IsSapper = true,
+			InfantryDamage = new[] { 40f }, TankDamage = new[] { 20f }, ArtileryDamage = new[] { 30f },
+			Ability1 = WarUnit.SpecialAbilities.Smoke, Ability2 = WarUnit.SpecialAbilities.Incendiary },
+		new Spec { Name = "Inf_Sanitaeter", Title = "Medics", Nation = German, Type = Infantry, Movement = 2, Ammo = 4, IsMedic = true,
+			InfantryDamage = new[] { 10f }, TankDamage = new[] { 2f }, ArtileryDamage = new[] { 5f },
+			Ability1 = WarUnit.SpecialAbilities.Heal },
+		new Spec { Name = "Inf_Jaeger", Title = "Jaeger", Nation = German, Type = Infantry, Movement = 2, Ammo = 8, Accuracy = 85,
+			InfantryDamage = new[] { 45f, 30f, 20f }, TankDamage = new[] { 10f }, ArtileryDamage = new[] { 25f },
+			Ability1 = WarUnit.SpecialAbilities.Ambush, Ability2 = WarUnit.SpecialAbilities.Snipe },
+		new Spec { Name = "Inf_Schuetzen", Title = "Motorised rifles", Nation = German, Type = Infantry, Movement = 2, Ammo = 8,
+			InfantryDamage = new[] { 30f, 15f }, TankDamage = new[] { 10f }, ArtileryDamage = new[] { 20f },
+			Ability1 = WarUnit.SpecialAbilities.Transport, Ability2 = WarUnit.SpecialAbilities.Charge },
+		new Spec { Name = "Inf_Opolchenie", Title = "Militia", Nation = Russian, Type = Infantry, Movement = 1, Ammo = 6, Health = 25, Accuracy = 60,
+			InfantryDamage = new[] { 25f }, TankDamage = new[] { 5f }, ArtileryDamage = new[] { 15f },
+			AttackPriority = new[] { AIController.TargetType.SupplyTruck, AIController.TargetType.Infantry, AIController.TargetType.Artilery, AIController.TargetType.Tank },
+			DetectionRange = 5, OptimalRange = 1 },
 	};
 
 	public static Spec Find(string name)
