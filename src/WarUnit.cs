@@ -1234,7 +1234,7 @@ public class WarUnit : MonoBehaviour
                 if (x.length > 0)
                 {
                     int los = 0;
-                    if (p == 2 && !isDoneAttackingThisTurn && length <= DamageRangeInfantry && ammo > 0)
+                    if (p == 2 && !isDoneAttackingThisTurn && x.length <= DamageRangeInfantry && ammo > 0)
                     {
                         // A hex is attackable with any sight at all, or always by artillery.
                         // Partial sight (los 1) gets highlight 11 and the indirect-fire arrow,
@@ -1245,7 +1245,7 @@ public class WarUnit : MonoBehaviour
                             HexMap.Instance.ShowAttackable(select, x.x, x.y, x.length, (los == 1 && !isMobileArtilery));
                         }
                     }
-                    if (p == 7 && !isDoneAttackingThisTurn && length <= DamageRangeTank && ammo > 0)
+                    if (p == 7 && !isDoneAttackingThisTurn && x.length <= DamageRangeTank && ammo > 0)
                     {
                         if ((los = HexMap.Instance.GetLOS(row, column, x.x, x.y, isSPG)) > 0 || unitType == UnitType.Artilery || isMobileArtilery)
                         {
@@ -1253,7 +1253,7 @@ public class WarUnit : MonoBehaviour
                             HexMap.Instance.ShowAttackable(select, x.x, x.y, x.length, (los == 1 && !isMobileArtilery));
                         }
                     }
-                    if (p == 8 && !isDoneAttackingThisTurn && length <= DamageRangeArtilery && ammo > 0)
+                    if (p == 8 && !isDoneAttackingThisTurn && x.length <= DamageRangeArtilery && ammo > 0)
                     {
                         if ((los = HexMap.Instance.GetLOS(row, column, x.x, x.y, isSPG)) > 0 || unitType == UnitType.Artilery || isMobileArtilery)
                         {

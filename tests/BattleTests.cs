@@ -263,6 +263,23 @@ public class BattleTests : MissionPlay
 	static bool Rank(WarUnit unit, int i) { return unit.transform.FindChild("UnitParamsUI").FindChild("rank" + i).gameObject.activeSelf; }
 
 	[Fact]
+	public void S10_OnlyEnemiesWithinTheRangeForTheirTypeLightUpAndATapOnAnotherDoesNothing()
+	{
+		StartMission(Alitus);
+		WarUnit grenadiers = At(1, 2), howitzer = At(2, 4);
+		// the Grenadiers reach infantry 2 hexes off, artillery 1: the rifles two hexes off light up, the
+		// howitzer two hexes off does not
+		Do("tap " + Hex(1, 2), "wait 0.2");
+		Assert.Equal(new[] { 2, 3 }, new[] { Sprite(3, 3), Sprite(2, 4) });
+		Assert.False(howitzer.transform.FindChild("AttackUI").gameObject.activeSelf);
+		Do("tap " + Hex(2, 4), "wait 2");
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Cannot attack"));
+		Assert.Equal(new[] { 8, 6 }, new[] { grenadiers.ammo, howitzer.ammo });
+		Assert.Same(grenadiers, HexMap.Instance.selectedUnit);
+		NoExceptions();
+	}
+
+	[Fact]
 	public void DamageIsHalvedThroughPartialSightAndDividedByEntrenchment()
 	{
 		StartMission(Alitus);
