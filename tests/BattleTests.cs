@@ -280,6 +280,23 @@ public class BattleTests : MissionPlay
 	}
 
 	[Fact]
+	public void S2_ACriticalSetsItsSidesGuardWhichHoldsBackTheNext()
+	{
+		StartMission(Alitus);
+		// with seed 2 the roll after the hit roll is 40: a critical, × 1.25 (50 × 10 / 1.5 on the hill)
+		UnityEngine.Random.InitState(2);
+		Do("tap " + Hex(3, 2), "wait 0.2", "tap " + Hex(4, 3), "wait 4");
+		Assert.Contains("Panzer 38(t) attacked Militia from 100m for 333 damage  (Critical).", Log);
+		Assert.Equal(1, PlayerPrefs.GetInt("criticalHitGerman"));
+		// the same rolls again: the guard holds the critical back (51 a soldier at level 3), then clears
+		UnityEngine.Random.InitState(2);
+		Do("tap " + Hex(5, 4), "wait 0.2", "tap " + Hex(6, 5), "wait 5");
+		Assert.Contains("Panzer 38(t) attacked T-26 from 100m for 510 damage .", Log);
+		Assert.Equal(0, PlayerPrefs.GetInt("criticalHitGerman"));
+		NoExceptions();
+	}
+
+	[Fact]
 	public void DamageIsHalvedThroughPartialSightAndDividedByEntrenchment()
 	{
 		StartMission(Alitus);
