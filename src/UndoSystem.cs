@@ -20,6 +20,7 @@ public class UndoSystem : MonoBehaviour
 	Vector3 position;
 	int movementLeft;
 	int fuel;
+	bool doneAttacking;
 
 	void Awake() {
 		instance = this;
@@ -47,6 +48,7 @@ public class UndoSystem : MonoBehaviour
 		position = unit.transform.position;
 		movementLeft = unit.movementLeft;
 		fuel = unit.fuel;
+		doneAttacking = unit.isDoneAttackingThisTurn;
 	}
 
 	public void Reset() {
@@ -70,6 +72,8 @@ public class UndoSystem : MonoBehaviour
 		movedUnit.transform.position = position;
 		movedUnit.movementLeft = movementLeft;
 		movedUnit.fuel = fuel;
+		// a unit that may not fire after moving may fire again where it stood
+		movedUnit.isDoneAttackingThisTurn = doneAttacking;
 		HexMap.Instance.NotifyMovedUnit(row, column, true, movedUnit.nationType);
 		HexMap.Instance.RefreshSelected();
 	}

@@ -263,6 +263,33 @@ public class BattleTests : MissionPlay
 	static bool Rank(WarUnit unit, int i) { return unit.transform.FindChild("UnitParamsUI").FindChild("rank" + i).gameObject.activeSelf; }
 
 	[Fact]
+	public void J47_UndoPutsTheLastMovedUnitBackUntilAnAttackOrANewSelection()
+	{
+		StartMission(Alitus);
+		WarUnit gun = At(6, 4), tank = At(3, 2), other = At(5, 4);
+		// the howitzer may not fire after a move; undone, it stands, moves and fires as before
+		Do("tap " + Hex(6, 4), "wait 0.2", "tap " + Hex(6, 3), "wait 2");
+		Assert.Same(gun, At(6, 3));
+		Assert.True(gun.isDoneAttackingThisTurn);
+		Do("click Undo", "wait 0.1");
+		Assert.Same(gun, At(6, 4));
+		Assert.Null(At(6, 3));
+		Assert.Equal(HexMap.Instance.GetMapPos(6, 4).x - 0.01f, gun.transform.position.x, 3);
+		Assert.Equal(new[] { 1, 10 }, new[] { gun.movementLeft, gun.fuel });
+		Assert.False(gun.isDoneAttackingThisTurn);
+		Assert.Equal(new[] { 0, 2 }, new[] { Sprite(6, 3), Sprite(6, 5) });
+
+		// after an attack there is nothing to undo
+		Do("tap " + Hex(3, 2), "wait 0.2", "tap " + Hex(3, 1), "wait 2", "tap " + Hex(4, 3), "wait 5", "click Undo");
+		Assert.Same(tank, At(3, 1));
+		// nor after another unit is selected
+		Do("tap " + Hex(5, 4), "wait 0.2", "tap " + Hex(4, 4), "wait 2", "tap " + Hex(1, 2), "wait 0.2", "click Undo");
+		Assert.Same(other, At(4, 4));
+		Assert.Equal(2, Host.Log.FindAll(l => l == "Nothing to undo").Count);
+		NoExceptions();
+	}
+
+	[Fact]
 	public void S10_OnlyEnemiesWithinTheRangeForTheirTypeLightUpAndATapOnAnotherDoesNothing()
 	{
 		StartMission(Alitus);
