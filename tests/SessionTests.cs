@@ -282,10 +282,10 @@ public class TutorialTests : Play
 		Assert.Equal(1, Step);
 		Do("tap HexMap/Hexagon18", "wait 2");
 		Assert.Equal((2, 2), (HexMap.Instance.selectedUnit.row, HexMap.Instance.selectedUnit.column));
-		Assert.True(Obj("HexMap/Hexagon19/HiddenMine/Diffusable").activeInHierarchy);
-		Do("tap HexMap/Hexagon19/HiddenMine/Diffusable");
+		Assert.True(Obj("HexMap/Hexagon19/LandMine/Diffusable").activeInHierarchy);
+		Do("tap HexMap/Hexagon19/LandMine/Diffusable");
 		Assert.Equal(3, Step);
-		Assert.Null(Obj("HexMap/Hexagon19/HiddenMine"));
+		Assert.Null(Obj("HexMap/Hexagon19/LandMine"));
 		// the steps are done: any press goes through
 		Do("tap Units/Inf_Grenadiers", "tap Units/Inf_Grenadiers");
 		Assert.Equal("Inf_Grenadiers", HexMap.Instance.selectedUnit.name);
@@ -299,7 +299,7 @@ public class TutorialTests : Play
 		{
 			StartTutorial();
 			int from = Host.Log.Count;
-			Do("tap Units/Inf_Pioneers", "tap HexMap/Hexagon18", "wait 2", "tap HexMap/Hexagon19/HiddenMine/Diffusable",
+			Do("tap Units/Inf_Pioneers", "tap HexMap/Hexagon18", "wait 2", "tap HexMap/Hexagon19/LandMine/Diffusable",
 				"tap Units/Inf_Grenadiers", "tap Units/Inf_Grenadiers", "tap HexMap/Hexagon26", "wait 2");
 			string[] hints = Host.Log.Skip(from).Where(l => l.StartsWith("[hint]")).ToArray();
 			if (round == 0)
@@ -316,12 +316,12 @@ public class TutorialTests : Play
 	public void ADefusedMineStaysGoneAfterALoadAndARevealedOneShows()
 	{
 		StartTutorial();
-		Do("tap Units/Inf_Pioneers", "tap HexMap/Hexagon18", "wait 2", "tap HexMap/Hexagon19/HiddenMine/Diffusable");
+		Do("tap Units/Inf_Pioneers", "tap HexMap/Hexagon18", "wait 2", "tap HexMap/Hexagon19/LandMine/Diffusable");
 		Do("click IGMButton", "click SaveExit", "click UICamera/Load", "wait 0.1");
 		Assert.Equal("tutorial", Scene);
-		Assert.Null(Obj("HexMap/Hexagon19/HiddenMine"));
+		Assert.Null(Obj("HexMap/Hexagon19/LandMine"));
 		Assert.False(HexMap.Instance.IsHiddenMineHex(2, 3));
-		Assert.True(Obj("HexMap/Hexagon35/HiddenMine").activeSelf);
+		Assert.True(Obj("HexMap/Hexagon35/LandMine").activeSelf);
 		Assert.Equal((2, 2), (Obj("Units/Inf_Pioneers").GetComponent<WarUnit>().row, Obj("Units/Inf_Pioneers").GetComponent<WarUnit>().column));
 		NoExceptions();
 	}

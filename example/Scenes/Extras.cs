@@ -14,9 +14,9 @@ public static class Extras
 		{
 			"........",
 			"..f.....",
-			"........",
+			"...*....",
 			"....h...",
-			"........",
+			"...*....",
 			"........",
 		},
 		Cities = new[]
@@ -42,10 +42,6 @@ public static class Extras
 		MaximumTurns = 10,
 	};
 
-	/// <summary>The hidden mines: one beside the hex the pioneers move to (they can defuse it from there) and one
-	/// two hexes further (they only reveal it).</summary>
-	public static readonly (int row, int column)[] TutorialMines = { (2, 3), (4, 3) };
-
 	/// <summary>The steps: the object each press must hit, and the text that asks for it.</summary>
 	static readonly (string target, string text)[] Steps =
 	{
@@ -57,7 +53,6 @@ public static class Extras
 	public static void MakeTutorial()
 	{
 		MissionScene.Make(Tutorial);
-		foreach (var (row, column) in TutorialMines) HiddenMine(row, column, Tutorial.Map[0].Length);
 
 		Tutorial tutorial = Build.Obj("Tutorial").AddComponent<Tutorial>();
 		tutorial.steps = System.Array.ConvertAll(Steps, s => new Tutorial.Step { target = s.target, textKey = s.text });
@@ -74,18 +69,5 @@ public static class Extras
 			c.speed = 20;
 			return c;
 		});
-	}
-
-	/// <summary>A hidden mine on a hex of the map just built (the hex wakes after the builder and hides it),
-	/// with the Diffusable collider a sapper's neighbour taps to defuse it.</summary>
-	public static void HiddenMine(int row, int column, int columns)
-	{
-		GameObject hex = Host.FindAny("HexMap/Hexagon" + (row * columns + column));
-		GameObject mine = Build.Obj("HiddenMine", hex, 0, 0, -0.5f);
-		Build.Sprite(mine, "mine");
-		GameObject defuse = Build.Obj("Diffusable", mine);
-		defuse.AddComponent<BoxCollider>().size = new Vector3(0.2f, 0.16f, 0.05f);
-		defuse.SetActive(false);
-		hex.GetComponent<Hexagon1>().hiddenLandMine = mine;
 	}
 }
