@@ -126,10 +126,10 @@ public class ObjectivesManager : MonoBehaviour
                         bool areCitiesOccupied = true;
                         for (int j = 0; j < targetCities.Length; ++j)
                         {
-                            // A city counts as taken when its occupying nation is anything but
-                            // German. Each taken city loses its fog even while others are still
-                            // held, and an empty array completes at once.
-                            if (targetCities[j].city.occupyingNation == WarUnit.Nation.German)
+                            // A city counts as taken when the player's nation holds it. Each taken
+                            // city loses its fog even while others are still held, and an empty
+                            // array completes at once.
+                            if (targetCities[j].city.occupyingNation != HumanPlayer.Instance.nation)
                             {
                                
                                 areCitiesOccupied = false;
@@ -283,14 +283,14 @@ public class ObjectivesManager : MonoBehaviour
             // objectives are drawn at full blend and the rest are dimmed to 0.3.
             GameObject ob = Briefing.transform.FindChild("Obj" + i).gameObject;
                 
-                if (PlayerPrefs.GetInt("Obj"+i.ToString() +"_"+Application.loadedLevelName) == 1 || objectives[i].IsDone )
+                if (PlayerPrefs.GetInt("Obj"+i.ToString() +"_"+Application.loadedLevelName) > 0 || objectives[i].IsDone )
                     ob.renderer.material.SetFloat("_BlendFactor", 1);
                 else 
                     ob.renderer.material.SetFloat("_BlendFactor", 0.3f);
                 
                 ob = ob.transform.FindChild("New Text").gameObject;
                 ob.GetComponent<TextMesh>().color = Color.black;
-                if (PlayerPrefs.GetInt("Obj"+i.ToString() +"_"+Application.loadedLevelName) == 1 || objectives[i].IsDone )
+                if (PlayerPrefs.GetInt("Obj"+i.ToString() +"_"+Application.loadedLevelName) > 0 || objectives[i].IsDone )
                     Briefing.transform.FindChild("Obj" + i).FindChild("completed").localPosition = new Vector3(0.110793f, -0.01f, -0.2f);
                 ob.GetComponent<TextMesh>().text = TextManager.GetText("Obj" + i.ToString() + "_" + Application.loadedLevelName) + (objectives[i].optional ? " (Optional) " : " (Main) ");
                 
@@ -565,19 +565,19 @@ public class ObjectivesManager : MonoBehaviour
         {
             GameObject ob = victoryText.transform.FindChild("Obj" + i).gameObject;
             
-               if (objectives[i].IsDone || PlayerPrefs.GetInt("Obj" + i.ToString() + "_" + Application.loadedLevelName) == 1)
+               if (objectives[i].IsDone || PlayerPrefs.GetInt("Obj" + i.ToString() + "_" + Application.loadedLevelName) > 0)
                 {
                     // This keeps the highest difficulty at which each objective was completed. For
                     // example, a stored 1 becomes 3 when it is finished on difficulty 3, and the
                     // value never goes down.
-                    if (PlayerPrefs.GetInt("Obj" + i.ToString() + "_" + Application.loadedLevelName) < PlayerPrefs.GetInt("Difficulty"))
+                    if (objectives[i].IsDone && PlayerPrefs.GetInt("Obj" + i.ToString() + "_" + Application.loadedLevelName) < PlayerPrefs.GetInt("Difficulty"))
                         PlayerPrefs.SetInt("Obj" + i.ToString() + "_" + Application.loadedLevelName, PlayerPrefs.GetInt("Difficulty"));
                     ob.renderer.material.SetFloat("_BlendFactor", 1);
                 }
                 else
                     ob.renderer.material.SetFloat("_BlendFactor", 0.3f);
                 ob = ob.transform.FindChild("New Text").gameObject;
-                if (objectives[i].IsDone || PlayerPrefs.GetInt("Obj" + i.ToString() + "_" + Application.loadedLevelName) == 1)
+                if (objectives[i].IsDone || PlayerPrefs.GetInt("Obj" + i.ToString() + "_" + Application.loadedLevelName) > 0)
                     victoryText.transform.FindChild("Obj" + i).FindChild("completed").localPosition = new Vector3(0.110793f, -0.01f, -0.2f);
                 ob.GetComponent<TextMesh>().color = Color.black;
                 ob.GetComponent<TextMesh>().text = TextManager.GetText("Obj" + i.ToString() + "_" + Application.loadedLevelName) + (objectives[i].optional ? " (Optional) " : " (Main) ");
@@ -665,23 +665,22 @@ public class ObjectivesManager : MonoBehaviour
     }
     public void UnitDied(WarUnit.Nation nation)
     {
-        // German units are the enemy: their losses count as kills, and any other nation's count as
-        // the player's losses.
-        if (nation == WarUnit.Nation.German)
+        // Losses of any nation but the player's count as kills, the player's own as losses.
+        if (nation != HumanPlayer.Instance.nation)
             unitsKilled++;
         else
             unitsDied++;
     }
     public void DamageReceived(WarUnit.Nation nation, float damage)
     {
-        if (nation == WarUnit.Nation.German)
+        if (nation != HumanPlayer.Instance.nation)
             damageDealt += Mathf.FloorToInt(damage);
         else
             damageReceived += Mathf.FloorToInt(damage);
     }
     public void ReinforcementsUsed(float reinfNo)
     {
-        reinforcementsUsed -= Mathf.FloorToInt(reinfNo);
+        reinforcementsUsed += Mathf.FloorToInt(reinfNo);
     }
     public void EndTurn()
     {
@@ -727,13 +726,13 @@ public class ObjectivesManager : MonoBehaviour
         {
             {
                 ob = Briefing.transform.FindChild("Obj" + i).gameObject;
-                if (PlayerPrefs.GetInt("Obj" + i.ToString() + "_" + Application.loadedLevelName) == 1 ||  objectives[i].IsDone)
+                if (PlayerPrefs.GetInt("Obj" + i.ToString() + "_" + Application.loadedLevelName) > 0 ||  objectives[i].IsDone)
                     ob.renderer.material.SetFloat("_BlendFactor", 1);
                 else
                     ob.renderer.material.SetFloat("_BlendFactor", 0.3f);
                 ob = ob.transform.FindChild("New Text").gameObject;
                 ob.GetComponent<TextMesh>().color = Color.black;
-                if (PlayerPrefs.GetInt("Obj" + i.ToString() + "_" + Application.loadedLevelName) == 1 || objectives[i].IsDone)
+                if (PlayerPrefs.GetInt("Obj" + i.ToString() + "_" + Application.loadedLevelName) > 0 || objectives[i].IsDone)
                     Briefing.transform.FindChild("Obj" + i).FindChild("completed").localPosition = new Vector3(0.110793f, -0.01f, -0.2f);
                 ob.GetComponent<TextMesh>().text = TextManager.GetText("Obj" + i.ToString() + "_" + Application.loadedLevelName) + (objectives[i].optional ? " (Optional) " : " (Main) ");
 
