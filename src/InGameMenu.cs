@@ -129,7 +129,11 @@ public class InGameMenu : MonoBehaviour
 
     public void Surrender(string arg)
     {
-
+        // Giving up ends the mission in the defeat of the turn limit: the menu closes (time runs
+        // again for its waits) and the turn count is pushed past the limit.
+        Resume(arg);
+        ObjectivesManager.Instance.turnsPassed = ObjectivesManager.Instance.maximumTurns;
+        ObjectivesManager.Instance.EndTurn();
     }
 
     public void Restart(string arg)
