@@ -314,11 +314,12 @@ public class Hexagon1 : MonoBehaviour
     public bool isShowingItsHiddenLandmine;
 
     /// <summary>
-    /// Fires only the event matching the target's unit type, focusing the camera first. It always
-    /// returns false.
+    /// Fires only the event matching the target's unit type, focusing the camera first. It returns
+    /// true when a watcher fired, which stops the moving unit.
     /// </summary>
     public bool CheckAmbushFire(WarUnit target)
     {
+        bool fired = (FireOnArtilery != null && target.unitType == WarUnit.UnitType.Artilery) || (FireOnTank != null && target.unitType == WarUnit.UnitType.Tank) || (FireOnInfantry != null && target.unitType == WarUnit.UnitType.Infantry);
         if (FireOnArtilery != null && target.unitType == WarUnit.UnitType.Artilery)
         {
             CameraScript.Instance.FocusOnFast(transform.position);
@@ -337,7 +338,7 @@ public class Hexagon1 : MonoBehaviour
             FireOnInfantry(target);
         }
 
-        return false;
+        return fired;
     }
 
     [HideInInspector]
