@@ -147,6 +147,8 @@ public class Shell
 			output.WriteLine("  audio " + a.name + ": " + (a.isPlaying ? "playing" : "stopped"));
 		foreach (tk2dUIItem b in go.GetComponentsInChildren<tk2dUIItem>(true))
 			if (!b.IsEnabled) output.WriteLine("  button " + b.name + ": disabled");
+		Renderer own = go.GetComponent<Renderer>();
+		if (own != null && !own.enabled) output.WriteLine("  renderer: hidden");
 		List<string> children = new List<string>();
 		foreach (Transform c in go.transform) children.Add(c.name + (c.gameObject.activeSelf ? "" : " (inactive)"));
 		if (children.Count > 0) output.WriteLine("  children: " + string.Join(", ", children));

@@ -14,6 +14,7 @@ public static partial class Scenes
 		Host.RegisterScene("mission_01_Brest", () => MissionScene.Make(MissionScene.Brest));
 		RegisterLoadingScreens();
 		MissionScene.RegisterResources();
+		Campaign.Register();
 	}
 
 	/// <summary>The password screen: GamePassword draws it with the GUI.</summary>

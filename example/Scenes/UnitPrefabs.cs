@@ -23,6 +23,8 @@ public static class UnitPrefabs
 		/// <summary>The AI's order of targets; null gives no AIController (the unit holds its place).</summary>
 		public AIController.TargetType[] AttackPriority;
 		public int DetectionRange = 5, OptimalRange = 1;
+		/// <summary>Anything else the kind needs on its unit (a script, a fire effect), or null.</summary>
+		public System.Action<WarUnit> Setup;
 
 		public string Folder { get { return Nation == WarUnit.Nation.German ? "Units/Allies/" : "Units/Axis/"; } }
 	}
@@ -60,6 +62,46 @@ public static class UnitPrefabs
 		new Spec { Name = "Art_M30", Title = "122 mm M-30", Nation = Russian, Type = Artilery, Movement = 1, Ammo = 6, Fuel = 10, Health = 80,
 			Accuracy = 65, CannotShootAfterMove = true,
 			TankDamage = new[] { 20f, 30f, 30f }, InfantryDamage = new[] { 35f, 45f, 45f }, ArtileryDamage = new[] { 25f, 35f, 35f } },
+
+		// the campaign's further kinds (Campaign.cs): a medic, an ambusher, the plane, the railway gun; the AI's
+		// cavalry (medics first), fast tank (artillery first), militia and border guards (weak: they flee in the
+		// open and dig in on cover), the rocket launcher, the boss tank and the staff car
+		new Spec { Name = "Inf_Sanitaeter", Title = "Medics", Nation = German, Type = Infantry, Movement = 2, Ammo = 4, IsMedic = true,
+			InfantryDamage = new[] { 10f }, TankDamage = new[] { 2f }, ArtileryDamage = new[] { 5f }, Ability1 = WarUnit.SpecialAbilities.Heal },
+		new Spec { Name = "Inf_Jaeger", Title = "Jaeger", Nation = German, Type = Infantry, Movement = 2, Ammo = 8,
+			InfantryDamage = new[] { 45f, 25f }, TankDamage = new[] { 15f }, ArtileryDamage = new[] { 30f },
+			Ability1 = WarUnit.SpecialAbilities.Ambush, Ability2 = WarUnit.SpecialAbilities.Entrench },
+		new Spec { Name = "Fw190", Title = "Fw 190", Nation = German, Type = Tank, Movement = 4, Ammo = 6, Fuel = 20, Health = 90,
+			TankDamage = new[] { 35f, 20f }, InfantryDamage = new[] { 40f, 25f }, ArtileryDamage = new[] { 40f, 25f } },
+		new Spec { Name = "Gustav", Title = "80 cm Gustav", Nation = German, Type = Artilery, Movement = 0, Ammo = 4, Health = 300,
+			TankDamage = new[] { 80f, 80f, 80f, 80f, 80f, 80f }, InfantryDamage = new[] { 80f, 80f, 80f, 80f, 80f, 80f },
+			ArtileryDamage = new[] { 80f, 80f, 80f, 80f, 80f, 80f }, Setup = w => w.gameObject.AddComponent<GustavScript>() },
+		new Spec { Name = "Kavaleriya", Title = "Cavalry", Nation = Russian, Type = Infantry, Movement = 4, Ammo = 6, Accuracy = 70,
+			InfantryDamage = new[] { 35f }, TankDamage = new[] { 5f }, ArtileryDamage = new[] { 40f },
+			AttackPriority = new[] { AIController.TargetType.SupplyTruck, AIController.TargetType.Infantry, AIController.TargetType.Artilery, AIController.TargetType.Tank },
+			DetectionRange = 9, OptimalRange = 1 },
+		new Spec { Name = "BT7", Title = "BT-7", Nation = Russian, Type = Tank, Movement = 4, Ammo = 8, Fuel = 20, Health = 110, Accuracy = 70,
+			TankDamage = new[] { 35f, 20f }, InfantryDamage = new[] { 30f, 15f }, ArtileryDamage = new[] { 50f, 25f },
+			AttackPriority = new[] { AIController.TargetType.Artilery, AIController.TargetType.Tank, AIController.TargetType.Infantry, AIController.TargetType.SupplyTruck },
+			DetectionRange = 11, OptimalRange = 1 },
+		new Spec { Name = "Inf_Opolchenie", Title = "Militia", Nation = Russian, Type = Infantry, Movement = 2, Ammo = 4, Health = 25, Accuracy = 60,
+			InfantryDamage = new[] { 20f }, TankDamage = new[] { 2f }, ArtileryDamage = new[] { 10f },
+			AttackPriority = new[] { AIController.TargetType.Infantry, AIController.TargetType.Tank, AIController.TargetType.Artilery, AIController.TargetType.SupplyTruck },
+			DetectionRange = 2, OptimalRange = 1 },
+		new Spec { Name = "Inf_Pogranichniki", Title = "Border guards", Nation = Russian, Type = Infantry, Movement = 2, Ammo = 4, Health = 25, Accuracy = 60,
+			InfantryDamage = new[] { 20f }, TankDamage = new[] { 2f }, ArtileryDamage = new[] { 10f },
+			AttackPriority = new[] { AIController.TargetType.Infantry, AIController.TargetType.Tank, AIController.TargetType.Artilery, AIController.TargetType.SupplyTruck },
+			DetectionRange = 2, OptimalRange = 1 },
+		new Spec { Name = "Katusha", Title = "BM-13 rockets", Nation = Russian, Type = Artilery, Movement = 2, Ammo = 4, Fuel = 10, Health = 60, Accuracy = 100,
+			TankDamage = new[] { 10f, 10f, 10f }, InfantryDamage = new[] { 10f, 10f, 10f }, ArtileryDamage = new[] { 10f, 10f, 10f },
+			AttackPriority = new[] { AIController.TargetType.Infantry, AIController.TargetType.Tank, AIController.TargetType.Artilery, AIController.TargetType.SupplyTruck },
+			DetectionRange = 3, OptimalRange = 3, Setup = w => w.fireEffectName = "Katusha" },
+		new Spec { Name = "Kv1Boss", Title = "KV-1", Nation = Russian, Type = Tank, Movement = 2, Ammo = 10, Fuel = 20, Health = 200, Accuracy = 75,
+			TankDamage = new[] { 40f, 25f }, InfantryDamage = new[] { 30f, 15f }, ArtileryDamage = new[] { 40f, 25f },
+			AttackPriority = new[] { AIController.TargetType.Tank, AIController.TargetType.Infantry, AIController.TargetType.Artilery, AIController.TargetType.SupplyTruck },
+			DetectionRange = 4, OptimalRange = 1 },
+		new Spec { Name = "Officer_Car", Title = "Staff car", Nation = Russian, Type = Tank, Movement = 3, Ammo = 1, Fuel = 10, Health = 30,
+			TankDamage = new[] { 1f }, InfantryDamage = new[] { 1f }, ArtileryDamage = new[] { 1f } },
 	};
 
 	public static Spec Find(string name)
@@ -172,6 +214,7 @@ public static class UnitPrefabs
 			GameObject point = Build.Obj("FirePoint" + i, firePoints, 0.08f * Mathf.Cos(a), 0.08f * Mathf.Sin(a));
 			Build.Obj("muzzle", point, 0.02f * Mathf.Cos(a), 0.02f * Mathf.Sin(a));
 		}
+		if (s.Setup != null) s.Setup(w);
 		return unit;
 	}
 
