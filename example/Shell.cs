@@ -205,6 +205,8 @@ public class Shell
 			output.WriteLine(string.Format(CultureInfo.InvariantCulture, "  audio {0}: {1}, volume {2:0.###}", a.name, a.isPlaying ? "playing" : "stopped", a.volume));
 		foreach (tk2dUIItem b in go.GetComponentsInChildren<tk2dUIItem>(true))
 			if (!b.IsEnabled) output.WriteLine("  button " + b.name + ": disabled");
+		Renderer own = go.GetComponent<Renderer>();
+		if (own != null && !own.enabled) output.WriteLine("  renderer: hidden");
 		List<string> children = new List<string>();
 		foreach (Transform c in go.transform) children.Add(c.name + (c.gameObject.activeSelf ? "" : " (inactive)"));
 		if (children.Count > 0) output.WriteLine("  children: " + string.Join(", ", children));

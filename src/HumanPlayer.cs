@@ -88,12 +88,15 @@ public class HumanPlayer : Player
         }
         else
         {
+            // The saved cash already holds what the cities paid when they were taken.
+            float savedCash = cash;
             for (int i = 0; i < GameSateData.Instance.myData.mapInfo.citiesConqueredByPlayer.Length; i++)
             {
                 // Each saved name must match a scene object carrying a City, or this line throws.
                 City c = GameObject.Find(GameSateData.Instance.myData.mapInfo.citiesConqueredByPlayer[i]).GetComponent<City>();
                 AddCity(c);
             }
+            cash = savedCash;
         }
     }
 

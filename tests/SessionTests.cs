@@ -56,10 +56,11 @@ public class InGameMenuTests : MissionPlay
 	public void ObjectivesShowEachStateAndBackOnlyClosesThemMidMission()
 	{
 		StartMission();
-		Do("click IGMButton", "click Objectives");
+		// Zhabinka taken, Brest not
+		HumanPlayer.Instance.AddCity(Obj("Cities/Zhabinka").GetComponent<City>());
+		Do("wait 0.1", "click IGMButton", "click Objectives");
 		Assert.True(Active("Briefing"));
 		Assert.False(Active("Briefing/start") || Active("IGMButton"));
-		// Zhabinka is held by the Russians, which CaptureTowns counts as taken (S3); Brest is not taken
 		Assert.Equal(1, Obj("Briefing/Obj1").GetComponent<Renderer>().material.GetFloat("_BlendFactor"), 3);
 		Assert.Equal(0.3f, Obj("Briefing/Obj0").GetComponent<Renderer>().material.GetFloat("_BlendFactor"), 3);
 		Assert.Equal("Capture the town of Zhabinka (Optional) ", Obj("Briefing/Obj1/New Text").GetComponent<TextMesh>().text);
@@ -89,17 +90,18 @@ public class InGameMenuTests : MissionPlay
 	{
 		PlayerPrefs.SetInt("Difficulty", 1);
 		StartMission();
+		HumanPlayer.Instance.AddCity(Obj("Cities/Zhabinka").GetComponent<City>());
 		Do("tap Units/Pz38t", "tap HexMap/Hexagon36", "wait 2", "tap Units/Soviet/T26", "wait 4");
 		WarUnit tank = Obj("Units/Pz38t").GetComponent<WarUnit>(), enemy = Obj("Units/Soviet/T26").GetComponent<WarUnit>();
 		var before = (tank.unitSize, tank.ammo, tank.fuel, tank.movementLeft, tank.isDoneAttackingThisTurn, enemy.unitSize);
 		Assert.True(before.Item1 < 10 && before.isDoneAttackingThisTurn && before.Item6 < 10);
-		Assert.Equal(770, HumanPlayer.Instance.cash);
+		Assert.Equal(1002, HumanPlayer.Instance.cash);
 
 		Do("click IGMButton", "click SaveExit");
 		Assert.Equal("Level_Select", Scene);
 		string file = File.ReadAllText(Path.Combine(Application.persistentDataPath, "SaveData.xml"));
 		Assert.Contains("<levelName>mission_01_Brest</levelName>", file);
-		Assert.Contains("<citiesConqueredByPlayer><string>Terespol</string></citiesConqueredByPlayer>", file);
+		Assert.Contains("<citiesConqueredByPlayer><string>Terespol</string><string>Zhabinka</string></citiesConqueredByPlayer>", file);
 		Assert.True(Obj("UICamera/Load").GetComponent<tk2dUIItem>().IsEnabled);
 
 		Do("click UICamera/Load", "wait 0.1");
@@ -113,7 +115,7 @@ public class InGameMenuTests : MissionPlay
 		Assert.Same(tank, HexMap.Instance.GetWarUnitAtPos(4, 4));
 		Assert.Equal(8, HumanPlayer.Instance.unitsUnderControl.Count + AIPlayer.Instance.unitsUnderControl.Count);
 		// the saved cash, without the easy difficulty's bonus a second time
-		Assert.Equal(770, HumanPlayer.Instance.cash);
+		Assert.Equal(1002, HumanPlayer.Instance.cash);
 		Assert.Contains(Obj("Cities/Terespol").GetComponent<City>(), HumanPlayer.Instance.citiesUnderControl);
 		Assert.True(ObjectivesManager.Instance.objectives[1].IsDone);
 		Assert.False(ObjectivesManager.Instance.objectives[0].IsDone);

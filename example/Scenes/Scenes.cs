@@ -18,6 +18,7 @@ public static partial class Scenes
 		Host.RegisterScene("mission_04_Brody", SupplyMission.Make);
 		SupplyMission.RegisterResources();
 		Host.RegisterScene("tutorial", Extras.MakeTutorial);
+		Campaign.Register();
 	}
 
 	/// <summary>The password screen: GamePassword draws it with the GUI.</summary>
