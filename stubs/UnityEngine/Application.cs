@@ -23,7 +23,6 @@ namespace UnityEngine
 			SceneLoader.Request(levelName, op);
 			return op;
 		}
-		public static AsyncOperation LoadLevelAsync(int index) { return LoadLevelAsync(SceneLoader.NameOf(index) ?? ""); }
 		public static void Quit() { Host.QuitRequested = true; }
 		public static bool isLoadingLevel { get { return SceneLoader.IsLoading; } }
 		public static bool isPlaying { get { return true; } }
@@ -57,11 +56,9 @@ namespace UnityEngine
 		}
 		public static float time { get { return scaled; } }
 		public static float deltaTime { get { return inFixed ? Engine.FixedStep * scale : delta; } }
-		public static float fixedDeltaTime { get { return Engine.FixedStep; } }
 		public static float realtimeSinceStartup { get { return unscaled; } }
 		public static float timeScale { get { return scale; } set { scale = Math.Max(0, value); } }
 		public static float maximumDeltaTime { get; set; } = 1f / 3f;
-		public static int frameCount { get { return Engine.frame; } }
 	}
 
 	/// <summary>Kept in PlayerPrefs.json under persistentDataPath, written at the end of each frame that changed it.</summary>
@@ -113,9 +110,7 @@ namespace UnityEngine
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { return Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { if (Values.Remove(key)) dirty = true; }
 		public static void DeleteAll() { Values.Clear(); dirty = true; }
-		public static void Save() { dirty = true; Flush(); }
 	}
 
 	public class TextAsset : Object
@@ -171,43 +166,29 @@ namespace UnityEngine
 		public TouchPhase phase { get; set; }
 	}
 
-	public enum KeyCode { None, Escape, Return, Space, A, D, R, S, W }
+	public enum KeyCode { None, Escape, R }
 
+	/// <summary>What the host feeds for the next frame. A touch is also reported as the mouse (button 0), as on a device.</summary>
 	public sealed class Input
 	{
 		internal static Touch[] touches = new Touch[0];
-		static readonly HashSet<string> held = new HashSet<string>(), released = new HashSet<string>(), pressed = new HashSet<string>();
-		static readonly bool[] mouseDown = new bool[3], mouseUp = new bool[3], mouseHeld = new bool[3];
-		static Vector3 mousePos;
+		static readonly HashSet<string> held = new HashSet<string>(), released = new HashSet<string>();
+		static Vector3 lastPosition;
 
 		internal static void Reset()
 		{
-			touches = new Touch[0]; held.Clear(); released.Clear(); pressed.Clear();
-			Array.Clear(mouseDown, 0, 3); Array.Clear(mouseUp, 0, 3); Array.Clear(mouseHeld, 0, 3);
-			mousePos = Vector3.zero;
+			touches = new Touch[0]; held.Clear(); released.Clear();
+			lastPosition = Vector3.zero;
 		}
-		internal static void Press(string key) { held.Add(key); pressed.Add(key); }
-		internal static void SetMouse(int button, bool down, Vector3 position)
-		{
-			mousePos = position;
-			if (down) { mouseDown[button] = true; mouseHeld[button] = true; }
-			else { mouseUp[button] = mouseHeld[button]; mouseHeld[button] = false; }
-		}
+		internal static void Press(string key) { held.Add(key); }
 		/// <summary>After a frame: held keys are released (seen by GetKeyUp in the next frame), touches end.</summary>
 		internal static void EndFrame()
 		{
 			released.Clear();
 			foreach (string k in held) released.Add(k);
-			held.Clear(); pressed.Clear();
-			foreach (Touch t in touches)
-			{
-				// the engine reports a touch as a mouse for scripts that read the mouse
-				if (t.fingerId != 0) continue;
-				if (t.phase == TouchPhase.Began) mouseHeld[0] = true;
-				if (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled) mouseHeld[0] = false;
-			}
+			held.Clear();
+			if (touches.Length > 0) lastPosition = touches[0].position;
 			touches = new Touch[0];
-			Array.Clear(mouseDown, 0, 3); Array.Clear(mouseUp, 0, 3);
 		}
 		static string Name(KeyCode k) { return k.ToString().ToLowerInvariant(); }
 
@@ -215,29 +196,15 @@ namespace UnityEngine
 		public static Touch GetTouch(int index) { return touches[index]; }
 		public static bool GetKey(string name) { return held.Contains(name.ToLowerInvariant()); }
 		public static bool GetKey(KeyCode key) { return GetKey(Name(key)); }
-		public static bool GetKeyDown(KeyCode key) { return pressed.Contains(Name(key)); }
 		public static bool GetKeyUp(KeyCode key) { return released.Contains(Name(key)); }
-		public static bool GetKeyUp(string name) { return released.Contains(name.ToLowerInvariant()); }
 
-		static Touch? First { get { foreach (Touch t in touches) if (t.fingerId == 0) return t; return null; } }
 		public static Vector3 mousePosition
 		{
-			get { Touch? t = First; return t.HasValue ? (Vector3)t.Value.position : mousePos; }
+			get { return touches.Length > 0 ? (Vector3)touches[0].position : lastPosition; }
 		}
-		public static bool GetMouseButtonDown(int b)
+		public static bool GetMouseButtonUp(int button)
 		{
-			Touch? t = First;
-			return mouseDown[b] || (b == 0 && t.HasValue && t.Value.phase == TouchPhase.Began);
-		}
-		public static bool GetMouseButtonUp(int b)
-		{
-			Touch? t = First;
-			return mouseUp[b] || (b == 0 && t.HasValue && (t.Value.phase == TouchPhase.Ended || t.Value.phase == TouchPhase.Canceled));
-		}
-		public static bool GetMouseButton(int b)
-		{
-			Touch? t = First;
-			return mouseHeld[b] || (b == 0 && t.HasValue);
+			return button == 0 && touches.Length > 0 && (touches[0].phase == TouchPhase.Ended || touches[0].phase == TouchPhase.Canceled);
 		}
 	}
 
@@ -269,7 +236,7 @@ namespace UnityEngine
 					if (!(c is Collider col) || !col.enabled) continue;
 					if (!Intersect(ray, col.bounds, out float d) || d > distance || d >= best) continue;
 					best = d;
-					hitInfo = new RaycastHit { collider = col, distance = d, point = ray.GetPoint(d) };
+					hitInfo = new RaycastHit { collider = col };
 				}
 			}
 			return best != float.MaxValue;

@@ -40,7 +40,6 @@ namespace UnityEngine
 			}
 			set { shared = value; instanced = true; }
 		}
-		public bool isVisible { get { return isEnabled && gameObject.activeInHierarchy; } }
 	}
 	public class MeshRenderer : Renderer { }
 
@@ -74,8 +73,6 @@ namespace UnityEngine
 		public float orthographicSize { get; set; } = 5f;
 		public bool orthographic { get; set; } = true;
 		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000f;
-		public float depth { get; set; }
 		public int cullingMask { get; set; } = -1;
 		public float aspect { get { return aspectSet > 0 ? aspectSet : (float)Screen.width / Screen.height; } set { aspectSet = value; } }
 		public int pixelWidth { get { return Screen.width; } }
@@ -133,7 +130,6 @@ namespace UnityEngine
 		public bool playOnAwake { get; set; } = true;
 		public bool isPlaying { get; private set; }
 		public void Play() { isPlaying = true; }
-		public void PlayOneShot(AudioClip clip) { isPlaying = true; }
 		public void Stop() { isPlaying = false; }
 	}
 

@@ -15,7 +15,6 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 	public sealed class WaitForFixedUpdate : YieldInstruction { }
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour owner;
@@ -30,7 +29,6 @@ namespace UnityEngine
 		internal float prog;
 		public bool isDone { get; internal set; }
 		public float progress { get { return prog; } }
-		public bool allowSceneActivation { get; set; } = true;
 	}
 
 	/// <summary>The engine's own bookkeeping; the host drives it through <see cref="Host"/>.</summary>

@@ -21,15 +21,9 @@ namespace UnityEngine
 	public sealed class GUIStyle
 	{
 		public GUIStyle() { }
-		public GUIStyle(GUIStyle other)
-		{
-			name = other.name; fontSize = other.fontSize; wordWrap = other.wordWrap;
-			normal = new GUIStyleState { textColor = other.normal.textColor, background = other.normal.background };
-		}
 		public string name { get; set; } = "";
 		public GUIStyleState normal { get; set; } = new GUIStyleState();
 		public int fontSize { get; set; }
-		public bool wordWrap { get; set; }
 		public bool stretchHeight { get; set; }
 		public bool stretchWidth { get; set; }
 		/// <summary>The height of the text wrapped to that width, lines of 1.2 × the font size (13 when unset).</summary>
@@ -48,14 +42,9 @@ namespace UnityEngine
 	{
 		public GUIStyle label { get; set; } = new GUIStyle { name = "label" };
 		public GUIStyle button { get; set; } = new GUIStyle { name = "button" };
-		public GUIStyle box { get; set; } = new GUIStyle { name = "box" };
-		public GUIStyle textField { get; set; } = new GUIStyle { name = "textfield" };
-		public GUIStyle[] customStyles { get; set; } = new GUIStyle[0];
 		public GUIStyle GetStyle(string styleName)
 		{
-			foreach (GUIStyle s in new[] { label, button, box, textField })
-				if (string.Equals(s.name, styleName, System.StringComparison.OrdinalIgnoreCase)) return s;
-			foreach (GUIStyle s in customStyles)
+			foreach (GUIStyle s in new[] { label, button })
 				if (string.Equals(s.name, styleName, System.StringComparison.OrdinalIgnoreCase)) return s;
 			Debug.LogWarning("Unable to find style '" + styleName + "' in skin '" + name + "'");
 			return new GUIStyle { name = styleName };
@@ -87,11 +76,8 @@ namespace UnityEngine
 
 		public static GUISkin skin { get { return current ?? defaultSkin; } set { current = value; } }
 		public static Color color { get; set; } = Color.white;
-		public static int depth { get; set; }
 
 		public static void Label(Rect position, string text) { drawing.Add("label: " + text); }
-		public static void Label(Rect position, string text, GUIStyle style) { Label(position, text); }
-		public static void Box(Rect position, string text) { drawing.Add("box: " + text); }
 		public static bool Button(Rect position, string text)
 		{
 			drawing.Add("button: " + text);
@@ -103,7 +89,6 @@ namespace UnityEngine
 			drawing.Add("button: [" + n + "]");
 			return Press(n) || Press("[" + n + "]");
 		}
-		public static bool Button(Rect position, string text, GUIStyle style) { return Button(position, text); }
 		static bool Press(string text)
 		{
 			if (pressed == null || pressed != text) return false;

@@ -80,7 +80,6 @@ namespace UnityEngine
 		public static void SetTouches(params Touch[] touches) { Input.touches = touches.ToArray(); }
 		/// <summary>Holds a key (a name such as "w" or "escape") down during the next frame; it is released after it.</summary>
 		public static void PressKey(string name) { Input.Press(name.ToLowerInvariant()); }
-		public static void MouseButton(int button, bool down, Vector3 position) { Input.SetMouse(button, down, position); }
 
 		/// <summary>In the next frame, GUI.Button with this text (or texture name) returns true.</summary>
 		public static void PressGui(string text) { GUI.pressed = text; }

@@ -44,7 +44,6 @@ namespace UnityEngine
 
 	public class ScriptableObject : Object
 	{
-		public static T CreateInstance<T>() where T : ScriptableObject, new() { return new T(); }
 	}
 
 	public sealed class GameObject : Object
@@ -85,7 +84,6 @@ namespace UnityEngine
 				return true;
 			}
 		}
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 
 		public void SetActive(bool value)
 		{
@@ -183,7 +181,6 @@ namespace UnityEngine
 		public Animation animation { get { return go.GetComponent<Animation>(); } }
 		public AudioSource audio { get { return go.GetComponent<AudioSource>(); } }
 		public T GetComponent<T>() where T : class { return go.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return go.GetComponent(type); }
 		public T[] GetComponents<T>() where T : class { return go.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() where T : class { return transform.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() where T : class { return transform.GetComponentsInChildren<T>(false); }
@@ -217,7 +214,6 @@ namespace UnityEngine
 			object r = Engine.CallMethod(this, methodName, null, false);
 			return r is System.Collections.IEnumerator e ? Engine.StartCoroutine(this, e) : null;
 		}
-		public void StopAllCoroutines() { Engine.StopCoroutines(this); }
 		public void SendMessage(string methodName, object value) { Engine.SendMessage(gameObject, methodName, value); }
 	}
 
@@ -247,7 +243,6 @@ namespace UnityEngine
 			set { localPos = parentT == null ? value : parentT.InverseTransformPoint(value); }
 		}
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 localEulerAngles { get { return localRot.eulerAngles; } set { localRot = Quaternion.Euler(value); } }
 		public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.LookRotation(forward, value); } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value, Vector3.up); } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
@@ -268,7 +263,6 @@ namespace UnityEngine
 			position += relativeTo == Space.World ? t : TransformDirection(t);
 		}
 		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-		public void Rotate(Vector3 euler) { localRot = localRot * Quaternion.Euler(euler); }
 
 		public Transform parent
 		{
@@ -295,7 +289,6 @@ namespace UnityEngine
 		}
 		public Transform root { get { Transform t = this; while (t.parentT != null) t = t.parentT; return t; } }
 		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int i) { return children[i]; }
 
 		/// <summary>A direct child by name (a path of names joined by '/' goes deeper); inactive ones too.</summary>
 		public Transform FindChild(string name)
@@ -310,7 +303,6 @@ namespace UnityEngine
 			}
 			return t;
 		}
-		public Transform Find(string name) { return FindChild(name); }
 
 		public T GetComponentInChildren<T>() where T : class
 		{

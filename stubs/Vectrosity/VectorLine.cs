@@ -10,8 +10,6 @@ namespace Vectrosity
 	{
 		public string name;
 		public Vector3[] points3;
-		public float lineWidth;
-		public LineType lineType;
 		Material mat;
 		GameObject vectorObject;
 
@@ -20,8 +18,6 @@ namespace Vectrosity
 			name = lineName;
 			points3 = linePoints;
 			mat = lineMaterial;
-			lineWidth = width;
-			this.lineType = lineType;
 		}
 
 		public Material material
@@ -29,7 +25,6 @@ namespace Vectrosity
 			get { return mat; }
 			set { mat = value; if (vectorObject != null) vectorObject.GetComponent<Renderer>().sharedMaterial = value; }
 		}
-		public GameObject vectorObject3D { get { return vectorObject; } }
 
 		/// <summary>Fills the line's points with a Catmull-Rom spline of that many segments through the given points.</summary>
 		public void MakeSpline(Vector3[] splinePoints, int segments, bool loop)

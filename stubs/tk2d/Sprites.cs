@@ -54,7 +54,6 @@ public class tk2dBaseSprite : MonoBehaviour
 	}
 	public int GetSpriteIdByName(string name) { return collection == null ? -1 : collection.GetSpriteIdByName(name); }
 	public void SetSprite(int newSpriteId) { _spriteId = newSpriteId; }
-	public void SetSprite(string spriteName) { _spriteId = GetSpriteIdByName(spriteName); }
 	public void SetSprite(tk2dSpriteCollectionData newCollection, int newSpriteId)
 	{
 		collection = newCollection;
@@ -73,7 +72,6 @@ public class tk2dSlicedSprite : tk2dBaseSprite
 public class tk2dSpriteAnimator : MonoBehaviour
 {
 	float clipTime;
-	public float ClipTimeSeconds { get { return clipTime; } }
 	public virtual void LateUpdate() { UpdateAnimation(Time.deltaTime); }
 	public void UpdateAnimation(float deltaTime) { clipTime += deltaTime; }
 }
