@@ -17,8 +17,8 @@ public static partial class Scenes
 		Host.RegisterScene("mission_02_Alitus", MissionScene.MakeAlitus);
 		Host.RegisterScene("mission_04_Brody", SupplyMission.Make);
 		SupplyMission.RegisterResources();
-		Host.RegisterScene("tutorial", Extras.MakeTutorial);
 		Campaign.Register();
+		Host.RegisterScene("tutorial", Extras.MakeTutorial);
 	}
 
 	/// <summary>The password screen: GamePassword draws it with the GUI.</summary>
