@@ -61,9 +61,9 @@ public class InGameMenuTests : MissionPlay
 		Do("wait 0.1", "click IGMButton", "click Objectives");
 		Assert.True(Active("Briefing"));
 		Assert.False(Active("Briefing/start") || Active("IGMButton"));
-		Assert.Equal(1, Obj("Briefing/Obj1").GetComponent<Renderer>().material.GetFloat("_BlendFactor"), 3);
+		Assert.Equal(1, Obj("Briefing/Obj2").GetComponent<Renderer>().material.GetFloat("_BlendFactor"), 3);
 		Assert.Equal(0.3f, Obj("Briefing/Obj0").GetComponent<Renderer>().material.GetFloat("_BlendFactor"), 3);
-		Assert.Equal("Capture the town of Zhabinka (Optional) ", Obj("Briefing/Obj1/New Text").GetComponent<TextMesh>().text);
+		Assert.Equal("Capture the town of Zhabinka (Optional) ", Obj("Briefing/Obj2/New Text").GetComponent<TextMesh>().text);
 		Do("click Briefing/back");
 		Assert.Equal(Brest, Scene);
 		Assert.False(Active("Briefing"));
@@ -117,7 +117,9 @@ public class InGameMenuTests : MissionPlay
 		// the saved cash, without the easy difficulty's bonus a second time
 		Assert.Equal(1002, HumanPlayer.Instance.cash);
 		Assert.Contains(Obj("Cities/Terespol").GetComponent<City>(), HumanPlayer.Instance.citiesUnderControl);
-		Assert.True(ObjectivesManager.Instance.objectives[1].IsDone);
+		Assert.True(ObjectivesManager.Instance.objectives[2].IsDone);
+		// the truck still stands: its objective is bound to the loaded unit, not left to a destroyed one
+		Assert.False(ObjectivesManager.Instance.objectives[1].IsDone);
 		Assert.False(ObjectivesManager.Instance.objectives[0].IsDone);
 		Assert.Equal(0, PlayerPrefs.GetInt("LoadedLevel"));
 

@@ -149,13 +149,15 @@ public static partial class MissionScene
 			MissionLayout.UnitAt("Inf_Strelki", 3, 6),
 			MissionLayout.UnitAt("Maxim", 2, 5),
 			MissionLayout.UnitAt("T26", 4, 5),
-			MissionLayout.UnitAt("Art_M30", 3, 7),
+			MissionLayout.UnitAt("Truck1", 3, 7),
 		},
+		// A unit to destroy is named as the game re-binds targets after loading a save: "Truck1".."Truck4"
+		// are the second objective's targets in every mission.
 		Objectives = new[]
 		{
 			MissionLayout.Objective(ObjectivesManager.ObjectiveType.ConquerCity, false, "Brest"),
+			MissionLayout.Objective(ObjectivesManager.ObjectiveType.KillUnit, false, "Truck1"),
 			MissionLayout.Objective(ObjectivesManager.ObjectiveType.CaptureTowns, true, "Zhabinka"),
-			MissionLayout.Objective(ObjectivesManager.ObjectiveType.KillUnit, false, "Art_M30"),
 		},
 		Reinforcements = new[] { ("Inf_Grenadiers", 150) },
 		Cash = 500,

@@ -62,6 +62,8 @@ public static class UnitPrefabs
 			DetectionRange = 6, OptimalRange = 1 },
 		new Spec { Name = "Maxim", Title = "Maxim MG", Nation = Russian, Type = Infantry, Movement = 1, Ammo = 10, Accuracy = 70,
 			InfantryDamage = new[] { 50f, 30f }, TankDamage = new[] { 5f }, ArtileryDamage = new[] { 30f, 15f } },
+		new Spec { Name = "Truck1", Title = "Supply truck", Nation = Russian, Type = Tank, Movement = 3, Ammo = 2, Fuel = 20, Health = 60,
+			TankDamage = new[] { 2f }, InfantryDamage = new[] { 5f }, ArtileryDamage = new[] { 2f } },
 		new Spec { Name = "Art_M30", Title = "122 mm M-30", Nation = Russian, Type = Artilery, Movement = 1, Ammo = 6, Fuel = 10, Health = 80,
 			Accuracy = 65, CannotShootAfterMove = true,
 			TankDamage = new[] { 20f, 30f, 30f }, InfantryDamage = new[] { 35f, 45f, 45f }, ArtileryDamage = new[] { 25f, 35f, 35f } },
