@@ -310,7 +310,7 @@ namespace UnityEngine
 		internal static bool HasMethod(Component c, string name) { return Methods(c.GetType(), name).Length > 0; }
 
 		/// <summary>Sends a message to every script on the object, as the engine's SendMessage does.</summary>
-		internal static bool SendMessage(GameObject go, string method, object arg)
+		internal static bool SendMessage(GameObject go, string method, object arg, bool requireReceiver = true)
 		{
 			bool any = false;
 			if (go == null) return false;
@@ -320,7 +320,7 @@ namespace UnityEngine
 					any = true;
 					CallMethod(m, method, arg, arg != null);
 				}
-			if (!any) Debug.LogError("SendMessage " + method + " has no receiver on " + go.name);
+			if (!any && requireReceiver) Debug.LogError("SendMessage " + method + " has no receiver on " + go.name);
 			return any;
 		}
 

@@ -142,9 +142,7 @@ namespace UnityEngine
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
-			if (options == SendMessageOptions.RequireReceiver) Engine.SendMessage(this, methodName, value);
-			else foreach (Component c in components.ToArray())
-				if (c is MonoBehaviour m && !m.destroyed && Engine.HasMethod(m, methodName)) Engine.CallMethod(m, methodName, value, value != null);
+			Engine.SendMessage(this, methodName, value, options == SendMessageOptions.RequireReceiver);
 		}
 
 		/// <summary>The active object with that name (or path of names from a root, joined by '/').</summary>
