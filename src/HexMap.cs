@@ -2611,13 +2611,13 @@ public class HexMap : MonoBehaviour
 					}
 				}
 				SupplyDepotBar.Instance.Toggle("Untoggle");
-				// Assumes selectedUnit is non-null whenever SelectedUnitPrefab reports a
-				// selection. The unit is remembered in lastSelectedUnit before being deselected.
+				// SelectedUnitPrefab reports the selected unit or an open station or depot, and
+				// DeselectAll closes either. The unit is remembered in lastSelectedUnit first.
 				bool flag6 = SelectedUnitPrefab.Instance.GetSelected() != null;
 				if (flag6)
 				{
 					this.lastSelectedUnit = this.selectedUnit;
-					this.selectedUnit.SelectUnit(false);
+					InputManager.Instance.DeselectAll();
 				}
 				this.players[this.currentPlayer].Active = false;
 				this.currentPlayer = ++this.currentPlayer % this.players.Length;

@@ -44,13 +44,15 @@ public class InputManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Drops station and depot selections, then tells the unit to deselect before the reference is
+	/// Closes and drops station and depot selections, then tells the unit to deselect before the reference is
 	/// cleared.
 	/// </summary>
 	public void DeselectAll() {
 		// Deselect all stations
+		if (selectedStation != null) selectedStation.DeClick();
 		selectedStation = null;
 
+		if (selectedDepot != null) selectedDepot.DeClick();
 		selectedDepot = null;
 
 		if (selectedUnit != null) { 

@@ -175,6 +175,18 @@ public class SupplyTests : MissionPlay
 		NoExceptions();
 	}
 
+	[Fact]
+	public void OpeningTheBarOrEndingTheTurnClosesAnOpenDepot()
+	{
+		StartMission(Brody);
+		Do("tap " + Hex(1, 4), "click " + Bar + "/ButtonGraphic_", "wait 0.3");
+		Assert.False(Obj("SupplyDepots/Field_Depot/Item0").activeSelf);
+		Do("click " + Bar + "/ButtonGraphic_", "wait 0.3", "tap " + Hex(1, 4), "click EndTurnButton", "wait 0.1");
+		Assert.True(AIPlayer.Instance.Active);
+		Assert.False(Obj("SupplyDepots/Field_Depot/Item0").activeSelf);
+		NoExceptions();
+	}
+
 	[Theory]
 	[InlineData(1, 1550, 465)]
 	[InlineData(2, 1000, 300)]
