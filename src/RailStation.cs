@@ -101,6 +101,7 @@ public class RailStation : MonoBehaviour
 
 				WarUnit wu = Instantiate( reinforcements[selectedItem], theMap.GetMapPos(x, y), Quaternion.identity) as WarUnit;
 				theMap.players[theMap.currentPlayer].AssignWarUnitOwnership(wu);
+				wu.name = reinforcements[selectedItem].name;
 				wu.row = x; wu.column = y;
 				
 				return false;

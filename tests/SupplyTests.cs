@@ -187,6 +187,17 @@ public class SupplyTests : MissionPlay
 		NoExceptions();
 	}
 
+	[Fact]
+	public void AUnitBoughtAtAStationLoadsBackByNameWithEverySovietUnit()
+	{
+		StartMission(Brody);
+		Do("tap " + Hex(4, 0), "click RailStations/Krasne_Station/Item0", "tap " + Hex(4, 1), "wait 0.1",
+			"click IGMButton", "click SaveExit", "click UICamera/Load", "wait 0.1", "click Briefing/start", "wait 2.5");
+		Assert.Equal("Inf_Grenadiers", HexMap.Instance.GetWarUnitAtPos(4, 1).name);
+		Assert.Equal(3, AIPlayer.Instance.unitsUnderControl.Count);
+		NoExceptions();
+	}
+
 	[Theory]
 	[InlineData(1, 1550, 465)]
 	[InlineData(2, 1000, 300)]
