@@ -474,13 +474,13 @@ public class InputManager : MonoBehaviour {
 									SupplyDepotBar.Instance.Deploy((int) rowCol.x, (int) rowCol.y);
 									
 								}
-								// A tap on the hex of a station or depot selects it and opens its
-								// purchase buttons.
-								else if (hit2.collider.GetComponent<Hexagon1>() != null && hit2.collider.GetComponent<Hexagon1>().station != null) {
+								// A tap on the hex of a station or depot the player holds selects it
+								// and opens its purchase buttons.
+								else if (hit2.collider.GetComponent<Hexagon1>() != null && hit2.collider.GetComponent<Hexagon1>().station != null && hit2.collider.GetComponent<Hexagon1>().station.occupyingNation == HumanPlayer.Instance.nation) {
 									selectedStation = hit2.collider.GetComponent<Hexagon1>().station;
 									selectedStation.OnClick();
 								}
-								else if (hit2.collider.GetComponent<Hexagon1>() != null && hit2.collider.GetComponent<Hexagon1>().depot != null) {
+								else if (hit2.collider.GetComponent<Hexagon1>() != null && hit2.collider.GetComponent<Hexagon1>().depot != null && hit2.collider.GetComponent<Hexagon1>().depot.occupyingNation == HumanPlayer.Instance.nation) {
 									selectedDepot = hit2.collider.GetComponent<Hexagon1>().depot;
 									selectedDepot.OnClick();
 								}

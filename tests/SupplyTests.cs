@@ -198,6 +198,15 @@ public class SupplyTests : MissionPlay
 		NoExceptions();
 	}
 
+	[Fact]
+	public void AnEnemyDepotStaysShut()
+	{
+		StartMission(Brody);
+		Do("tap " + Hex(4, 4));
+		Assert.False(Obj("SupplyDepots/Brody_Depot/Item0").activeSelf);
+		NoExceptions();
+	}
+
 	[Theory]
 	[InlineData(1, 1550, 465)]
 	[InlineData(2, 1000, 300)]
