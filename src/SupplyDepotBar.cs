@@ -626,11 +626,10 @@ public class SupplyDepotBar : MonoBehaviour
 		//post in objectives stats the amount of reinforcements the player has spent
 		ObjectivesManager.Instance.ReinforcementsUsed( reinforcements[this.old_selected - 1].cost );
 		
-		//after buying supplies
-		UpdateButtonStates();
-		
 		WarUnit temp2 = Instantiate(reinforcements[this.old_selected - 1].unit, HexMap.Instance.GetMapPos(this.destX, this.destY), Quaternion.identity) as WarUnit;
 		HexMap.Instance.players[HexMap.Instance.currentPlayer].AssignWarUnitOwnership(temp2);
+		//after buying supplies
+		UpdateButtonStates();
 		temp2.name = reinforcements[this.old_selected - 1].unit.name;
 		temp2.row = this.destX;
 		temp2.column = this.destY;
@@ -655,10 +654,10 @@ public class SupplyDepotBar : MonoBehaviour
 		//post in objectives stats the amount of reinforcements the player has spent
 		ObjectivesManager.Instance.ReinforcementsUsed( reinforcements[selectedStuff - 1].cost );
 		
-		//after buying supplies
-		UpdateButtonStates();
 		WarUnit temp2 = Instantiate(reinforcements[selectedStuff - 1].unit, HexMap.Instance.GetMapPos(destX_new, destY_new), Quaternion.identity) as WarUnit;
 		HexMap.Instance.players[HexMap.Instance.currentPlayer].AssignWarUnitOwnership(temp2);
+		//after buying supplies
+		UpdateButtonStates();
 		temp2.name = reinforcements[selectedStuff - 1].unit.name;
 		temp2.row = destX_new;
 		temp2.column = destY_new;

@@ -94,6 +94,16 @@ public class SupplyTests : MissionPlay
 	}
 
 	[Fact]
+	public void TheCapHoldsWithTheBarOpen()
+	{
+		StartMission(Brody);
+		Choose(1);
+		Do("tap " + Hex(4, 1), "wait 0.3");
+		Assert.Equal(new[] { true, false, false, false, true }, Enumerable.Range(0, 5).Select(Enabled));
+		NoExceptions();
+	}
+
+	[Fact]
 	public void ParatroopersJumpOnTheChosenHexUnlessTheGunOnTheWayShootsThePlane()
 	{
 		StartMission(Brody);
