@@ -3452,9 +3452,9 @@ public class WarUnit : MonoBehaviour
         if (select)
         {
             TextMesh data = icon_supplyCost.GetComponentInChildren<TextMesh>();
-            // Resupply cost covers at most 4 soldiers. Example: missing 6 at 50 each gives min(6,
-            // 4) × 50 = 200.
-            data.text = Mathf.CeilToInt(Mathf.Min(maxUnitSize - unitSize, 4) * supplyCostPerUnit).ToString();
+            // The heal covers at most the selected medic's power, as it is charged. Example: missing
+            // 6 at 50 each with power 3 gives min(6, 3) × 50 = 150.
+            data.text = Mathf.CeilToInt(Mathf.Min(maxUnitSize - unitSize, HexMap.Instance.selectedUnit.healingPowerAsMedic) * supplyCostPerUnit).ToString();
         }
         return true;
     }

@@ -46,6 +46,17 @@ public class SupplyTests : MissionPlay
 	}
 
 	[Fact]
+	public void TheHealCostShownIsTheCostCharged()
+	{
+		StartMission(Brody);
+		Do("tap Units/Inf_Sanitaeter", "click Units/Inf_Sanitaeter/Interface/Ability1");
+		string shown = Shown("Units/Inf_Mg34");
+		Do("tap Units/Inf_Mg34");
+		Assert.Equal((1000 - Cash).ToString(), shown);
+		NoExceptions();
+	}
+
+	[Fact]
 	public void ResupplyByTheTruckAndByTheBarChargesWhatTheUnitShows()
 	{
 		StartMission(Brody);
