@@ -164,6 +164,7 @@ public class HexMap : MonoBehaviour
 						if (flag2)
 						{
 							Object.Destroy(this.hexagons[i, j].hiddenLandMine);
+							this.hexagons[i, j].isFormerHexWithHiddenLandMine = true;
 						}
 					}
 				}

@@ -317,7 +317,7 @@ public class TutorialTests : Play
 	}
 
 	[Fact]
-	public void ADefusedMineStaysGoneAfterALoadAndARevealedOneShows()
+	public void ADefusedMineStaysGoneAfterTwoLoadsAndARevealedOneShows()
 	{
 		StartTutorial();
 		Do("tap Units/Inf_Pioneers", "tap HexMap/Hexagon18", "wait 2", "tap HexMap/Hexagon19/LandMine/Diffusable");
@@ -327,6 +327,9 @@ public class TutorialTests : Play
 		Assert.False(HexMap.Instance.IsHiddenMineHex(2, 3));
 		Assert.True(Obj("HexMap/Hexagon35/LandMine").activeSelf);
 		Assert.Equal((2, 2), (Obj("Units/Inf_Pioneers").GetComponent<WarUnit>().row, Obj("Units/Inf_Pioneers").GetComponent<WarUnit>().column));
+		// the next save still lists the defused mine
+		Do("click IGMButton", "click SaveExit", "click UICamera/Load", "wait 0.1");
+		Assert.Null(Obj("HexMap/Hexagon19/LandMine"));
 		NoExceptions();
 	}
 }
