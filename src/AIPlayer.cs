@@ -31,6 +31,7 @@ public class AIPlayer : Player
 
 	public override void IsNowActive() {
 		isActive = true;
+		CameraScript.Instance.ShowPlayerTurn(1);
 		StartCoroutine(PlayTurn());
 	}
 

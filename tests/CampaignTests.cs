@@ -33,7 +33,7 @@ public class CampaignTests : MissionPlay
 	}
 
 	[Fact]
-	public void EndTurnWaitsForMovingUnitsThenResetsThemAndShowsTheTurnBanner()
+	public void EndTurnWaitsForMovingUnitsThenResetsThemAndShowsBothTurnBanners()
 	{
 		StartMission(Mogilev);
 		WarUnit pz = Unit("Units/Pz38t"), art = Unit("Units/Art_leFH18"), medics = Unit("Units/Inf_Sanitaeter");
@@ -45,6 +45,9 @@ public class CampaignTests : MissionPlay
 		RunUntil(() => AIPlayer.Instance.Active, 5);
 		Assert.True(pz.IsIdle);
 		Assert.Equal(-3, pz.movementLeft);
+		Do("wait 0.1");
+		GameObject flag = Obj("Main Camera/EndTurnFlag");
+		Assert.Equal(("enemy_turn", true), (flag.GetComponent<tk2dSprite>().CurrentSprite.name, flag.GetComponent<Renderer>().material.GetFloat("_Alpha") > 1));
 		RunUntil(() => HumanPlayer.Instance.Active, 60);
 
 		Assert.Equal(0, HexMap.Instance.currentPlayer);
