@@ -324,9 +324,14 @@ public class MainMenu : MonoBehaviour {
         naText = this.transform.FindChild("ButtonsCredits").FindChild("NA").GetComponentInChildren<TextMesh>();
 
         // The six profile slots "1".."6" hold the labels that InputProfileName reads.
+        // The saved profiles' names fill them in order; the rest keep their labels.
+        string[] names = PlayerProfile.Instance.GetProfilesNames1();
+
         for (int i = 0; i < profiles.Length; i++) {
 
             profiles[i] = this.transform.FindChild("ProfileSlots").FindChild((i + 1).ToString()).GetComponentInChildren<TextMesh>();
+
+            if (names != null && i < names.Length) profiles[i].text = names[i];
 
         }
 
@@ -749,6 +754,22 @@ public class MainMenu : MonoBehaviour {
 
 
     private void OnGUI() {
+
+        if (isInputingProfile >= 0) {
+
+            profiles[isInputingProfile].text = GUI.TextField(new Rect(10, 90, 200, 25), profiles[isInputingProfile].text, 40);
+
+            // An empty name is not kept: the input stays open.
+            if (GUI.Button(new Rect(10, 150, 200, 30), TextManager.GetText("Button.Confirm")) && profiles[isInputingProfile].text != string.Empty) {
+
+                PlayerProfile.Instance.NewProfile1(profiles[isInputingProfile].text);
+
+                isInputingProfile = -1;
+
+            }
+
+        }
+
     }
 
 }

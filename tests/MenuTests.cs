@@ -133,6 +133,23 @@ public class MainMenuTests : Play
 	}
 
 	[Fact]
+	public void ANameTypedInAnEmptySlotMakesAProfileThatTheMenuShowsAgain()
+	{
+		Start("main_menu");
+		// an empty name keeps the input open
+		Do("click MainMenu/ProfileSlots/3", "gui Confirm", "wait 0.1");
+		Assert.Contains("button: Confirm", Host.GuiDrawn);
+		Do("type Hans", "gui Confirm", "wait 0.1");
+		Assert.DoesNotContain("button: Confirm", Host.GuiDrawn);
+		Assert.Equal("Hans", Text("MainMenu/ProfileSlots/3"));
+		// back from the campaign map, the first profile's name fills the first slot
+		Do("click MainMenu/ButtonsMain/Campaign", "wait 0.1");
+		Start("main_menu");
+		Assert.Equal(new[] { "Hans", "Empty" }, new[] { Text("MainMenu/ProfileSlots/1"), Text("MainMenu/ProfileSlots/3") });
+		NoExceptions();
+	}
+
+	[Fact]
 	public void CreditsLoadFromTheMenu()
 	{
 		Start("main_menu");

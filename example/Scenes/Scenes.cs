@@ -13,6 +13,8 @@ public static partial class Scenes
 		Host.RegisterScene("transitScene", TransitScene);
 		Host.RegisterScene("mission_01_Brest", () => MissionScene.Make(MissionScene.Brest));
 		RegisterLoadingScreens();
+		// the profiles PlayerProfile keeps: room for the menu's six slots, none made yet
+		Host.RegisterResource("CampaignProfile", () => new CampaignProfiles { noOfProfiles = -1, profiles = new CampaignProfiles.CampaignProfile[6] });
 		MissionScene.RegisterResources();
 		Host.RegisterScene("mission_02_Alitus", MissionScene.MakeAlitus);
 		Host.RegisterScene("mission_04_Brody", SupplyMission.Make);
