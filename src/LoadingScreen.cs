@@ -253,7 +253,7 @@ public class LoadingScreen : MonoBehaviour {
 
                 lingeringTextureTime -= 0.1f;
                 
-            } else {
+            } else if (!loading) {
 
                 isLoadingMission = false;
 

@@ -88,10 +88,12 @@ public class LevelSelectTests : Play
 		Do("click LevelSelect/mission_01_Brest");
 		Assert.Equal(700, PlayerPrefs.GetInt("Money"));
 		Assert.Equal("transitScene", Scene);
+		// the first trip of the session draws the bar too, while the mission loads
+		Do("wait 0.05");
+		Assert.Contains("texture: loading_bar", Host.GuiDrawn);
 		Do("wait 0.2");
 		Assert.Equal(new[] { "transitScene", "mission_01_Brest" }, loads);
-		// back on the map, the same mission pays nothing more; this time the bar is drawn (the first
-		// load has no AsyncOperation yet when the sync load to transitScene starts, LoadingScreen.cs:200, 256-260)
+		// back on the map, the same mission pays nothing more; the bar is drawn again
 		Start("Level_Select");
 		Do("click LevelSelect/mission_01_Brest", "wait 0.05");
 		Assert.Equal(700, PlayerPrefs.GetInt("Money"));
