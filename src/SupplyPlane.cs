@@ -152,7 +152,7 @@ public class SupplyPlane : MonoBehaviour {
 	/// </summary>
 	IEnumerator GetShotDown()
 	{
-		GameObject.Find ("plane_crash").audio.Play ();
+		if (PlayerPrefs.GetInt("SoundFx") != -1) GameObject.Find ("plane_crash").audio.Play ();
 		yield return new WaitForSeconds(0.4f);
 		ScrollTextManager.Instance.ShowFlakShoot(transform.position);
 		yield return new WaitForSeconds(0.4f);

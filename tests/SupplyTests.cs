@@ -124,6 +124,19 @@ public class SupplyTests : MissionPlay
 	}
 
 	[Fact]
+	public void WithSoundEffectsOffThePlaneTheGunShootsDownCrashesSilently()
+	{
+		PlayerPrefs.SetInt("SoundFx", -1);
+		StartMission(Brody);
+		Choose(3);
+		Do("tap " + Hex(1, 7));
+		RunUntil(() => Obj("SupplyPlane_2(Clone)") == null, 60);
+		Assert.DoesNotContain("[text] Miss", Host.Log);
+		Assert.False(Obj("plane_crash").GetComponent<AudioSource>().isPlaying);
+		NoExceptions();
+	}
+
+	[Fact]
 	public void AnAirStrikeDamagesTheChosenEnemiesAndCountsWhenThePlaneIsBack()
 	{
 		StartMission(Brody);
