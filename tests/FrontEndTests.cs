@@ -7,7 +7,8 @@ public class PasswordTests : Play
 	[Fact]
 	public void OnlyTheMagicWordOpensTheMenu()
 	{
-		Start("password");
+		// the game starts at the password screen
+		Start(null);
 		Do("type letmein", "gui Try magic word", "wait 0.1");
 		Assert.Equal("password", Scene);
 		Do("type tester1", "gui Try magic word", "wait 0.1");

@@ -5,8 +5,8 @@ public static partial class Scenes
 {
 	public static void Register()
 	{
-		Host.RegisterScene("logos", Logos);
 		Host.RegisterScene("password", Password);
+		Host.RegisterScene("logos", Logos);
 		Host.RegisterScene("main_menu", Menu);
 		Host.RegisterScene("credits", Credits);
 		Host.RegisterScene("Level_Select", LevelSelectScene);
@@ -23,7 +23,7 @@ public static partial class Scenes
 		Host.RegisterScene("tutorial", Extras.MakeTutorial);
 	}
 
-	/// <summary>The password screen: GamePassword draws it with the GUI.</summary>
+	/// <summary>The password screen, where the game starts: GamePassword draws it with the GUI.</summary>
 	static void Password()
 	{
 		Build.Camera("Main Camera", true);
