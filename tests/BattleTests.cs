@@ -217,13 +217,14 @@ public class BattleTests : MissionPlay
 		Assert.Same(tank, At(3, 2));
 		Assert.Same(tank, HexMap.Instance.selectedUnit);
 
-		// routing the militia (the optional objective) fades the fog in 3 s and opens its hexes
-		Do("tap " + Hex(4, 3), "wait 4");
+		// the motorised rifles mounting their trucks (the optional objective) fade the fog in 3 s and open its hexes
+		Do("tap " + Hex(5, 5), "wait 0.2", "click Units/Inf_Schuetzen/Interface/Ability1");
 		Assert.True(ObjectivesManager.Instance.objectives[2].IsDone);
 		Assert.True(Obj("FogOfWar").activeSelf);
 		Do("wait 4");
 		Assert.False(Obj("FogOfWar").activeSelf);
 		Assert.Equal(0f, Obj("FogOfWar/Fog21").GetComponent<Renderer>().material.GetFloat("_BlendFactor"));
+		Do("tap " + Hex(3, 2), "wait 0.2");
 		Assert.Equal(0, Sprite(2, 1));
 		Do("tap " + Hex(2, 1), "wait 2");
 		Assert.Same(tank, At(2, 1));

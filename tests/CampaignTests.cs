@@ -24,10 +24,11 @@ public class CampaignTests : MissionPlay
 		RunUntil(() => HumanPlayer.Instance.Active, 60);
 	}
 
-	/// <summary>Mogilev's first turn: the medics take Shklov, the panzer Mogilev, the MG the border guards.</summary>
+	/// <summary>Mogilev's first turn: the grenadiers dig in, the medics take Shklov, the panzer Mogilev, the MG the border guards.</summary>
 	void TakeMogilev()
 	{
-		Do("tap HexMap/Hexagon11", "tap HexMap/Hexagon22", "wait 1.5",
+		Do("tap HexMap/Hexagon83", "click Units/Inf_Grenadiers/Interface/Ability1",
+			"tap HexMap/Hexagon11", "tap HexMap/Hexagon22", "wait 1.5",
 			"tap HexMap/Hexagon43", "tap HexMap/Hexagon45", "wait 1.5",
 			"tap HexMap/Hexagon64", "tap Units/Soviet/Inf_Pogranichniki", "wait 4");
 	}
@@ -175,7 +176,7 @@ public class CampaignTests : MissionPlay
 		Start(Mogilev);
 		Assert.True(Obj("Briefing/Obj0/completed").transform.localPosition.x < 1);
 		Assert.False(Obj("Briefing/Obj1/completed").transform.localPosition.x < 1);
-		Do("click Briefing/start", "wait 2.5",
+		Do("click Briefing/start", "wait 2.5", "tap HexMap/Hexagon83", "click Units/Inf_Grenadiers/Interface/Ability1",
 			"tap HexMap/Hexagon43", "tap HexMap/Hexagon45", "wait 1.5",
 			"tap HexMap/Hexagon64", "tap Units/Soviet/Inf_Pogranichniki", "wait 4",
 			"click EndTurnButton", "wait 2.5");

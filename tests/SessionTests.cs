@@ -132,6 +132,22 @@ public class InGameMenuTests : MissionPlay
 	}
 
 	[Fact]
+	public void AfterALoadNoMissionCountsAnObjectiveDone()
+	{
+		// a target the load does not bind again would be left destroyed, and its objective done
+		string done = "";
+		foreach (string mission in new[] { "mission_02_Alitus", "mission_04_Brody", "mission_05_Mogilev", "mission_07_Smolensk_city" })
+		{
+			StartMission(mission);
+			Do("click IGMButton", "click SaveExit", "click UICamera/Load", "wait 0.1", "click Briefing/start", "wait 2.5");
+			Assert.Equal(mission, Scene);
+			done += string.Concat(Enumerable.Range(0, 3).Where(i => ObjectivesManager.Instance.objectives[i].IsDone).Select(i => mission + " " + i + "; "));
+		}
+		Assert.Equal("", done);
+		NoExceptions();
+	}
+
+	[Fact]
 	public void MainMenuGoesToTheLevelSelectWithoutSaving()
 	{
 		StartMission();

@@ -12,7 +12,7 @@ public static partial class MissionScene
 	/// <summary>Rows 0-1: the infantry ground (hidden mines at (0,2) and (1,0), a minefield, wire, a river);
 	/// rows 2-4: the tank fight (the rifles with a howitzer beside them, the Maxim behind them, the militia
 	/// on its hill); rows 5-6: the ambush, the medics and three units around the T-26. Fog covers (2,0)
-	/// and (2,1) until the militia is routed.</summary>
+	/// and (2,1) until the motorised rifles mount their trucks.</summary>
 	public static readonly MissionLayout Alitus = new MissionLayout
 	{
 		Map = new[]
@@ -45,8 +45,8 @@ public static partial class MissionScene
 		Objectives = new[]
 		{
 			MissionLayout.Objective(ObjectivesManager.ObjectiveType.ConquerCity, false, "Alytus"),
-			MissionLayout.Objective(ObjectivesManager.ObjectiveType.KillUnit, false, "Art_M30"),
-			MissionLayout.Objective(ObjectivesManager.ObjectiveType.KillUnit, true, "Inf_Opolchenie"),
+			MissionLayout.Objective(ObjectivesManager.ObjectiveType.EliminateAllEnemies, false),
+			MissionLayout.Objective(ObjectivesManager.ObjectiveType.UseTransport, true),
 		},
 		Reinforcements = new[] { ("Inf_Grenadiers", 150) },
 		Cash = 400,
@@ -56,7 +56,7 @@ public static partial class MissionScene
 	static readonly (int row, int column)[] AlitusFog = { (2, 0), (2, 1) };
 
 	/// <summary>The mission, then what only it has: the truck sprites of the Transport ability, the fog
-	/// that routing the militia (objective 2) lifts, and the Undo button on the GUI camera.</summary>
+	/// that mounting the trucks (objective 2) lifts, and the Undo button on the GUI camera.</summary>
 	public static void MakeAlitus()
 	{
 		Make(Alitus);

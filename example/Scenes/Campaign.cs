@@ -72,7 +72,7 @@ public static class Campaign
 		Objectives = new[]
 		{
 			MissionLayout.Objective(ConquerCity, false, "Mogilev"),
-			MissionLayout.Objective(KillUnit, false, "Inf_Pogranichniki"),
+			MissionLayout.Objective(ObjectivesManager.ObjectiveType.UseEntrench, false),
 			MissionLayout.Objective(CaptureTowns, true, "Buynichi", "Shklov"),
 		},
 		Reinforcements = new[] { ("Inf_Grenadiers", 150), ("Inf_Mg34", 180) },
@@ -122,7 +122,7 @@ public static class Campaign
 		Objectives = new[]
 		{
 			MissionLayout.Objective(KillUnit, false, "Officer_Car"),
-			MissionLayout.Objective(KillUnit, true, "Kv1Boss"),
+			MissionLayout.Objective(ObjectivesManager.ObjectiveType.UseAPCR, true),
 			MissionLayout.Objective(ObjectivesManager.ObjectiveType.DontLooseUnits, true),
 		},
 		Reinforcements = new[] { ("Inf_Grenadiers", 150) },

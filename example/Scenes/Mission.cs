@@ -34,7 +34,8 @@ public class MissionLayout
 	}
 
 	/// <summary>An objective: ConquerCity names a city, station or depot; CaptureTowns names cities;
-	/// KillUnit names units (every placed unit of those names).</summary>
+	/// KillUnit names units (every placed unit of those names): after a load only the names UnitManager binds again
+	/// stay targets (Officer_Car in objective 0, Truck1..Truck4 in objective 1), the others count as destroyed.</summary>
 	public class Goal
 	{
 		public ObjectivesManager.ObjectiveType Type;

@@ -51,7 +51,7 @@ public static class SupplyMission
 		Objectives = new[]
 		{
 			MissionLayout.Objective(ObjectivesManager.ObjectiveType.ConquerCity, false, "Brody"),
-			MissionLayout.Objective(ObjectivesManager.ObjectiveType.KillUnit, false, "AA_61K"),
+			MissionLayout.Objective(ObjectivesManager.ObjectiveType.ConquerCity, false, "Brody_Depot"),
 			MissionLayout.Objective(ObjectivesManager.ObjectiveType.CaptureTowns, true, "Brody", "Leszniow"),
 			MissionLayout.Objective(ObjectivesManager.ObjectiveType.ResupplyOneUnit, true),
 			MissionLayout.Objective(ObjectivesManager.ObjectiveType.UseOneAirStrike, true),
