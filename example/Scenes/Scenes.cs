@@ -5,14 +5,16 @@ public static partial class Scenes
 {
 	public static void Register()
 	{
-		Host.RegisterScene("logos", Logos);
 		Host.RegisterScene("password", Password);
+		Host.RegisterScene("logos", Logos);
 		Host.RegisterScene("main_menu", Menu);
 		Host.RegisterScene("credits", Credits);
 		Host.RegisterScene("Level_Select", LevelSelectScene);
 		Host.RegisterScene("transitScene", TransitScene);
 		Host.RegisterScene("mission_01_Brest", () => MissionScene.Make(MissionScene.Brest));
 		RegisterLoadingScreens();
+		// the profiles PlayerProfile keeps: room for the menu's six slots, none made yet
+		Host.RegisterResource("CampaignProfile", () => new CampaignProfiles { noOfProfiles = -1, profiles = new CampaignProfiles.CampaignProfile[6] });
 		MissionScene.RegisterResources();
 		Host.RegisterScene("mission_02_Alitus", MissionScene.MakeAlitus);
 		Host.RegisterScene("mission_04_Brody", SupplyMission.Make);
@@ -21,7 +23,7 @@ public static partial class Scenes
 		Host.RegisterScene("tutorial", Extras.MakeTutorial);
 	}
 
-	/// <summary>The password screen: GamePassword draws it with the GUI.</summary>
+	/// <summary>The password screen, where the game starts: GamePassword draws it with the GUI.</summary>
 	static void Password()
 	{
 		Build.Camera("Main Camera", true);
