@@ -2015,7 +2015,7 @@ public class WarUnit : MonoBehaviour
             if (((int)aux3 / 10) % 2 == 0 && ((int)aux3 % 10 == 0) && PlayerPrefs.GetInt("criticalHit" + nationType.ToString()) == 0)
             {
                 isCriticalHit = true;
-                PlayerPrefs.SetInt("criticalHit" + nationType.ToString(), 1);
+                if (nationType == Nation.German) PlayerPrefs.SetInt("criticalHit" + nationType.ToString(), 1);
                 // A critical hit adds 25% on top of the earlier multipliers. Those multipliers are
                 // smoke ×0.1, a flanked target ×2 and partial line of sight ×0.5, all applied
                 // before this point. Example: base 40 against a flanked target with a critical hit

@@ -324,6 +324,19 @@ public class BattleTests : MissionPlay
 	}
 
 	[Fact]
+	public void S2_TheAisCriticalLeavesNoGuard()
+	{
+		StartMission(Alitus);
+		// with seed 31 the T-26 fires back with a critical: 50 a soldier for its 40
+		PlayerPrefs.SetInt("criticalHitGerman", 1);
+		UnityEngine.Random.InitState(31);
+		Do("tap " + Hex(5, 4), "wait 0.2", "tap " + Hex(6, 5), "wait 5");
+		Assert.Contains("T-26 retaliated Panzer 38(t) from 100m for 500 damage", Log);
+		Assert.Equal(0, PlayerPrefs.GetInt("criticalHitRussian"));
+		NoExceptions();
+	}
+
+	[Fact]
 	public void DamageIsHalvedThroughPartialSightAndDividedByEntrenchment()
 	{
 		StartMission(Alitus);
