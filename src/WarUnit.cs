@@ -1963,10 +1963,13 @@ public class WarUnit : MonoBehaviour
         yield return StartCoroutine(RotateTowardsTarget(target));
 
         // An ambushing unit fires from camouflage using its range-1 damage whatever the real
-        // distance. Firing also ends the camouflage.
+        // distance, doubled as the Ambush ability gives (its modifiers were reset when the turn
+        // ended). Firing also ends the camouflage.
         if (isCamouflaged)
         {
             IsCamouflaged = false;
+            AttackModifiers.DamageMultiplierTank *= 2;
+            AttackModifiers.DamageMultiplierInfantry *= 2;
             calculatedDamage = CalcDamage(target.unitType, 1);
         }
         else

@@ -165,9 +165,9 @@ public class BattleTests : MissionPlay
 		Assert.True(jaeger.movementLeft < 0);
 
 		// the AI's turn: the militia steps toward the medics, three hexes from the Jaeger, and is shot
-		// from hiding with the damage of range 1 (45 a soldier)
+		// from hiding with the damage of range 1 doubled by the Ambush (90 a soldier)
 		Do("click EndTurnButton", "wait 30");
-		Assert.Contains("Jaeger attacked Militia from 300m for 450 damage", Log);
+		Assert.Contains("Jaeger attacked Militia from 300m for 900 damage", Log);
 		Assert.True(militia == null);
 		Assert.False(jaeger.IsCamouflaged);
 		Assert.True(HumanPlayer.Instance.Active);

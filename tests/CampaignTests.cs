@@ -88,9 +88,9 @@ public class CampaignTests : MissionPlay
 		Assert.Equal((7, 4, 10, 5, 5), (Distance(cavalry, medics), Distance(cavalry, jaeger), Distance(bt7, art), Distance(t26, pz), Distance(rifles, mg)));
 
 		EndTurnAndPlayTheAI();
-		// the cavalry rode for the medics (not the nearer Jaeger) until the ambush stopped it on the first watched hex
-		Assert.Equal((1, 6), (cavalry.row, cavalry.column));
-		Assert.True(cavalry.unitSize < 10);
+		// the cavalry rode for the medics (not the nearer Jaeger) until the ambush stopped it on the first watched hex,
+		// (1,6); the doubled shot leaves 1 of its 10, and suppressed it falls back a hex
+		Assert.Equal((1, 7, 1f), (cavalry.row, cavalry.column, cavalry.unitSize));
 		// the BT-7 went for the guns past the panzer, the T-26 closed to gun range of the panzer, the riflemen on the MG
 		Assert.True(Distance(bt7, art) < 10 && Distance(bt7, pz) > 1);
 		Assert.Equal(2, Distance(t26, pz));
