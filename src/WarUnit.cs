@@ -2611,6 +2611,7 @@ public class WarUnit : MonoBehaviour
         if (HexMap.Instance.IsMineHex(row, column) && nationType != AIPlayer.Instance.nation)
         {
             RecieveDamage((Health * unitSize) * 0.2f);
+            ApplyDamageResult();
         }
         if (gameObject.GetComponent<AIController>() != null)
         {

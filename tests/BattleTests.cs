@@ -337,6 +337,17 @@ public class BattleTests : MissionPlay
 	}
 
 	[Fact]
+	public void AUnitOnAMinefieldLosesAFifthAsItsTurnStarts()
+	{
+		StartMission(Alitus);
+		WarUnit grenadiers = At(1, 2);
+		// onto the minefield: a quarter of 10 × 100 leaves 7.5; then a fifth of 7.5 × 100 leaves 6
+		Do("tap " + Hex(1, 2), "wait 0.2", "tap " + Hex(1, 1), "wait 2", "click EndTurnButton", "wait 30");
+		Assert.Equal(6f, grenadiers.unitSize, 3);
+		NoExceptions();
+	}
+
+	[Fact]
 	public void DamageIsHalvedThroughPartialSightAndDividedByEntrenchment()
 	{
 		StartMission(Alitus);
