@@ -2005,11 +2005,12 @@ public class WarUnit : MonoBehaviour
         // attacks hit whenever accuracy is not negative.
         if (attackRange == 1) aux1 = -1;
         // After a German miss the "missedHit" flag is set. The next German attack then takes this
-        // branch even if the roll failed, and the flag is cleared again. Damage is still applied
-        // only when aux1 < aux2, both in FiringAnimation and in the XP award below.
+        // branch even if the roll failed, and the flag is cleared again. The branch sets aux1 below
+        // aux2, so FiringAnimation and the XP award below count it as the hit it is.
         if (aux1 < aux2 || (PlayerPrefs.GetInt("missedHit" + nationType.ToString()) == 1 && nationType == Nation.German))
         {
             if (nationType == Nation.German) PlayerPrefs.SetInt("missedHit" + nationType.ToString(), 0);
+            aux1 = aux2 - 1;
 
 
             // Critical roll. aux3 is a whole number from 0 to 99. The test needs an even tens

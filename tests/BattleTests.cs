@@ -348,6 +348,22 @@ public class BattleTests : MissionPlay
 	}
 
 	[Fact]
+	public void AfterAGermanMissTheNextGermanShotHitsWithItsDamage()
+	{
+		StartMission(Alitus);
+		NoCriticals();
+		// with seed 3 the first roll is 9.4 of 10, a miss at accuracy 80, for the tank and then the Grenadiers
+		UnityEngine.Random.InitState(3);
+		Do("tap " + Hex(3, 2), "wait 0.2", "tap " + Hex(2, 4), "wait 6");
+		Assert.Contains("Panzer 38(t) missed.", Log);
+		// the Grenadiers' shot is the hit owed after the miss: 20 a soldier × 10
+		UnityEngine.Random.InitState(3);
+		Do("tap " + Hex(1, 2), "wait 0.2", "tap " + Hex(3, 3), "wait 6");
+		Assert.Contains("Grenadiers attacked Rifle squad from 200m for 200 damage", Log);
+		NoExceptions();
+	}
+
+	[Fact]
 	public void DamageIsHalvedThroughPartialSightAndDividedByEntrenchment()
 	{
 		StartMission(Alitus);
