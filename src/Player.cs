@@ -161,6 +161,7 @@ public class Player : MonoBehaviour
 			// Captured runs while occupyingNation still holds the previous owner, because the new
 			// owner is written after it.
 			city.Captured();
+			UndoSystem.Instance.Reset();
 		}
 		citiesUnderControl[i].occupyingNation = nation;
 	}

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Remembers the last move of a unit so the scene's undo button can take it back. Anything that
-/// must not be undone (an attack, a mine, a new selection) calls Reset.
+/// must not be undone (an attack, a mine, a capture, a new selection) calls Reset.
 /// </summary>
 public class UndoSystem : MonoBehaviour
 {

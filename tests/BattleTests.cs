@@ -285,7 +285,10 @@ public class BattleTests : MissionPlay
 		// nor after another unit is selected
 		Do("tap " + Hex(5, 4), "wait 0.2", "tap " + Hex(4, 4), "wait 2", "tap " + Hex(1, 2), "wait 0.2", "click Undo");
 		Assert.Same(other, At(4, 4));
-		Assert.Equal(2, Host.Log.FindAll(l => l == "Nothing to undo").Count);
+		// nor after a capture: the rifles on their trucks take Alytus and stay
+		Do("tap " + Hex(5, 5), "wait 0.2", "click Units/Inf_Schuetzen/Interface/Ability1", "tap " + Hex(3, 8), "wait 4", "click Undo");
+		Assert.NotNull(At(3, 8));
+		Assert.Equal(3, Host.Log.FindAll(l => l == "Nothing to undo").Count);
 		NoExceptions();
 	}
 
