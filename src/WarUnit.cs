@@ -1963,10 +1963,13 @@ public class WarUnit : MonoBehaviour
         yield return StartCoroutine(RotateTowardsTarget(target));
 
         // An ambushing unit fires from camouflage using its range-1 damage whatever the real
-        // distance. Firing also ends the camouflage.
+        // distance, doubled as the Ambush ability gives (its modifiers were reset when the turn
+        // ended). Firing also ends the camouflage.
         if (isCamouflaged)
         {
             IsCamouflaged = false;
+            AttackModifiers.DamageMultiplierTank *= 2;
+            AttackModifiers.DamageMultiplierInfantry *= 2;
             calculatedDamage = CalcDamage(target.unitType, 1);
         }
         else
@@ -2002,11 +2005,12 @@ public class WarUnit : MonoBehaviour
         // attacks hit whenever accuracy is not negative.
         if (attackRange == 1) aux1 = -1;
         // After a German miss the "missedHit" flag is set. The next German attack then takes this
-        // branch even if the roll failed, and the flag is cleared again. Damage is still applied
-        // only when aux1 < aux2, both in FiringAnimation and in the XP award below.
+        // branch even if the roll failed, and the flag is cleared again. The branch sets aux1 below
+        // aux2, so FiringAnimation and the XP award below count it as the hit it is.
         if (aux1 < aux2 || (PlayerPrefs.GetInt("missedHit" + nationType.ToString()) == 1 && nationType == Nation.German))
         {
             if (nationType == Nation.German) PlayerPrefs.SetInt("missedHit" + nationType.ToString(), 0);
+            aux1 = aux2 - 1;
 
 
             // Critical roll. aux3 is a whole number from 0 to 99. The test needs an even tens
@@ -2015,7 +2019,7 @@ public class WarUnit : MonoBehaviour
             if (((int)aux3 / 10) % 2 == 0 && ((int)aux3 % 10 == 0) && PlayerPrefs.GetInt("criticalHit" + nationType.ToString()) == 0)
             {
                 isCriticalHit = true;
-                PlayerPrefs.SetInt("criticalHit" + nationType.ToString(), 1);
+                if (nationType == Nation.German) PlayerPrefs.SetInt("criticalHit" + nationType.ToString(), 1);
                 // A critical hit adds 25% on top of the earlier multipliers. Those multipliers are
                 // smoke ×0.1, a flanked target ×2 and partial line of sight ×0.5, all applied
                 // before this point. Example: base 40 against a flanked target with a critical hit
@@ -2608,6 +2612,7 @@ public class WarUnit : MonoBehaviour
         if (HexMap.Instance.IsMineHex(row, column) && nationType != AIPlayer.Instance.nation)
         {
             RecieveDamage((Health * unitSize) * 0.2f);
+            ApplyDamageResult();
         }
         if (gameObject.GetComponent<AIController>() != null)
         {

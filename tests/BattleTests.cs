@@ -165,9 +165,9 @@ public class BattleTests : MissionPlay
 		Assert.True(jaeger.movementLeft < 0);
 
 		// the AI's turn: the militia steps toward the medics, three hexes from the Jaeger, and is shot
-		// from hiding with the damage of range 1 (45 a soldier)
+		// from hiding with the damage of range 1 doubled by the Ambush (90 a soldier)
 		Do("click EndTurnButton", "wait 30");
-		Assert.Contains("Jaeger attacked Militia from 300m for 450 damage", Log);
+		Assert.Contains("Jaeger attacked Militia from 300m for 900 damage", Log);
 		Assert.True(militia == null);
 		Assert.False(jaeger.IsCamouflaged);
 		Assert.True(HumanPlayer.Instance.Active);
@@ -286,7 +286,10 @@ public class BattleTests : MissionPlay
 		// nor after another unit is selected
 		Do("tap " + Hex(5, 4), "wait 0.2", "tap " + Hex(4, 4), "wait 2", "tap " + Hex(1, 2), "wait 0.2", "click Undo");
 		Assert.Same(other, At(4, 4));
-		Assert.Equal(2, Host.Log.FindAll(l => l == "Nothing to undo").Count);
+		// nor after a capture: the rifles on their trucks take Alytus and stay
+		Do("tap " + Hex(5, 5), "wait 0.2", "click Units/Inf_Schuetzen/Interface/Ability1", "tap " + Hex(3, 8), "wait 4", "click Undo");
+		Assert.NotNull(At(3, 8));
+		Assert.Equal(3, Host.Log.FindAll(l => l == "Nothing to undo").Count);
 		NoExceptions();
 	}
 
@@ -321,6 +324,46 @@ public class BattleTests : MissionPlay
 		Do("tap " + Hex(5, 4), "wait 0.2", "tap " + Hex(6, 5), "wait 5");
 		Assert.Contains("Panzer 38(t) attacked T-26 from 100m for 510 damage .", Log);
 		Assert.Equal(0, PlayerPrefs.GetInt("criticalHitGerman"));
+		NoExceptions();
+	}
+
+	[Fact]
+	public void S2_TheAisCriticalLeavesNoGuard()
+	{
+		StartMission(Alitus);
+		// with seed 31 the T-26 fires back with a critical: 50 a soldier for its 40
+		PlayerPrefs.SetInt("criticalHitGerman", 1);
+		UnityEngine.Random.InitState(31);
+		Do("tap " + Hex(5, 4), "wait 0.2", "tap " + Hex(6, 5), "wait 5");
+		Assert.Contains("T-26 retaliated Panzer 38(t) from 100m for 500 damage", Log);
+		Assert.Equal(0, PlayerPrefs.GetInt("criticalHitRussian"));
+		NoExceptions();
+	}
+
+	[Fact]
+	public void AUnitOnAMinefieldLosesAFifthAsItsTurnStarts()
+	{
+		StartMission(Alitus);
+		WarUnit grenadiers = At(1, 2);
+		// onto the minefield: a quarter of 10 × 100 leaves 7.5; then a fifth of 7.5 × 100 leaves 6
+		Do("tap " + Hex(1, 2), "wait 0.2", "tap " + Hex(1, 1), "wait 2", "click EndTurnButton", "wait 30");
+		Assert.Equal(6f, grenadiers.unitSize, 3);
+		NoExceptions();
+	}
+
+	[Fact]
+	public void AfterAGermanMissTheNextGermanShotHitsWithItsDamage()
+	{
+		StartMission(Alitus);
+		NoCriticals();
+		// with seed 3 the first roll is 9.4 of 10, a miss at accuracy 80, for the tank and then the Grenadiers
+		UnityEngine.Random.InitState(3);
+		Do("tap " + Hex(3, 2), "wait 0.2", "tap " + Hex(2, 4), "wait 6");
+		Assert.Contains("Panzer 38(t) missed.", Log);
+		// the Grenadiers' shot is the hit owed after the miss: 20 a soldier × 10
+		UnityEngine.Random.InitState(3);
+		Do("tap " + Hex(1, 2), "wait 0.2", "tap " + Hex(3, 3), "wait 6");
+		Assert.Contains("Grenadiers attacked Rifle squad from 200m for 200 damage", Log);
 		NoExceptions();
 	}
 
