@@ -23,7 +23,7 @@ public class AbilitiesManager : MonoBehaviour
 		public int RangeInfantry;
 		public float DamageMultiplierTank = 1f;
 		public float DamageMultiplierInfantry = 1f;
-		public float SuccessRate = 1f;
+		public float SuccessRate = -1f; // -1: the unit's own accuracy
 		public float DefenseMultiplier = 1f;
 		public int AmmoMultiplier = 1;
 		public int MovementBonus;

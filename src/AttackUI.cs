@@ -6,9 +6,6 @@ using UnityEngine;
 /// </summary>
 public class AttackUI : MonoBehaviour
 {
-	public float predictedLosses;
-	public float predictedReturnLosses;
-
 	public void SetParams(float enemyHP, float enemyAttack, float enemySize, WarUnit.UnitType enemyUnitType, bool isEntrenched, float enemyDefenseMultiplier, bool brokenArrow) {
 		WarUnit unit = transform.parent.GetComponent<WarUnit>();
 		WarUnit attacker = HexMap.Instance.selectedUnit;
@@ -18,7 +15,7 @@ public class AttackUI : MonoBehaviour
 		float damage = enemyAttack * Mathf.CeilToInt(enemySize) / HexMap.Instance.GetDefenseBonusAtHex(unit.row, unit.column);
 		if (unit.IsEntrenched) damage /= 1.25f;
 		damage /= unit.AttackModifiers.DefenseMultiplier;
-		predictedLosses = Mathf.Min(unit.unitSize, damage / unit.Health);
+		float predictedLosses = Mathf.Min(unit.unitSize, damage / unit.Health);
 
 		int distance = unit.distanceFromDoer != 10000 ? unit.distanceFromDoer : 1;
 		float returnDamage;
@@ -32,7 +29,7 @@ public class AttackUI : MonoBehaviour
 		if (attacker != null) returnDamage /= HexMap.Instance.GetDefenseBonusAtHex(attacker.row, attacker.column);
 		if (isEntrenched) returnDamage /= 1.25f;
 		returnDamage /= enemyDefenseMultiplier;
-		predictedReturnLosses = Mathf.Min(enemySize, returnDamage / enemyHP);
+		float predictedReturnLosses = Mathf.Min(enemySize, returnDamage / enemyHP);
 
 		SetText("losses", "-" + predictedLosses.ToString("0.#"));
 		SetText("returnLosses", "-" + predictedReturnLosses.ToString("0.#"));
@@ -40,6 +37,6 @@ public class AttackUI : MonoBehaviour
 
 	void SetText(string child, string text) {
 		Transform t = transform.FindChild(child);
-		if (t != null && t.GetComponent<TextMesh>() != null) t.GetComponent<TextMesh>().text = text;
+		t.GetComponent<TextMesh>().text = text;
 	}
 }

@@ -17,8 +17,6 @@ public class BubbleInfo : MonoBehaviour
 		}
 	}
 
-	public GUISkin skin;
-
 	string title;
 	string text;
 	Vector3 position;
@@ -34,12 +32,6 @@ public class BubbleInfo : MonoBehaviour
 		}
 	}
 
-	public bool IsShowing {
-		get {
-			return isShowing;
-		}
-	}
-
 	public void ShowText(string text, Vector3 position, string title) {
 		this.text = text;
 		this.title = title;
@@ -50,8 +42,7 @@ public class BubbleInfo : MonoBehaviour
 
 	void OnGUI() {
 		if (!isShowing) return;
-		if (skin != null) GUI.skin = skin;
-		Vector3 screen = Camera.main != null ? Camera.main.WorldToScreenPoint(position) : Vector3.zero;
+		Vector3 screen = Camera.main.WorldToScreenPoint(position);
 		Rect box = new Rect(screen.x + 20, Screen.height - screen.y - 80, 260, 120);
 		GUI.Label(new Rect(box.x, box.y, box.width, 25), title);
 		GUI.Label(new Rect(box.x, box.y + 25, box.width, 70), text);

@@ -13,14 +13,6 @@ public class ObjectHandler : MonoBehaviour
 	// For a reinforcement button: the unit it buys.
 	public WarUnit thisUnit;
 
-	bool hasFocus;
-
-	public bool HasFocus {
-		get {
-			return hasFocus;
-		}
-	}
-
 	void Start() {
 		ShowTooltipChild(false);
 	}
@@ -42,7 +34,6 @@ public class ObjectHandler : MonoBehaviour
 	/// UpdateTooltipInfo) and shows its "Tooltip" child.
 	/// </summary>
 	public void Focus(bool focus) {
-		hasFocus = focus;
 		if (focus) {
 			gameObject.SendMessage("UpdateTooltipInfo", SendMessageOptions.DontRequireReceiver);
 			gameObject.SendMessage("UpdateTooltipInfoFocus", SendMessageOptions.DontRequireReceiver);

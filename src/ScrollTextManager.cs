@@ -4,8 +4,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Floating combat texts and battle effects. Effects are the prefabs under Resources/Effects/,
-/// placed where they happen and removed when their time is over; an effect with no prefab only
-/// takes its time.
+/// placed where they happen and removed when their time is over.
 /// </summary>
 public class ScrollTextManager : MonoBehaviour
 {
@@ -60,14 +59,8 @@ public class ScrollTextManager : MonoBehaviour
 	/// Places Resources/Effects/effectName at the position, turned by angle degrees around z, and
 	/// returns how long it lasts.
 	/// </summary>
-	float ShowEffect(string effectName, Vector3 position, float angle, Transform parent = null, string objectName = null) {
-		Object prefab = Resources.Load("Effects/" + effectName);
-		if (prefab == null) {
-			return effectTime;
-		}
-		GameObject effect = (GameObject)Instantiate(prefab, position, Quaternion.Euler(new Vector3(0, 0, angle)));
-		if (objectName != null) effect.name = objectName;
-		if (parent != null) effect.transform.parent = parent;
+	float ShowEffect(string effectName, Vector3 position, float angle) {
+		GameObject effect = (GameObject)Instantiate(Resources.Load("Effects/" + effectName), position, Quaternion.Euler(new Vector3(0, 0, angle)));
 		ParticleSystem particles = effect.GetComponentInChildren<ParticleSystem>();
 		float length = particles != null ? particles.duration : effectTime;
 		Destroy(effect, length);
@@ -118,14 +111,7 @@ public class ScrollTextManager : MonoBehaviour
 	/// The wall is named "SmokeScreen": the unit removes it by that name when the smoke ends.
 	/// </summary>
 	public void ShowSmokeWall(Transform parent) {
-		GameObject wall;
-		Object prefab = Resources.Load("Effects/SmokeScreen");
-		if (prefab != null) {
-			wall = (GameObject)Instantiate(prefab, parent.position, Quaternion.identity);
-		} else {
-			wall = new GameObject();
-			wall.transform.position = parent.position;
-		}
+		GameObject wall = (GameObject)Instantiate(Resources.Load("Effects/SmokeScreen"), parent.position, Quaternion.identity);
 		wall.name = "SmokeScreen";
 		wall.transform.parent = parent;
 	}
@@ -153,12 +139,10 @@ public class ScrollTextManager : MonoBehaviour
 	IEnumerator KatushaSalvo(Vector3 from, Vector3 to) {
 		Object prefab = Resources.Load("Effects/Katusha");
 		for (int i = 0; i < 7; i++) {
-			if (prefab != null) {
-				GameObject rocket = (GameObject)Instantiate(prefab, from, Quaternion.identity);
-				KatushaFire fire = rocket.GetComponent<KatushaFire>();
-				fire.index = i;
-				fire.destination = i == 6 ? to : to + new Vector3(Random.Range(-0.3f, 0.3f), Random.Range(-0.3f, 0.3f), 0);
-			}
+			GameObject rocket = (GameObject)Instantiate(prefab, from, Quaternion.identity);
+			KatushaFire fire = rocket.GetComponent<KatushaFire>();
+			fire.index = i;
+			fire.destination = i == 6 ? to : to + new Vector3(Random.Range(-0.3f, 0.3f), Random.Range(-0.3f, 0.3f), 0);
 			yield return new WaitForSeconds(0.15f);
 		}
 	}

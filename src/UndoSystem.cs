@@ -32,7 +32,7 @@ public class UndoSystem : MonoBehaviour
 		}
 	}
 
-	public bool CanUndo {
+	bool CanUndo {
 		get {
 			return unit != null && !unit.isDying;
 		}

@@ -100,7 +100,8 @@ public static partial class MissionScene
 	public static void RegisterResources()
 	{
 		UnitPrefabs.Register();
-		foreach (string effect in new[] { "Shrapnel", "SmokeHurt", "Parachute_diamond", "PlaneShoot" })
+		foreach (string effect in new[] { "Shrapnel", "SmokeHurt", "Parachute_diamond", "PlaneShoot", "RifleFire", "CannonFire",
+			"CannonFire1", "Promotion", "SmokeScreen" })
 		{
 			string name = effect;
 			Host.RegisterResource("Effects/" + name, () => Build.Obj(name));
@@ -354,12 +355,12 @@ public static partial class MissionScene
 	}
 
 	/// <summary>One row per ability. Entrench, Ambush, Transport, Heal, Supply and None act in WarUnit
-	/// itself and keep neutral rows; SuccessRate -1 keeps the unit's own accuracy.</summary>
+	/// itself and keep neutral rows.</summary>
 	static AbilitiesManager.Ability[] Abilities()
 	{
 		List<AbilitiesManager.Ability> rows = new List<AbilitiesManager.Ability>();
 		foreach (WarUnit.SpecialAbilities a in Enum.GetValues(typeof(WarUnit.SpecialAbilities)))
-			rows.Add(new AbilitiesManager.Ability { AbilityName = a, SuccessRate = -1 });
+			rows.Add(new AbilitiesManager.Ability { AbilityName = a });
 		AbilitiesManager.Ability Row(WarUnit.SpecialAbilities a) { return rows[(int)a]; }
 
 		var apcr = Row(WarUnit.SpecialAbilities.APCR);
