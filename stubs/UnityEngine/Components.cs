@@ -71,7 +71,6 @@ namespace UnityEngine
 	{
 		float aspectSet = -1;
 		public float orthographicSize { get; set; } = 5f;
-		public bool orthographic { get; set; } = true;
 		public float nearClipPlane { get; set; } = 0.3f;
 		public int cullingMask { get; set; } = -1;
 		public float aspect { get { return aspectSet > 0 ? aspectSet : (float)Screen.width / Screen.height; } set { aspectSet = value; } }

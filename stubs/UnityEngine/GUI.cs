@@ -15,7 +15,6 @@ namespace UnityEngine
 	public sealed class GUIStyleState
 	{
 		public Color textColor { get; set; } = Color.white;
-		public Texture background { get; set; }
 	}
 
 	public sealed class GUIStyle

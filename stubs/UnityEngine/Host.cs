@@ -150,6 +150,7 @@ namespace UnityEngine
 			return index >= 0 && index < Host.scenes.Count ? Host.scenes[index].name : null;
 		}
 
+		// Scene names are matched regardless of case: the game loads both Level_Select and Level_select.
 		internal static void Request(string name, AsyncOperation op)
 		{
 			if (Host.scenes.All(s => !string.Equals(s.name, name, StringComparison.OrdinalIgnoreCase)))

@@ -230,8 +230,8 @@ namespace UnityEngine
 		public Vector3 extents { get; set; }
 		public Bounds(Vector3 center, Vector3 size) : this() { this.center = center; extents = size * 0.5f; }
 		public Vector3 size { get { return extents * 2; } set { extents = value * 0.5f; } }
-		public Vector3 min { get { return center - extents; } set { SetMinMax(value, max); } }
-		public Vector3 max { get { return center + extents; } set { SetMinMax(min, value); } }
+		public Vector3 min { get { return center - extents; } }
+		public Vector3 max { get { return center + extents; } }
 		public void SetMinMax(Vector3 min, Vector3 max) { extents = (max - min) * 0.5f; center = min + extents; }
 	}
 

@@ -7,8 +7,8 @@ using UnityEngine;
 
 public class iTween : MonoBehaviour
 {
-	public enum EaseType { linear, easeInQuad, easeOutQuad, easeInOutQuad, easeInExpo, easeOutExpo, easeInOutExpo, easeInCirc, easeOutCirc, easeInOutCirc, easeInQuint, easeOutQuint, easeInOutQuint, easeInBack, easeOutBack, easeInOutBack, easeOutBounce }
-	public enum LoopType { none, loop, pingPong }
+	public enum EaseType { linear, easeInExpo, easeOutExpo, easeOutCirc, easeInOutCirc, easeInOutQuint, easeInBack, easeOutBack, easeInOutBack, easeOutBounce }
+	public enum LoopType { none, pingPong }
 
 	enum Kind { Move, MoveBy, Rotate, Scale, Value, Shake }
 
@@ -214,20 +214,11 @@ public class iTween : MonoBehaviour
 		switch (ease)
 		{
 			case EaseType.linear: return t;
-			case EaseType.easeInQuad: return t * t;
-			case EaseType.easeOutQuad: return -t * (t - 2);
-			case EaseType.easeInOutQuad: return t < 0.5f ? 2 * t * t : -1 + (4 - 2 * t) * t;
 			case EaseType.easeInExpo: return t <= 0 ? 0 : Mathf.Pow(2, 10 * (t - 1));
 			case EaseType.easeOutExpo: return t >= 1 ? 1 : 1 - Mathf.Pow(2, -10 * t);
-			case EaseType.easeInOutExpo:
-				if (t <= 0 || t >= 1) return t;
-				return t < 0.5f ? Mathf.Pow(2, 20 * t - 10) / 2 : (2 - Mathf.Pow(2, -20 * t + 10)) / 2;
-			case EaseType.easeInCirc: return 1 - Mathf.Sqrt(1 - t * t);
 			case EaseType.easeOutCirc: return Mathf.Sqrt(1 - (t - 1) * (t - 1));
 			case EaseType.easeInOutCirc:
 				return t < 0.5f ? (1 - Mathf.Sqrt(1 - 4 * t * t)) / 2 : (Mathf.Sqrt(1 - (2 * t - 2) * (2 * t - 2)) + 1) / 2;
-			case EaseType.easeInQuint: return t * t * t * t * t;
-			case EaseType.easeOutQuint: { float u = t - 1; return u * u * u * u * u + 1; }
 			case EaseType.easeInOutQuint: return t < 0.5f ? 16 * t * t * t * t * t : 1 + 16 * Mathf.Pow(t - 1, 5);
 			case EaseType.easeInBack: return t * t * ((s + 1) * t - s);
 			case EaseType.easeOutBack: { float u = t - 1; return u * u * ((s + 1) * u + s) + 1; }

@@ -68,10 +68,9 @@ public class tk2dSlicedSprite : tk2dBaseSprite
 	public Vector2 dimensions { get; set; } = new Vector2(50, 50);
 }
 
-/// <summary>Plays nothing: it keeps the clock that its LateUpdate advances.</summary>
+/// <summary>Plays nothing.</summary>
 public class tk2dSpriteAnimator : MonoBehaviour
 {
-	float clipTime;
 	public virtual void LateUpdate() { UpdateAnimation(Time.deltaTime); }
-	public void UpdateAnimation(float deltaTime) { clipTime += deltaTime; }
+	public void UpdateAnimation(float deltaTime) { }
 }
