@@ -292,7 +292,7 @@ public class UnitInterface : MonoBehaviour {
 		// Widths are fractions of width: XP 30 of LevelUp 60 with width 66 gives 33.
 		rect1.width = XP / LevelUp * width;
 		rect2.width = ammo / maxAmmo * width;
-		// Only Armor and Artilery show a fuel bar; for every other type it is drawn with zero
+		// Only Tank and Artilery show a fuel bar; for every other type it is drawn with zero
 		// width.
 		if (papa.unitType == WarUnit.UnitType.Tank || papa.unitType == WarUnit.UnitType.Artilery)
 			rect3.width = fuel / maxFuel * width;

@@ -87,6 +87,10 @@ public class MainMenuTests : Play
 		Assert.Equal(0, PlayerPrefs.GetInt("Music"));
 		Assert.True(music.isPlaying);
 		Assert.Equal("Music On", Text("MainMenu/Sound/1"));
+		// with sound effects off, a tank's move in a mission is silent
+		Start("mission_01_Brest");
+		Do("click Briefing/start", "wait 2.5", "tap Units/Pz38t", "tap HexMap/Hexagon36", "wait 0.2");
+		Assert.False(Obj("Units/Pz38t").audio.isPlaying);
 		NoExceptions();
 	}
 
