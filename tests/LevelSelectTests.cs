@@ -5,12 +5,6 @@ using Xunit;
 
 public class LevelSelectTests : Play
 {
-	/// <summary>The loading screen the menu makes at its start (MainMenu.cs:215); it survives into the map.</summary>
-	internal static void LoadingScreenFromTheMenu()
-	{
-		((GameObject)GameObject.Instantiate(Resources.Load("LoadingScreen"))).name = "LoadingScreen";
-	}
-
 	static string Star(string mission, int i)
 	{
 		return Obj("LevelSelect/" + mission + "/ButtonGraphic/Obj" + i).GetComponent<tk2dSprite>().CurrentSprite.name;
@@ -81,8 +75,9 @@ public class LevelSelectTests : Play
 	public void AMissionIsCreditedOnceAndLoadedThroughTransitAndTheLoadingScreen()
 	{
 		PlayerPrefs.SetInt("Money", 100);
-		LoadingScreenFromTheMenu();
-		Start("Level_Select");
+		// the menu's loading screen is carried into the map
+		Start("main_menu");
+		Do("click MainMenu/ButtonsMain/Campaign", "wait 0.1");
 		List<string> loads = new List<string>();
 		Host.SceneLoaded += loads.Add;
 		Do("click LevelSelect/mission_01_Brest");
@@ -100,7 +95,8 @@ public class LevelSelectTests : Play
 		Assert.Contains("texture: loading_bar", Host.GuiDrawn);
 		Do("wait 0.2");
 		Assert.Equal("mission_01_Brest", Scene);
-		Assert.Equal(2, PlayerPrefs.GetInt("tipsNumber"));
+		// a tip a load: the map, then each trip
+		Assert.Equal(3, PlayerPrefs.GetInt("tipsNumber"));
 		NoExceptions();
 	}
 
@@ -122,8 +118,8 @@ public class LevelSelectTests : Play
 	{
 		PlayerPrefs.SetInt("mission_12_Demyansk", 1);
 		PlayerPrefs.SetInt("mission_21_Kursk", 1);
-		LoadingScreenFromTheMenu();
-		Start("Level_Select");
+		Start("main_menu");
+		Do("click MainMenu/ButtonsMain/Campaign", "wait 0.1");
 		Do("click LevelSelect/mission_12_Demyansk", "click LevelSelect/mission_21_Kursk", "click LevelSelect/mission_12_Demyansk", "wait 0.5");
 		Assert.Equal("Level_Select", Scene);
 		Assert.True(Obj("Main Camera/act2").activeSelf && Obj("Main Camera/act3").activeSelf);
@@ -178,7 +174,8 @@ public class TransitTests : Play
 		Assert.Equal(-1, PlayerPrefs.GetInt("Transit"));
 		Assert.Equal("", PlayerPrefs.GetString("Transit_str"));
 
-		LevelSelectTests.LoadingScreenFromTheMenu();
+		Start("main_menu");
+		Do("click MainMenu/ButtonsMain/Campaign", "wait 0.1");
 		PlayerPrefs.SetString("Transit_str", "mission_01_Brest");
 		Start("transitScene");
 		Do("wait 0.05");
