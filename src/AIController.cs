@@ -237,15 +237,16 @@ public class AIController : MonoBehaviour {
 		{
 			DebugVerbose("Moving FROM " + target.name);
 			// With the -3 passed when fleeing and optimalRange 2, this needs five steps that each
-			// increase the distance, or it stops when none does.
+			// increase the distance; it stops sooner after movementLeft steps, or when none does.
 			while (distanceToTarget != optimalRange)
 			{
 				iii++;
 
-				if (iii > gameObject.GetComponent<WarUnit>().movementLeft)
+				if (iii >= gameObject.GetComponent<WarUnit>().movementLeft)
 				{
 					moveTo.x = totalMovement;
 					moveTo.y = totalMovement1;
+					break;
 				}
 				currentDistance = HexMap.Instance.ManhattanDistance(xT, yT, totalMovement, totalMovement1);
 				
@@ -390,6 +391,7 @@ public class AIController : MonoBehaviour {
 	void SelectBestTarget(bool shootOnSight)
 	{
 		this.isTargetInRange = false;
+		target = null;
 		// Slots are walked in priority order; the loop stops at the first target that is in range
 		// and survivable, or once a move toward one is planned.
 		for (int bestTarget = 0; bestTarget < attackPriority.Length; bestTarget++)

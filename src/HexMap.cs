@@ -1730,8 +1730,8 @@ public class HexMap : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Returns the offset to a neighbour farther from the target than the current hex, or zero if
-	/// none is farther. Codes 0, 2, 3, 7 and 8 count as not enterable.
+	/// Returns the offset to an enterable neighbour farther from the target than the current hex, or
+	/// zero if none is. Codes 0, 2, 3, 7 and 8 count as not enterable.
 	/// </summary>
 	public Vector2 MoveFromTarget(int xAI, int yAI, int xT, int yT)
 	{
@@ -1746,8 +1746,8 @@ public class HexMap : MonoBehaviour
 			if (flag2)
 			{
 				num = num2;
+				result = new Vector2(-1f, 0f);
 			}
-			result = new Vector2(-1f, 0f);
 		}
 		num2 = this.ManhattanDistance(xAI + 1, yAI, xT, yT);
 		bool flag3 = num2 > num;
@@ -1758,8 +1758,8 @@ public class HexMap : MonoBehaviour
 			if (flag4)
 			{
 				num = num2;
+				result = new Vector2(1f, 0f);
 			}
-			result = new Vector2(1f, 0f);
 		}
 		num2 = this.ManhattanDistance(xAI, yAI - 1, xT, yT);
 		bool flag5 = num2 > num;
@@ -1770,8 +1770,8 @@ public class HexMap : MonoBehaviour
 			if (flag6)
 			{
 				num = num2;
+				result = new Vector2(0f, -1f);
 			}
-			result = new Vector2(0f, -1f);
 		}
 		num2 = this.ManhattanDistance(xAI, yAI + 1, xT, yT);
 		bool flag7 = num2 > num;
@@ -1782,8 +1782,8 @@ public class HexMap : MonoBehaviour
 			if (flag8)
 			{
 				num = num2;
+				result = new Vector2(0f, 1f);
 			}
-			result = new Vector2(0f, 1f);
 		}
 		bool flag9 = xAI % 2 == 1;
 		if (flag9)
@@ -1797,8 +1797,8 @@ public class HexMap : MonoBehaviour
 				if (flag11)
 				{
 					num = num2;
+					result = new Vector2(-1f, 1f);
 				}
-				result = new Vector2(-1f, 1f);
 			}
 			num2 = this.ManhattanDistance(xAI + 1, yAI + 1, xT, yT);
 			bool flag12 = num2 > num;
@@ -1809,8 +1809,8 @@ public class HexMap : MonoBehaviour
 				if (flag13)
 				{
 					num = num2;
+					result = new Vector2(1f, 1f);
 				}
-				result = new Vector2(1f, 1f);
 			}
 		}
 		else
@@ -1827,8 +1827,8 @@ public class HexMap : MonoBehaviour
 					if (flag16)
 					{
 						num = num2;
+						result = new Vector2(-1f, -1f);
 					}
-					result = new Vector2(-1f, -1f);
 				}
 				num2 = this.ManhattanDistance(xAI + 1, yAI - 1, xT, yT);
 				bool flag17 = num2 > num;
@@ -1839,8 +1839,8 @@ public class HexMap : MonoBehaviour
 					if (flag18)
 					{
 						num = num2;
+						result = new Vector2(1f, -1f);
 					}
-					result = new Vector2(1f, -1f);
 				}
 			}
 		}

@@ -112,6 +112,28 @@ public class CampaignTests : MissionPlay
 	}
 
 	[Fact]
+	public void AnAiRetreatStaysWithinItsMovesOnAFreeHexAndARescanThatSeesNoEnemyDropsTheTarget()
+	{
+		StartMission(Mogilev);
+		WarUnit militia = Unit("Units/Soviet/Inf_Rabochie"), grenadiers = Unit("Units/Inf_Grenadiers"), cavalry = Unit("Units/Soviet/Kavaleriya"), jaeger = Unit("Units/Inf_Gebirgsjaeger");
+		AIController ai = militia.GetComponent<AIController>();
+		HexMap.Instance.SetUnit(militia);
+		// fleeing the grenadiers beside them, the militia plan no more than their two moves
+		ai.target = grenadiers;
+		ai.MoveAtEnemy2(grenadiers.row, grenadiers.column, militia.row, militia.column, -3);
+		Assert.Equal(2, HexMap.Instance.ManhattanDistance(militia.row, militia.column, (int)ai.moveTo.x, (int)ai.moveTo.y));
+		// after a move, a rescan that sees no enemy leaves no target from an earlier scan to fire on
+		ai.detectionRange = 0;
+		Assert.False(ai.CheckEnemiesAfterMove());
+		Assert.Null(ai.target);
+		// the Jaeger on the map's top edge falls back from the cavalry onto a free hex, not off the map
+		HexMap.Instance.SetUnit(jaeger);
+		Vector2 back = HexMap.Instance.MoveFromTarget(jaeger.row, jaeger.column, cavalry.row, cavalry.column);
+		Assert.Equal((int)HexMap.HexHighlight.Empty, HexMap.Instance.IsValidHighlightHex(jaeger.row + (int)back.x, jaeger.column + (int)back.y));
+		NoExceptions();
+	}
+
+	[Fact]
 	public void CompletingTheMainObjectivesWinsRewardsTheMissionAndUnlocksTheNext()
 	{
 		PlayerPrefs.SetInt("Difficulty", 2);
