@@ -181,7 +181,7 @@ public class CameraScript : MonoBehaviour {
 		if(alphaForMessage >0)alphaForMessage-=.015f;
 		endTurnText.material.SetFloat("_Alpha", alphaForMessage);
 		if(endTurnNumber)
-		endTurnNumber.color = new Color(endTurnNumber.color.r, endTurnNumber.color.g, endTurnNumber.color.b, alphaForMessage*255f);
+		endTurnNumber.color = new Color(endTurnNumber.color.r, endTurnNumber.color.g, endTurnNumber.color.b, alphaForMessage);
 		if(alphaforTextMessage > 0) alphaforTextMessage -= .015f;
 		messageText.color = new Color(messageText.color.r, messageText.color.g, messageText.color.b, alphaforTextMessage);
 		

@@ -2231,7 +2231,7 @@ public class WarUnit : MonoBehaviour
                 // kv1Counter starts at -99, meaning not yet hit. The first hit sets it to 3. The
                 // boss then deflects three hits, and on the fourth its tracks are damaged: the
                 // counter drops to -1, the unit is immobilised, and that hit goes through.
-                // ResetTurn keeps it immobile for as long as the counter is 0 or below.
+                // ResetTurn keeps it immobile once the counter is -1.
                 if (kv1Counter == -99) kv1Counter = 3;
                 if (kv1Counter > 0)
                 {
@@ -2594,12 +2594,12 @@ public class WarUnit : MonoBehaviour
 			movementLeft = MovementRange;
 		}
         
-        // Shell shock and the crippled boss hold movement at -3 for the whole turn.
+        // Shell shock and the boss with damaged tracks hold movement at -3 for the whole turn.
         if (combatState.IsEnabled(CombatStates.ShellShocked))
         {
             movementLeft = -3;
         }
-        if (name == "Kv1Boss" && kv1Counter <= 0)
+        if (name == "Kv1Boss" && kv1Counter == -1)
         {
             movementLeft = -3;
         }

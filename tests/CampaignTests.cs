@@ -60,6 +60,8 @@ public class CampaignTests : MissionPlay
 		Assert.Equal(8f, art.unitSizeAux, 3);
 		Assert.Equal("2/5", Text("Main Camera/EndTurnFlag/number"));
 		Assert.Equal("your_turn", Obj("Main Camera/EndTurnFlag").GetComponent<tk2dSprite>().CurrentSprite.name);
+		// the turn number fades with its banner
+		Assert.Equal(flag.GetComponent<Renderer>().material.GetFloat("_Alpha"), Obj("Main Camera/EndTurnFlag/number").GetComponent<TextMesh>().color.a, 3);
 		NoExceptions();
 	}
 
@@ -281,6 +283,9 @@ public class CampaignTests : MissionPlay
 		StartMission(Smolensk);
 		WarUnit boss = Unit("Units/Soviet/Kv1Boss"), maxim = Unit("Units/Soviet/Maxim"), fw = Unit("Units/Fw190");
 		WarUnit target = HexMap.Instance.GetWarUnitAtPos(3, 4);
+		// unhurt, the boss keeps its two moves when a turn resets it
+		boss.ResetTurn();
+		Assert.Equal(2, boss.movementLeft);
 		// four neighbours fire on the boss: three hits glance off, the fourth goes through and wrecks its tracks
 		foreach (int attacker in new[] { 37, 57, 48 })
 		{
