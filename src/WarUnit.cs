@@ -1660,9 +1660,9 @@ public class WarUnit : MonoBehaviour
         while (sprAux != desiredSprite)
         {
             sprAux += dee;
-            // Wraps the boss facing within 24 to 35. A value of 35 or more restarts at 24, and
+            // Wraps the boss facing within 24 to 35. A value above 35 restarts at 24, and
             // anything below 24 restarts at 35.
-            if (sprAux >= 35)
+            if (sprAux > 35)
             {
                 sprAux = 24;
             }
@@ -3553,7 +3553,7 @@ public class WarUnit : MonoBehaviour
             }
             if (name == "PanzerShreck")
             {
-                multiplier += 0.15f * Level;
+                cnt += 0.15f * Level;
             }
             if (combatState.IsEnabled(CombatStates.SmokeScreen))
             {
@@ -3580,7 +3580,7 @@ public class WarUnit : MonoBehaviour
             }
             if (name == "PanzerShreck")
             {
-                multiplier += 0.15f * Level;
+                cnt += 0.15f * Level;
             }
             if (combatState.IsEnabled(CombatStates.SmokeScreen))
             {
@@ -3608,7 +3608,7 @@ public class WarUnit : MonoBehaviour
             }
             if (name == "PanzerShreck")
             {
-                multiplier += 0.15f * Level;
+                cnt += 0.15f * Level;
             }
             if (combatState.IsEnabled(CombatStates.SmokeScreen))
             {
