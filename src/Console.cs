@@ -56,8 +56,9 @@ public class Console : MonoBehaviour {
 			instance = null;
 		}
 	}
-    // Use this for initialization
-    void Start()
+    // Runs as the console is added, so an event added right after the Instance getter creates
+    // it finds the skin and sizes.
+    void OnEnable()
     {
 		// At 960x640, width is 515 and height is 106.
 		width = 515*Screen.width/960;

@@ -29,7 +29,7 @@ public class Explosion : MonoBehaviour {
 	}
 	/// <summary>
 	/// Swaps the y and z of dir, places the blast 0.4 toward the camera from target, and offsets
-	/// the force origin back by dir/8. Every body is pushed, then reset after 3 s.
+	/// the force origin back by dir/8. Every body is pushed, then reset and stilled after 3 s.
 	/// </summary>
 	public void SetTarget(Vector3 target, Vector3 dir)
 	{
@@ -50,6 +50,7 @@ public class Explosion : MonoBehaviour {
 		g.transform.position = origin.position - dir;
 		g.name = "KIKI";
 		g.transform.parent = transform.parent;
+		Destroy(g, 3.0f);
 		Invoke("ResetPos",3.0f);
 	}
 
@@ -59,6 +60,8 @@ public class Explosion : MonoBehaviour {
 		for (int i = 0; i < rs.Length; i++) 
 		{
 			rs[i].useGravity = false;
+			rs[i].velocity = Vector3.zero;
+			rs[i].angularVelocity = Vector3.zero;
 			rs[i].transform.localPosition = poss[i];
 		}
 		transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
