@@ -67,10 +67,11 @@ public class InGameMenu : MonoBehaviour
 
     public void Pause(string arg)
     {
-        // The counter is never reset after Start, so only the sixteenth call starts Win.
+        // The counter is never reset after Start, so only the sixteenth call starts Win, and only
+        // in a development build.
         stepsToWinning++;
 
-        if (stepsToWinning == 16)
+        if (stepsToWinning == 16 && Debug.isDebugBuild)
         {
             StartCoroutine(ObjectivesManager.Instance.Win());
         }

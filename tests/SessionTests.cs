@@ -38,12 +38,15 @@ public class InGameMenuTests : MissionPlay
 	}
 
 	[Fact]
-	public void TheSixteenthPauseWinsAndTheEndScreenRestartsThroughTransit()
+	public void SixteenPausesDoNotWinAndTheEndScreenRestartsThroughTransit()
 	{
 		StartMission();
-		for (int i = 0; i < 15; i++) Do("click IGMButton");
-		Assert.False(Active("ObjectivesManager/VictoryDecisive"));
-		Do("click IGMButton", "wait 2");
+		for (int i = 0; i < 16; i++) Do("click IGMButton");
+		Do("wait 2");
+		Assert.False(Active("ObjectivesManager/VictoryDecisive") || Active("ObjectivesManager/victoryText"));
+		Assert.Equal(0, PlayerPrefs.GetInt(Brest));
+		ObjectivesManager.Instance.StartCoroutine(ObjectivesManager.Instance.Win());
+		Do("wait 2");
 		Assert.True(Active("ObjectivesManager/victoryText"));
 		Assert.Equal(1, PlayerPrefs.GetInt(Brest));
 		Do("click ObjectivesManager/victoryText/restart", "wait 0.2");
@@ -124,7 +127,7 @@ public class InGameMenuTests : MissionPlay
 		Assert.Equal(0, PlayerPrefs.GetInt("LoadedLevel"));
 
 		// a win drops the save: Load is off again
-		for (int i = 0; i < 16; i++) Do("click IGMButton");
+		ObjectivesManager.Instance.StartCoroutine(ObjectivesManager.Instance.Win());
 		Do("wait 2", "click ObjectivesManager/victoryText/continue", "wait 0.1");
 		Assert.Equal("Level_Select", Scene);
 		Assert.False(Obj("UICamera/Load").GetComponent<tk2dUIItem>().IsEnabled);

@@ -146,6 +146,8 @@ namespace UnityEngine
 		public static void LogWarning(object message) { Host.Write("Warning: " + message); }
 		public static void LogError(object message) { Host.Write("Error: " + message); }
 		public static void DrawLine(Vector3 from, Vector3 to, Color color) { }
+		/// <summary>The host plays a release build.</summary>
+		public static bool isDebugBuild { get { return false; } }
 	}
 
 	public sealed class Screen
