@@ -145,6 +145,9 @@ public class LevelSelect : MonoBehaviour {
 
 		for (int i = 0; i < missions.Length; ++i) {
 
+            // A slot with no mission name has no button.
+            if (missions[i] == null) continue;
+
             EnableMission(missions[i], false);
 
             // A key named after the mission holding 1 marks it unlocked.
@@ -157,6 +160,8 @@ public class LevelSelect : MonoBehaviour {
 		}
 
 		for (int j = 0; j < missions.Length; ++j) {
+
+            if (missions[j] == null) continue;
 
             EnableMission(missions[j], PlayerPrefs.GetInt(missions[j].name) == 1);
 

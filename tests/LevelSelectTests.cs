@@ -55,6 +55,17 @@ public class LevelSelectTests : Play
 	}
 
 	[Fact]
+	public void ASlotWithNoMissionIsSkipped()
+	{
+		PlayerPrefs.SetInt("mission_01_Brest", 1);
+		Host.Start("Level_Select");
+		Obj("LevelSelect").GetComponent<LevelSelect>().currentProfile.missions[22].mission = null;
+		Host.Frame();
+		Assert.True(Shown("mission_01_Brest") && Shown("mission_02_Alitus"));
+		NoExceptions();
+	}
+
+	[Fact]
 	public void KeysAndASwipePanTheCameraWithinTheMapLimits()
 	{
 		Start("Level_Select");
