@@ -568,8 +568,8 @@ public class SupplyDepotBar : MonoBehaviour
 					{
 						this.destX = x;
 						this.destY = y;
-						// Kept because selectedItem is reset to -1 at the end of Deploy, before
-						// the plane arrives.
+						// Kept for the plane to carry, because selectedItem is reset to -1 (by
+						// the Toggle below) before the plane arrives.
 						this.old_selected = selectedItem;
 						
 						// Paratroopers are paid here. SpawnUnitFromParachute only records stats.
@@ -585,6 +585,7 @@ public class SupplyDepotBar : MonoBehaviour
 						
 						supplyPlane = (GameObject)GameObject.Instantiate(Resources.Load("SupplyPlane_2"), new Vector3(-6.5f,-6.5f,-1), Quaternion.identity);
 						supplyPlane.GetComponent<SupplyPlane>().isCarryingParatroopers = true;
+						supplyPlane.GetComponent<SupplyPlane>().selectedItem = this.old_selected;
 						supplyPlane.GetComponent<SupplyPlane>().destination.Add(new Vector2(x,y));
 						supplyPlane.GetComponent<SupplyPlane>().destination.Add(new Vector2(0,0));
 					}
@@ -645,8 +646,6 @@ public class SupplyDepotBar : MonoBehaviour
 	}
 	public void SpawnUnitFromParachute(int destX_new, int destY_new, int selectedStuff)
 	{
-		selectedStuff = this.old_selected;
-		
 		//post in objectives stats the amount of reinforcements the player has gotten
 		
 		ObjectivesManager.Instance.RecruitUnit();

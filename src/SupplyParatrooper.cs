@@ -6,6 +6,7 @@ public class SupplyParatrooper : MonoBehaviour {
 	public Vector3 destination;
 	public int destX;
 	public int destY;
+	public int selectedItem;
 
 	// Use this for initialization
 	void Start () {
@@ -60,7 +61,7 @@ public class SupplyParatrooper : MonoBehaviour {
 		// finished.
 		yield return new WaitForSeconds(2.5f);
 		
-		SupplyDepotBar.Instance.SpawnUnitFromParachute(destX,destY,0);
+		SupplyDepotBar.Instance.SpawnUnitFromParachute(destX,destY,selectedItem);
 		Destroy(this.gameObject);
 	}
 }

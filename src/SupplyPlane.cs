@@ -16,6 +16,7 @@ public class SupplyPlane : MonoBehaviour {
 	
 	public float speed = 1.0f;
 	public bool isCarryingParatroopers;
+	public int selectedItem;
 	private bool hasDeployed;
 	private bool isDying;
 	public WarUnit target;
@@ -69,6 +70,7 @@ public class SupplyPlane : MonoBehaviour {
 				o.GetComponent<SupplyParatrooper>().destination = HexMap.Instance.GetMapPos((int)destination[index-1].x,(int)destination[index-1].y) + new Vector3(0.0f, 0.0f, -3.0f);
 				o.GetComponent<SupplyParatrooper>().destX = (int)destination[0].x;
 				o.GetComponent<SupplyParatrooper>().destY = (int)destination[0].y;
+				o.GetComponent<SupplyParatrooper>().selectedItem = selectedItem;
 			} 
 			else 
 			{

@@ -145,6 +145,20 @@ public class SupplyTests : MissionPlay
 	}
 
 	[Fact]
+	public void AUnitBoughtWhileThePlaneFliesLeavesTheDropToTheParatroopers()
+	{
+		StartMission(Brody);
+		Choose(3);
+		Do("tap " + Hex(0, 2), "wait 0.3");
+		Choose(1);
+		Do("tap " + Hex(4, 1));
+		RunUntil(() => Obj("ParatroopersAir(Clone)") == null && Obj("SupplyPlane_2(Clone)") == null, 60);
+		Do("wait 0.1");
+		Assert.Equal("Inf_Paratrooper", HexMap.Instance.GetWarUnitAtPos(0, 2).name);
+		NoExceptions();
+	}
+
+	[Fact]
 	public void WithSoundEffectsOffThePlaneTheGunShootsDownCrashesSilently()
 	{
 		PlayerPrefs.SetInt("SoundFx", -1);
