@@ -593,7 +593,7 @@ public class ObjectivesManager : MonoBehaviour
         // Worked example with no units lost and no reinforcements: 3 kills, 5000 damage dealt and
         // 2000 received give 96 + 40 - 20 = 116. That is halved to 58 on difficulty 1 or doubled
         // to 232 on difficulty 3, and the ceiling of the result is shown and saved.
-        float prestigePoints = unitsKilled * 32 + unitsDied * 40 + damageDealt * 0.008f - damageReceived * 0.01f - reinforcementsUsed * 0.04f;
+        float prestigePoints = unitsKilled * 32 - unitsDied * 40 + damageDealt * 0.008f - damageReceived * 0.01f - reinforcementsUsed * 0.04f;
         if(PlayerPrefs.GetInt("Difficulty") == 1)
         {
             prestigePoints = prestigePoints / 2.0f;

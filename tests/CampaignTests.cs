@@ -152,7 +152,7 @@ public class CampaignTests : MissionPlay
 	}
 
 	[Fact]
-	public void PrestigeSubtractsReinforcementsScalesByDifficultyAndKeepsTheBest()
+	public void PrestigeSubtractsLossesAndReinforcementsScalesByDifficultyAndKeepsTheBest()
 	{
 		PlayerPrefs.SetInt("Difficulty", 1);
 		PlayerPrefs.SetInt(Mogilev + "_PrestigePoints", 20);
@@ -162,10 +162,12 @@ public class CampaignTests : MissionPlay
 		Do("click CameraGUI/SupplyDepotBar2/ButtonGraphic_", "wait 1", "click CameraGUI/SupplyDepotBar2/bkg/1", "wait 0.5",
 			"tap HexMap/Hexagon61", "wait 1");
 		Assert.NotNull(HexMap.Instance.GetWarUnitAtPos(6, 1));
+		// and a unit of ours lost
+		ObjectivesManager.Instance.UnitDied(HumanPlayer.Instance.nation);
 		Do("click EndTurnButton", "wait 2.5");
 		Assert.Equal("Reinforcements : 150", Text("victoryText/Statistics2/ReinforcementText"));
-		// (1·32 + 250·0.008 − 150·0.04) halved on easy
-		Assert.Equal("Prestige points : 14", Text("victoryText/Statistics3/PrestigeText"));
+		// (1·32 − 1·40 + 250·0.008 − 150·0.04) halved on easy
+		Assert.Equal("Prestige points : -6", Text("victoryText/Statistics3/PrestigeText"));
 		Assert.Equal(20, PlayerPrefs.GetInt(Mogilev + "_PrestigePoints"));
 		NoExceptions();
 	}
