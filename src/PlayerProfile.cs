@@ -72,13 +72,13 @@ public class PlayerProfile : MonoBehaviour
 		if (cp == null)
 			cp = (CampaignProfiles)Resources.Load("CampaignProfile");	
 		
-		// noOfProfiles is the index of the last profile, not a count: -1 means none, so the count
-		// is noOfProfiles + 1. The mission is marked on the last profile, not on the current one.
-		for (int i = 0; i < cp.profiles[cp.noOfProfiles].missions.Length; i++)
+		// The mission is marked on the current profile, not on the last one made.
+		CampaignProfiles.CampaignProfile current = GetCurrentProfile1();
+		for (int i = 0; i < current.missions.Length; i++)
 		{
-			if (mission == cp.profiles[cp.noOfProfiles].missions[i].mission)
+			if (mission == current.missions[i].mission)
 			{
-				cp.profiles[cp.noOfProfiles].missions[i].isCompleted = true;	
+				current.missions[i].isCompleted = true;	
 				break;
 			}
 		}
