@@ -8,8 +8,8 @@ public class Transit : MonoBehaviour
 		// Resets timeScale so the next scene does not start paused.
 		Time.timeScale = 1.0f;
 		Debug.Log("got here 0");
-		// A level index in "Transit" wins over a name; -1 means no index.
-		if(PlayerPrefs.GetInt("Transit") != -1)
+		// A level index in "Transit" wins over a name; -1, or no key, means no index.
+		if(PlayerPrefs.GetInt("Transit", -1) != -1)
 		{
 			Debug.Log("got here 1");
 			lastLoadedLevel = PlayerPrefs.GetInt("Transit");

@@ -210,6 +210,11 @@ public class TransitTests : Play
 		Start("transitScene");
 		Do("wait 0.1");
 		Assert.Equal("main_menu", Scene);
+		// nor on a first run, when no key was ever saved
+		PlayerPrefs.DeleteAll();
+		Start("transitScene");
+		Do("wait 0.1");
+		Assert.Equal("main_menu", Scene);
 		NoExceptions();
 	}
 }
