@@ -135,6 +135,7 @@ public class SupplyDepot : MonoBehaviour
 					{
 						wu.unitSize++;
 					}
+					return true;
 				}
 				else
 				{
