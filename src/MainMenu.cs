@@ -180,9 +180,8 @@ public class MainMenu : MonoBehaviour {
 
     private void Awake() {
 
-        // Runs on every Awake, so any difficulty chosen earlier is replaced by 1 each time the
-        // menu scene loads.
-        PlayerPrefs.SetInt("Difficulty", 1);
+        // Easy until a difficulty is saved; a difficulty chosen earlier is kept.
+        if (!PlayerPrefs.HasKey("Difficulty")) PlayerPrefs.SetInt("Difficulty", 1);
 
 
 
@@ -528,9 +527,9 @@ public class MainMenu : MonoBehaviour {
 
     public void GoToCampaign() {
 
-        // Difficulty 0 can only come from elsewhere, since Awake writes 1. On the first visit it
-        // resets to 1, refreshes the sprites through SetDifficulty("0") and slides five panels
-        // left to show the difficulty screen; the next call loads Level_Select.
+        // Difficulty 0 can only come from elsewhere, since Awake writes 1 when none is saved. On
+        // the first visit it resets to 1, refreshes the sprites through SetDifficulty("0") and
+        // slides five panels left to show the difficulty screen; the next call loads Level_Select.
         if (PlayerPrefs.GetInt("Difficulty") == 0 && showDifficultyMessage == false) {
 
             PlayerPrefs.SetInt("Difficulty", 1);
