@@ -37,8 +37,8 @@ public class PlayerProfile : MonoBehaviour
 	{
 		string unitName = selected.name;
 		// Unity names instantiated copies "<name>(Clone)". Dropping those 7 characters makes
-		// clones share the prefab's XP key. The name must not be empty.
-		if (unitName[unitName.Length - 1] == ')') //It's an instantiated prefab
+		// clones share the prefab's XP key.
+		if (unitName.EndsWith("(Clone)")) //It's an instantiated prefab
 			unitName = unitName.Remove(unitName.Length - 7, 7);
 		
 		if (selected.GetComponent<WarUnit>() != null)
@@ -50,7 +50,7 @@ public class PlayerProfile : MonoBehaviour
 	public void SetXP(GameObject selected, float xp)
 	{
 		string unitName = selected.name;
-		if (unitName[unitName.Length - 1] == ')') //It's an instantiated prefab
+		if (unitName.EndsWith("(Clone)")) //It's an instantiated prefab
 			unitName = unitName.Remove(unitName.Length - 7, 7);
 		
 		if (selected.GetComponent<WarUnit>() != null)
@@ -60,7 +60,7 @@ public class PlayerProfile : MonoBehaviour
 	public void AddXP(GameObject selected, float xp)
 	{
 		string unitName = selected.name;
-		if (unitName[unitName.Length - 1] == ')') //It's an instantiated prefab
+		if (unitName.EndsWith("(Clone)")) //It's an instantiated prefab
 			unitName = unitName.Remove(unitName.Length - 7, 7);
 		
 		if (selected.GetComponent<WarUnit>() != null)
