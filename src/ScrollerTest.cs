@@ -47,7 +47,9 @@ public class ScrollerTest : MonoBehaviour {
 		GUI.skin = skin;
 		GUI.color = new Color(GUI.color.r,GUI.color.g,GUI.color.b, alpha);
 
-		offset += Time.deltaTime*speed;
+		// OnGUI runs for every GUI event of a frame; the text moves once a frame, on the repaint.
+		if (Event.current.type == EventType.Repaint)
+			offset += Time.deltaTime*speed;
 		GUI.Label(new Rect(initScreenPos.x,initScreenPos.y - offset,200.0f,25.0f),message);
 	}
 }

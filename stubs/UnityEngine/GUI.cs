@@ -6,6 +6,15 @@ namespace UnityEngine
 {
 	public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
 
+	public enum EventType { Layout, Repaint }
+
+	/// <summary>The event OnGUI handles: the host calls OnGUI once a frame, as the frame's repaint.</summary>
+	public sealed class Event
+	{
+		public static Event current { get; } = new Event();
+		public EventType type { get { return EventType.Repaint; } }
+	}
+
 	public class GUIContent
 	{
 		public string text;
