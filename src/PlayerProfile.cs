@@ -37,8 +37,8 @@ public class PlayerProfile : MonoBehaviour
 	{
 		string unitName = selected.name;
 		// Unity names instantiated copies "<name>(Clone)". Dropping those 7 characters makes
-		// clones share the prefab's XP key. The name must not be empty.
-		if (unitName[unitName.Length - 1] == ')') //It's an instantiated prefab
+		// clones share the prefab's XP key.
+		if (unitName.EndsWith("(Clone)")) //It's an instantiated prefab
 			unitName = unitName.Remove(unitName.Length - 7, 7);
 		
 		if (selected.GetComponent<WarUnit>() != null)
@@ -50,7 +50,7 @@ public class PlayerProfile : MonoBehaviour
 	public void SetXP(GameObject selected, float xp)
 	{
 		string unitName = selected.name;
-		if (unitName[unitName.Length - 1] == ')') //It's an instantiated prefab
+		if (unitName.EndsWith("(Clone)")) //It's an instantiated prefab
 			unitName = unitName.Remove(unitName.Length - 7, 7);
 		
 		if (selected.GetComponent<WarUnit>() != null)
@@ -60,7 +60,7 @@ public class PlayerProfile : MonoBehaviour
 	public void AddXP(GameObject selected, float xp)
 	{
 		string unitName = selected.name;
-		if (unitName[unitName.Length - 1] == ')') //It's an instantiated prefab
+		if (unitName.EndsWith("(Clone)")) //It's an instantiated prefab
 			unitName = unitName.Remove(unitName.Length - 7, 7);
 		
 		if (selected.GetComponent<WarUnit>() != null)
@@ -72,13 +72,13 @@ public class PlayerProfile : MonoBehaviour
 		if (cp == null)
 			cp = (CampaignProfiles)Resources.Load("CampaignProfile");	
 		
-		// noOfProfiles is the index of the last profile, not a count: -1 means none, so the count
-		// is noOfProfiles + 1. The mission is marked on the last profile, not on the current one.
-		for (int i = 0; i < cp.profiles[cp.noOfProfiles].missions.Length; i++)
+		// The mission is marked on the current profile, not on the last one made.
+		CampaignProfiles.CampaignProfile current = GetCurrentProfile1();
+		for (int i = 0; i < current.missions.Length; i++)
 		{
-			if (mission == cp.profiles[cp.noOfProfiles].missions[i].mission)
+			if (mission == current.missions[i].mission)
 			{
-				cp.profiles[cp.noOfProfiles].missions[i].isCompleted = true;	
+				current.missions[i].isCompleted = true;	
 				break;
 			}
 		}

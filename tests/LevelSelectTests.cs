@@ -55,6 +55,17 @@ public class LevelSelectTests : Play
 	}
 
 	[Fact]
+	public void ASlotWithNoMissionIsSkipped()
+	{
+		PlayerPrefs.SetInt("mission_01_Brest", 1);
+		Host.Start("Level_Select");
+		Obj("LevelSelect").GetComponent<LevelSelect>().currentProfile.missions[22].mission = null;
+		Host.Frame();
+		Assert.True(Shown("mission_01_Brest") && Shown("mission_02_Alitus"));
+		NoExceptions();
+	}
+
+	[Fact]
 	public void KeysAndASwipePanTheCameraWithinTheMapLimits()
 	{
 		Start("Level_Select");
@@ -196,6 +207,11 @@ public class TransitTests : Play
 		Assert.Equal("transitScene", Scene);
 
 		PlayerPrefs.SetInt("Transit", -1);
+		Start("transitScene");
+		Do("wait 0.1");
+		Assert.Equal("main_menu", Scene);
+		// nor on a first run, when no key was ever saved
+		PlayerPrefs.DeleteAll();
 		Start("transitScene");
 		Do("wait 0.1");
 		Assert.Equal("main_menu", Scene);
