@@ -54,8 +54,7 @@ public class HexMap : MonoBehaviour
 	{
 		get
 		{
-			bool flag = HexMap.instance == null;
-			if (flag)
+			if (HexMap.instance == null)
 			{
 				HexMap.instance = new GameObject("HexMap").AddComponent<HexMap>();
 			}
@@ -69,8 +68,7 @@ public class HexMap : MonoBehaviour
 	/// </summary>
 	private void OnDestroy()
 	{
-		bool flag = HexMap.instance == this;
-		if (flag)
+		if (HexMap.instance == this)
 		{
 			HexMap.instance = null;
 		}
@@ -109,11 +107,9 @@ public class HexMap : MonoBehaviour
 	/// </summary>
 	public void SignalEndTurn(bool select, bool doneMainObj = false)
 	{
-		bool flag = select;
-		if (flag)
+		if (select)
 		{
-			bool flag2 = this.initialEndButtonScale < 0f;
-			if (flag2)
+			if (this.initialEndButtonScale < 0f)
 			{
 				this.initialEndButtonScale = this.endTurnButton.transform.localScale.x;
 			}
@@ -127,19 +123,16 @@ public class HexMap : MonoBehaviour
 		}
 		else
 		{
-			bool flag3 = this.initialEndButtonScale > 0f;
-			if (flag3)
+			if (this.initialEndButtonScale > 0f)
 			{
 				this.endTurnButton.transform.localScale = new Vector3(this.initialEndButtonScale, this.initialEndButtonScale, this.initialEndButtonScale);
 			}
-			bool flag4 = this.endTurnButton.GetComponent<iTween>();
-			if (flag4)
+			if (this.endTurnButton.GetComponent<iTween>())
 			{
 				iTween.StopByName("endturn");
 			}
 		}
-		bool flag5 = doneMainObj;
-		if (flag5)
+		if (doneMainObj)
 		{
 			tk2dSprite component = this.endTurnButton.transform.FindChild("ButtonGraphic").GetComponent<tk2dSprite>();
 			component.spriteId = 17;
@@ -150,8 +143,7 @@ public class HexMap : MonoBehaviour
 	{
 		// When a saved level is loaded, mine state is restored by matching hex names against the
 		// two saved lists.
-		bool flag = PlayerPrefs.GetInt("LoadedLevel") == 1;
-		if (flag)
+		if (PlayerPrefs.GetInt("LoadedLevel") == 1)
 		{
 			string[] hexagonsThatHaveTheirMinesRemoved = GameSateData.Instance.myData.mapInfo.hexagonsThatHaveTheirMinesRemoved;
 			for (int i = 0; i < this.rows; i++)
@@ -160,8 +152,7 @@ public class HexMap : MonoBehaviour
 				{
 					for (int k = 0; k < hexagonsThatHaveTheirMinesRemoved.Length; k++)
 					{
-						bool flag2 = this.hexagons[i, j].name == hexagonsThatHaveTheirMinesRemoved[k];
-						if (flag2)
+						if (this.hexagons[i, j].name == hexagonsThatHaveTheirMinesRemoved[k])
 						{
 							Object.Destroy(this.hexagons[i, j].hiddenLandMine);
 							this.hexagons[i, j].isFormerHexWithHiddenLandMine = true;
@@ -176,8 +167,7 @@ public class HexMap : MonoBehaviour
 				{
 					for (int n = 0; n < hexagonsThatHaveTheirMinesRemoved.Length; n++)
 					{
-						bool flag3 = this.hexagons[l, m].name == hexagonsThatHaveTheirMinesRemoved[n];
-						if (flag3)
+						if (this.hexagons[l, m].name == hexagonsThatHaveTheirMinesRemoved[n])
 						{
 							this.hexagons[l, m].ShowHiddenMine();
 						}
@@ -196,35 +186,29 @@ public class HexMap : MonoBehaviour
 	{
 		this.ProcessEndTurn();
 		Console.Instance.isOn = (this.selectedUnit == null);
-		bool active = AIPlayer.Instance.Active;
-		if (active)
+		if (AIPlayer.Instance.Active)
 		{
 			Console.Instance.isOn = true;
 		}
-		bool flag = !ObjectivesManager.Instance.loaded;
-		if (flag)
+		if (!ObjectivesManager.Instance.loaded)
 		{
 			Console.Instance.isOn = false;
 		}
 		else
 		{
-			bool flag2 = SupplyDepotBar.Instance;
-			if (flag2)
+			if (SupplyDepotBar.Instance)
 			{
-				bool flag3 = SupplyDepotBar.Instance.GetComponent<iTween>();
-				if (flag3)
+				if (SupplyDepotBar.Instance.GetComponent<iTween>())
 				{
 					Console.Instance.isOn = false;
 				}
-				bool flag4 = SupplyDepotBar.Instance.isEnabled;
-				if (flag4)
+				if (SupplyDepotBar.Instance.isEnabled)
 				{
 					Console.Instance.isOn = false;
 				}
 			}
 		}
-		bool flag5 = Time.timeScale == 0f;
-		if (flag5)
+		if (Time.timeScale == 0f)
 		{
 			Console.Instance.isOn = false;
 		}
@@ -250,8 +234,7 @@ public class HexMap : MonoBehaviour
 			{
 				for (int k = 0; k < this.columns; k++)
 				{
-					bool flag = Vector2.Distance(new Vector2(x, y), new Vector2(this.GetMapPos(j, k).x, this.GetMapPos(j, k).y)) < num4;
-					if (flag)
+					if (Vector2.Distance(new Vector2(x, y), new Vector2(this.GetMapPos(j, k).x, this.GetMapPos(j, k).y)) < num4)
 					{
 						num2 = j;
 						num3 = k;
@@ -259,20 +242,16 @@ public class HexMap : MonoBehaviour
 					}
 				}
 			}
-			bool flag2 = num2 != startX || num3 != startY;
-			if (flag2)
+			if (num2 != startX || num3 != startY)
 			{
-				bool flag3 = num2 != EndX || num3 != EndY;
-				if (flag3)
+				if (num2 != EndX || num3 != EndY)
 				{
 					// Forest, Hills and the BlackFuckingHole type return 0 (fully blocked).
-					bool flag4 = this.hexagons[num2, num3].hexType == HexMap.HexType.Forest || this.hexagons[num2, num3].hexType == HexMap.HexType.Hills;
-					if (flag4)
+					if (this.hexagons[num2, num3].hexType == HexMap.HexType.Forest || this.hexagons[num2, num3].hexType == HexMap.HexType.Hills)
 					{
 						return 0;
 					}
-					bool flag5 = this.hexagons[num2, num3].hexType == HexMap.HexType.BlackFuckingHole;
-					if (flag5)
+					if (this.hexagons[num2, num3].hexType == HexMap.HexType.BlackFuckingHole)
 					{
 						return 0;
 					}
@@ -280,8 +259,7 @@ public class HexMap : MonoBehaviour
 					// isSPG nor a selected Artilery unit applies. The method returns on the first
 					// hit, so a unit nearer the target wins over forest nearer the shooter. It
 					// returns 2 when every sample is clear.
-					bool flag6 = this.selectedUnit && this.units[num2, num3] != null && !isSPG && this.selectedUnit.unitType != WarUnit.UnitType.Artilery;
-					if (flag6)
+					if (this.selectedUnit && this.units[num2, num3] != null && !isSPG && this.selectedUnit.unitType != WarUnit.UnitType.Artilery)
 					{
 						return 1;
 					}
@@ -349,8 +327,7 @@ public class HexMap : MonoBehaviour
 		{
 			for (int j = 0; j < this.columns; j++)
 			{
-				bool flag = this.units[i, j] == wu;
-				if (flag)
+				if (this.units[i, j] == wu)
 				{
 					return new Vector2((float)i, (float)j);
 				}
@@ -374,16 +351,13 @@ public class HexMap : MonoBehaviour
 
 	public void HighlightAttackHex(bool select, int x, int y, bool forEnemyRange = false)
 	{
-		bool flag = x < this.rows && y < this.columns && x >= 0 && y >= 0;
-		if (flag)
+		if (x < this.rows && y < this.columns && x >= 0 && y >= 0)
 		{
-			bool flag2 = select;
-			if (flag2)
+			if (select)
 			{
 				// The hex's current sprite is saved only the first time it is flagged for enemy
 				// range, and it is restored on deselect.
-				bool flag3 = forEnemyRange && !this.hexagons[x, y].isAttackHighlightedForEnemies;
-				if (flag3)
+				if (forEnemyRange && !this.hexagons[x, y].isAttackHighlightedForEnemies)
 				{
 					this.hexagons[x, y].isAttackHighlightedForEnemies = true;
 					this.hexagons[x, y].oldSpriteToChangeBackTo = this.hexagons[x, y].sprite.spriteId;
@@ -395,8 +369,7 @@ public class HexMap : MonoBehaviour
 			}
 			else
 			{
-				bool flag4 = forEnemyRange && this.hexagons[x, y].isAttackHighlightedForEnemies;
-				if (flag4)
+				if (forEnemyRange && this.hexagons[x, y].isAttackHighlightedForEnemies)
 				{
 					this.hexagons[x, y].isAttackHighlightedForEnemies = false;
 					this.hexagons[x, y].sprite.spriteId = this.hexagons[x, y].oldSpriteToChangeBackTo;
@@ -416,18 +389,15 @@ public class HexMap : MonoBehaviour
 	/// </summary>
 	public void HighlightHex(int select, int x, int y)
 	{
-		bool flag = x < this.rows && y < this.columns && x >= 0 && y >= 0;
-		if (flag)
+		if (x < this.rows && y < this.columns && x >= 0 && y >= 0)
 		{
 			this.hexagons[x, y].isHighLighted = (select != 3);
-			bool flag2 = select == 1;
-			if (flag2)
+			if (select == 1)
 			{
 				select = 3;
 			}
 			this.hexagons[x, y].sprite.spriteId = select;
-			bool flag3 = select == 2 || select == 11;
-			if (flag3)
+			if (select == 2 || select == 11)
 			{
 				this.hexagons[x, y].animation.Play();
 			}
@@ -456,8 +426,7 @@ public class HexMap : MonoBehaviour
 
 	public void HighLightMovementBorder(bool select, int width = 3, bool aerial = false)
 	{
-		bool flag = !select;
-		if (flag)
+		if (!select)
 		{
 			VectorLine.Destroy(ref this.spline);
 		}
@@ -471,18 +440,15 @@ public class HexMap : MonoBehaviour
 			{
 				for (int j = 0; j < this.columns; j++)
 				{
-					bool isHighLighted = this.hexagons[i, j].isHighLighted;
-					if (isHighLighted)
+					if (this.hexagons[i, j].isHighLighted)
 					{
 						// In aerial mode, only highlighted hexes that show sprite 3 are outlined.
 						// IsOutsideBorder applies the same test to neighbours.
-						bool flag2 = aerial && this.hexagons[i, j].sprite.spriteId != 3;
-						if (!flag2)
+						if (!(aerial && this.hexagons[i, j].sprite.spriteId != 3))
 						{
 							// Top and bottom rows always add both edge corners, without checking
 							// neighbours.
-							bool flag3 = i == 0;
-							if (flag3)
+							if (i == 0)
 							{
 								Debug.Log("adding UP: " + i + " " + j);
 								list.Add(this.GetMapPos(i, j) + new Vector3(-0.07f, 0.11f, 0f));
@@ -490,8 +456,7 @@ public class HexMap : MonoBehaviour
 							}
 							else
 							{
-								bool flag4 = i == this.rows - 1;
-								if (flag4)
+								if (i == this.rows - 1)
 								{
 									Debug.Log("adding DOWN: " + i + " " + j);
 									list.Add(this.GetMapPos(i, j) + new Vector3(-0.07f, -0.11f, 0f));
@@ -499,11 +464,9 @@ public class HexMap : MonoBehaviour
 								}
 								else
 								{
-									bool flag5 = this.IsOutsideBorder(i + 1, j, aerial);
-									if (flag5)
+									if (this.IsOutsideBorder(i + 1, j, aerial))
 									{
-										bool flag6 = i % 2 == 0;
-										if (flag6)
+										if (i % 2 == 0)
 										{
 											Debug.Log("adding RD: " + i + " " + j);
 											list.Add(this.GetMapPos(i, j) + new Vector3(0.07f, -0.11f, 0f));
@@ -514,11 +477,9 @@ public class HexMap : MonoBehaviour
 											list.Add(this.GetMapPos(i, j) + new Vector3(-0.07f, -0.11f, 0f));
 										}
 									}
-									bool flag7 = this.IsOutsideBorder(i - 1, j, aerial);
-									if (flag7)
+									if (this.IsOutsideBorder(i - 1, j, aerial))
 									{
-										bool flag8 = i % 2 == 0;
-										if (flag8)
+										if (i % 2 == 0)
 										{
 											Debug.Log("adding RU: " + i + " " + j);
 											list.Add(this.GetMapPos(i, j) + new Vector3(0.07f, 0.11f, 0f));
@@ -529,20 +490,16 @@ public class HexMap : MonoBehaviour
 											list.Add(this.GetMapPos(i, j) + new Vector3(-0.07f, 0.11f, 0f));
 										}
 									}
-									bool flag9 = i % 2 == 0;
-									if (flag9)
+									if (i % 2 == 0)
 									{
-										bool flag10 = j > 0;
-										if (flag10)
+										if (j > 0)
 										{
-											bool flag11 = this.IsOutsideBorder(i - 1, j - 1, aerial);
-											if (flag11)
+											if (this.IsOutsideBorder(i - 1, j - 1, aerial))
 											{
 												Debug.Log("adding LU: " + i + " " + j);
 												list.Add(this.GetMapPos(i, j) + new Vector3(-0.07f, 0.11f, 0f));
 											}
-											bool flag12 = this.IsOutsideBorder(i + 1, j - 1, aerial);
-											if (flag12)
+											if (this.IsOutsideBorder(i + 1, j - 1, aerial))
 											{
 												Debug.Log("adding LD: " + i + " " + j);
 												list.Add(this.GetMapPos(i, j) + new Vector3(-0.07f, -0.11f, 0f));
@@ -551,17 +508,14 @@ public class HexMap : MonoBehaviour
 									}
 									else
 									{
-										bool flag13 = j < this.columns - 1;
-										if (flag13)
+										if (j < this.columns - 1)
 										{
-											bool flag14 = this.IsOutsideBorder(i - 1, j + 1, aerial);
-											if (flag14)
+											if (this.IsOutsideBorder(i - 1, j + 1, aerial))
 											{
 												Debug.Log("adding RU: " + i + " " + j);
 												list.Add(this.GetMapPos(i, j) + new Vector3(0.07f, 0.11f, 0f));
 											}
-											bool flag15 = this.IsOutsideBorder(i + 1, j + 1, aerial);
-											if (flag15)
+											if (this.IsOutsideBorder(i + 1, j + 1, aerial))
 											{
 												Debug.Log("adding RD: " + i + " " + j);
 												list.Add(this.GetMapPos(i, j) + new Vector3(0.07f, -0.11f, 0f));
@@ -570,12 +524,10 @@ public class HexMap : MonoBehaviour
 									}
 								}
 							}
-							bool flag16 = j == 0;
-							if (flag16)
+							if (j == 0)
 							{
 								list.Add(this.GetMapPos(i, j) + new Vector3(-0.15f, 0f, 0f));
-								bool flag17 = i % 2 == 0;
-								if (flag17)
+								if (i % 2 == 0)
 								{
 									Debug.Log("adding LEFT: " + i + " " + j);
 									list.Add(this.GetMapPos(i, j) + new Vector3(-0.07f, 0.11f, 0f));
@@ -584,12 +536,10 @@ public class HexMap : MonoBehaviour
 							}
 							else
 							{
-								bool flag18 = j == this.columns - 1;
-								if (flag18)
+								if (j == this.columns - 1)
 								{
 									list.Add(this.GetMapPos(i, j) + new Vector3(0.15f, 0f, 0f));
-									bool flag19 = i % 2 != 0;
-									if (flag19)
+									if (i % 2 != 0)
 									{
 										Debug.Log("adding RIGHT: " + i + " " + j);
 										list.Add(this.GetMapPos(i, j) + new Vector3(0.07f, 0.11f, 0f));
@@ -598,13 +548,11 @@ public class HexMap : MonoBehaviour
 								}
 								else
 								{
-									bool flag20 = this.IsOutsideBorder(i, j - 1, aerial);
-									if (flag20)
+									if (this.IsOutsideBorder(i, j - 1, aerial))
 									{
 										list.Add(this.GetMapPos(i, j) + new Vector3(-0.15f, 0f, 0f));
 									}
-									bool flag21 = this.IsOutsideBorder(i, j + 1, aerial);
-									if (flag21)
+									if (this.IsOutsideBorder(i, j + 1, aerial))
 									{
 										list.Add(this.GetMapPos(i, j) + new Vector3(0.15f, 0f, 0f));
 									}
@@ -614,8 +562,7 @@ public class HexMap : MonoBehaviour
 					}
 				}
 			}
-			bool flag22 = list.Count < 1;
-			if (flag22)
+			if (list.Count < 1)
 			{
 				Debug.LogWarning("Border spline doesn't have enough points. Aborting.");
 			}
@@ -630,8 +577,7 @@ public class HexMap : MonoBehaviour
 					num = 1000f;
 					for (int l = k + 1; l < list.Count; l++)
 					{
-						bool flag23 = Vector3.Distance(list[k], list[l]) < num;
-						if (flag23)
+						if (Vector3.Distance(list[k], list[l]) < num)
 						{
 							num = Vector3.Distance(list[k], list[l]);
 							num2 = l;
@@ -646,8 +592,7 @@ public class HexMap : MonoBehaviour
 					// A jump over 0.6 units (0.8 for the attack border) is collapsed onto the
 					// previous point. This keeps the closed spline from drawing a line across the
 					// gap between two separate regions.
-					bool flag24 = Vector3.Distance(list[m], list[m + 1]) > 0.6f;
-					if (flag24)
+					if (Vector3.Distance(list[m], list[m + 1]) > 0.6f)
 					{
 						list[m + 1] = list[m];
 					}
@@ -655,8 +600,7 @@ public class HexMap : MonoBehaviour
 				// The point array is sized count*3+1 to hold the count*3 segments that MakeSpline
 				// produces. The final true makes the spline a closed loop.
 				this.spline = new VectorLine("Spline", new Vector3[list.Count * 3 + 1], null, (float)width, LineType.Continuous);
-				bool flag25 = !aerial;
-				if (flag25)
+				if (!aerial)
 				{
 					this.spline.material = this.matBorderMove;
 				}
@@ -672,8 +616,7 @@ public class HexMap : MonoBehaviour
 
 	public void HighLightAttackBorder(bool select, int width = 3, bool aerial = false)
 	{
-		bool flag = !select;
-		if (flag)
+		if (!select)
 		{
 			VectorLine.Destroy(ref this.spline2);
 		}
@@ -684,30 +627,25 @@ public class HexMap : MonoBehaviour
 			{
 				for (int j = 0; j < this.columns; j++)
 				{
-					bool isAttackHighlighted = this.hexagons[i, j].isAttackHighlighted;
-					if (isAttackHighlighted)
+					if (this.hexagons[i, j].isAttackHighlighted)
 					{
-						bool flag2 = i == 0;
-						if (flag2)
+						if (i == 0)
 						{
 							list.Add(this.GetMapPos(i, j) + new Vector3(-0.07f, 0.11f, 0f));
 							list.Add(this.GetMapPos(i, j) + new Vector3(0.07f, 0.11f, 0f));
 						}
 						else
 						{
-							bool flag3 = i == this.rows - 1;
-							if (flag3)
+							if (i == this.rows - 1)
 							{
 								list.Add(this.GetMapPos(i, j) + new Vector3(-0.07f, -0.11f, 0f));
 								list.Add(this.GetMapPos(i, j) + new Vector3(0.07f, -0.11f, 0f));
 							}
 							else
 							{
-								bool flag4 = this.IsOutsideAttackBorder(i + 1, j);
-								if (flag4)
+								if (this.IsOutsideAttackBorder(i + 1, j))
 								{
-									bool flag5 = i % 2 == 0;
-									if (flag5)
+									if (i % 2 == 0)
 									{
 										list.Add(this.GetMapPos(i, j) + new Vector3(0.07f, -0.11f, 0f));
 									}
@@ -716,11 +654,9 @@ public class HexMap : MonoBehaviour
 										list.Add(this.GetMapPos(i, j) + new Vector3(-0.07f, -0.11f, 0f));
 									}
 								}
-								bool flag6 = this.IsOutsideAttackBorder(i - 1, j);
-								if (flag6)
+								if (this.IsOutsideAttackBorder(i - 1, j))
 								{
-									bool flag7 = i % 2 == 0;
-									if (flag7)
+									if (i % 2 == 0)
 									{
 										list.Add(this.GetMapPos(i, j) + new Vector3(0.07f, 0.11f, 0f));
 									}
@@ -729,19 +665,15 @@ public class HexMap : MonoBehaviour
 										list.Add(this.GetMapPos(i, j) + new Vector3(-0.07f, 0.11f, 0f));
 									}
 								}
-								bool flag8 = i % 2 == 0;
-								if (flag8)
+								if (i % 2 == 0)
 								{
-									bool flag9 = j > 0;
-									if (flag9)
+									if (j > 0)
 									{
-										bool flag10 = this.IsOutsideAttackBorder(i - 1, j - 1);
-										if (flag10)
+										if (this.IsOutsideAttackBorder(i - 1, j - 1))
 										{
 											list.Add(this.GetMapPos(i, j) + new Vector3(-0.07f, 0.11f, 0f));
 										}
-										bool flag11 = this.IsOutsideAttackBorder(i + 1, j - 1);
-										if (flag11)
+										if (this.IsOutsideAttackBorder(i + 1, j - 1))
 										{
 											list.Add(this.GetMapPos(i, j) + new Vector3(-0.07f, -0.11f, 0f));
 										}
@@ -749,16 +681,13 @@ public class HexMap : MonoBehaviour
 								}
 								else
 								{
-									bool flag12 = j < this.columns - 1;
-									if (flag12)
+									if (j < this.columns - 1)
 									{
-										bool flag13 = this.IsOutsideAttackBorder(i - 1, j + 1);
-										if (flag13)
+										if (this.IsOutsideAttackBorder(i - 1, j + 1))
 										{
 											list.Add(this.GetMapPos(i, j) + new Vector3(0.07f, 0.11f, 0f));
 										}
-										bool flag14 = this.IsOutsideAttackBorder(i + 1, j + 1);
-										if (flag14)
+										if (this.IsOutsideAttackBorder(i + 1, j + 1))
 										{
 											list.Add(this.GetMapPos(i, j) + new Vector3(0.07f, -0.11f, 0f));
 										}
@@ -766,12 +695,10 @@ public class HexMap : MonoBehaviour
 								}
 							}
 						}
-						bool flag15 = j == 0;
-						if (flag15)
+						if (j == 0)
 						{
 							list.Add(this.GetMapPos(i, j) + new Vector3(-0.15f, 0f, 0f));
-							bool flag16 = i % 2 == 0;
-							if (flag16)
+							if (i % 2 == 0)
 							{
 								list.Add(this.GetMapPos(i, j) + new Vector3(-0.07f, 0.11f, 0f));
 								list.Add(this.GetMapPos(i, j) + new Vector3(-0.07f, -0.11f, 0f));
@@ -779,12 +706,10 @@ public class HexMap : MonoBehaviour
 						}
 						else
 						{
-							bool flag17 = j == this.columns - 1;
-							if (flag17)
+							if (j == this.columns - 1)
 							{
 								list.Add(this.GetMapPos(i, j) + new Vector3(0.15f, 0f, 0f));
-								bool flag18 = i % 2 != 0;
-								if (flag18)
+								if (i % 2 != 0)
 								{
 									list.Add(this.GetMapPos(i, j) + new Vector3(0.07f, 0.11f, 0f));
 									list.Add(this.GetMapPos(i, j) + new Vector3(0.07f, -0.11f, 0f));
@@ -792,13 +717,11 @@ public class HexMap : MonoBehaviour
 							}
 							else
 							{
-								bool flag19 = this.IsOutsideAttackBorder(i, j - 1);
-								if (flag19)
+								if (this.IsOutsideAttackBorder(i, j - 1))
 								{
 									list.Add(this.GetMapPos(i, j) + new Vector3(-0.15f, 0f, 0f));
 								}
-								bool flag20 = this.IsOutsideAttackBorder(i, j + 1);
-								if (flag20)
+								if (this.IsOutsideAttackBorder(i, j + 1))
 								{
 									list.Add(this.GetMapPos(i, j) + new Vector3(0.15f, 0f, 0f));
 								}
@@ -807,8 +730,7 @@ public class HexMap : MonoBehaviour
 					}
 				}
 			}
-			bool flag21 = list.Count < 1;
-			if (flag21)
+			if (list.Count < 1)
 			{
 				Debug.LogWarning("Border spline doesn't have enough points. Aborting.");
 			}
@@ -821,8 +743,7 @@ public class HexMap : MonoBehaviour
 					num = 1000f;
 					for (int l = k + 1; l < list.Count; l++)
 					{
-						bool flag22 = Vector3.Distance(list[k], list[l]) < num;
-						if (flag22)
+						if (Vector3.Distance(list[k], list[l]) < num)
 						{
 							num = Vector3.Distance(list[k], list[l]);
 							num2 = l;
@@ -834,8 +755,7 @@ public class HexMap : MonoBehaviour
 				}
 				for (int m = 0; m < list.Count - 1; m++)
 				{
-					bool flag23 = Vector3.Distance(list[m], list[m + 1]) > 0.8f;
-					if (flag23)
+					if (Vector3.Distance(list[m], list[m + 1]) > 0.8f)
 					{
 						list[m + 1] = list[m];
 					}
@@ -854,11 +774,9 @@ public class HexMap : MonoBehaviour
 	private void AddEffectOnSpline()
 	{
 		GameObject gameObject = GameObject.Find("Vector Spline");
-		bool flag = gameObject;
-		if (flag)
+		if (gameObject)
 		{
-			bool flag2 = gameObject.GetComponent<ReduceTransparency>();
-			if (flag2)
+			if (gameObject.GetComponent<ReduceTransparency>())
 			{
 				gameObject.GetComponent<ReduceTransparency>().Restart();
 			}
