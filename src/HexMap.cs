@@ -854,8 +854,7 @@ public class HexMap : MonoBehaviour
 	public void NotifyDeath(int x, int y)
 	{
 		this.units[x, y] = null;
-		bool flag = this.hexagons[x, y].isBridge && this.hexagons[x, y].bridgeLink != null;
-		if (flag)
+		if (this.hexagons[x, y].isBridge && this.hexagons[x, y].bridgeLink != null)
 		{
 			this.units[x, y] = this.hexagons[x, y].bridgeLink;
 		}
@@ -909,75 +908,63 @@ public class HexMap : MonoBehaviour
 		}
 		else
 		{
-			bool flag2 = this.hexagons[x, y].hexType == HexMap.HexType.BlackFuckingHole;
-			if (flag2)
+			if (this.hexagons[x, y].hexType == HexMap.HexType.BlackFuckingHole)
 			{
 				result = false;
 			}
 			else
 			{
-				bool flag3 = Physics.Raycast(this.GetMapPos(x, y) + new Vector3(0f, 0f, -2f), base.transform.TransformDirection(Vector3.back), 10f);
-				if (flag3)
+				if (Physics.Raycast(this.GetMapPos(x, y) + new Vector3(0f, 0f, -2f), base.transform.TransformDirection(Vector3.back), 10f))
 				{
 					result = false;
 				}
 				else
 				{
-					bool flag4 = this.hexagons[x, y].hexType == HexMap.HexType.Blocked;
-					if (flag4)
+					if (this.hexagons[x, y].hexType == HexMap.HexType.Blocked)
 					{
 						result = false;
 					}
 					else
 					{
-						bool flag5 = this.selectedUnit == null;
-						if (flag5)
+						if (this.selectedUnit == null)
 						{
 							result = false;
 						}
 						else
 						{
-							bool flag6 = this.hexagons[x, y].hexType == HexMap.HexType.Forest;
-							if (flag6)
+							if (this.hexagons[x, y].hexType == HexMap.HexType.Forest)
 							{
-								bool flag7 = this.selectedUnit.unitType == WarUnit.UnitType.Tank || this.selectedUnit.unitType == WarUnit.UnitType.Artilery;
-								if (flag7)
+								if (this.selectedUnit.unitType == WarUnit.UnitType.Tank || this.selectedUnit.unitType == WarUnit.UnitType.Artilery)
 								{
 									return false;
 								}
 							}
-							bool flag8 = this.hexagons[x, y].hexType == HexMap.HexType.Hedgehogs;
-							if (flag8)
+							if (this.hexagons[x, y].hexType == HexMap.HexType.Hedgehogs)
 							{
-								bool flag9 = this.selectedUnit.unitType == WarUnit.UnitType.Tank || this.selectedUnit.unitType == WarUnit.UnitType.Artilery;
-								if (flag9)
+								if (this.selectedUnit.unitType == WarUnit.UnitType.Tank || this.selectedUnit.unitType == WarUnit.UnitType.Artilery)
 								{
 									return false;
 								}
 							}
-							bool flag10 = this.hexagons[x, y].isBarbedWire && this.selectedUnit.unitType == WarUnit.UnitType.Infantry;
-							if (flag10)
+							if (this.hexagons[x, y].isBarbedWire && this.selectedUnit.unitType == WarUnit.UnitType.Infantry)
 							{
 								result = false;
 							}
 							else
 							{
-								bool flag11 = this.hexagons[x, y].isWater && !this.selectedUnit.isOnWater;
-								if (flag11)
+								if (this.hexagons[x, y].isWater && !this.selectedUnit.isOnWater)
 								{
 									result = false;
 								}
 								else
 								{
-									bool flag12 = this.units[x, y] == null || this.units[x, y] == this.selectedUnit;
-									if (flag12)
+									if (this.units[x, y] == null || this.units[x, y] == this.selectedUnit)
 									{
 										result = true;
 									}
 									else
 									{
-										bool flag13 = this.units[x, y] != null && this.units[x, y].isBridge;
-										if (flag13)
+										if (this.units[x, y] != null && this.units[x, y].isBridge)
 										{
 											result = true;
 										}
@@ -1027,8 +1014,7 @@ public class HexMap : MonoBehaviour
 
 	public bool IsForestHex(int x, int y)
 	{
-		bool flag = this.hexagons[x, y] == null;
-		if (flag)
+		if (this.hexagons[x, y] == null)
 		{
 			Debug.LogError("error on: " + x + " " + y);
 		}
@@ -1050,60 +1036,51 @@ public class HexMap : MonoBehaviour
 		}
 		else
 		{
-			bool flag2 = x < 0 || y < 0 || x >= this.rows || y >= this.columns || this.hexagons[x, y].hexType == HexMap.HexType.Blocked;
-			if (flag2)
+			if (x < 0 || y < 0 || x >= this.rows || y >= this.columns || this.hexagons[x, y].hexType == HexMap.HexType.Blocked)
 			{
 				result = 0;
 			}
 			else
 			{
-				bool flag3 = this.hexagons[x, y].hexType == HexMap.HexType.BlackFuckingHole;
-				if (flag3)
+				if (this.hexagons[x, y].hexType == HexMap.HexType.BlackFuckingHole)
 				{
 					result = 0;
 				}
 				else
 				{
-					bool flag4 = this.IsUnderFog(x, y);
-					if (flag4)
+					if (this.IsUnderFog(x, y))
 					{
 						result = 0;
 					}
 					else
 					{
-						bool flag5 = this.hexagons[x, y].isWater && !this.selectedUnit.isOnWater;
-						if (flag5)
+						if (this.hexagons[x, y].isWater && !this.selectedUnit.isOnWater)
 						{
 							result = 0;
 						}
 						else
 						{
-							bool flag6 = this.units[x, y] != null;
-							if (flag6)
+							if (this.units[x, y] != null)
 							{
-								bool flag7 = this.units[x, y].nationType == this.selectedUnit.nationType;
-								if (flag7)
+								if (this.units[x, y].nationType == this.selectedUnit.nationType)
 								{
 									result = 3;
 								}
 								else
 								{
-									bool flag8 = this.units[x, y].unitType == WarUnit.UnitType.Infantry;
-									if (flag8)
+									if (this.units[x, y].unitType == WarUnit.UnitType.Infantry)
 									{
 										result = 2;
 									}
 									else
 									{
-										bool flag9 = this.units[x, y].unitType == WarUnit.UnitType.Tank;
-										if (flag9)
+										if (this.units[x, y].unitType == WarUnit.UnitType.Tank)
 										{
 											result = 7;
 										}
 										else
 										{
-											bool flag10 = this.units[x, y].unitType == WarUnit.UnitType.Artilery;
-											if (flag10)
+											if (this.units[x, y].unitType == WarUnit.UnitType.Artilery)
 											{
 												result = 8;
 											}
@@ -1117,59 +1094,48 @@ public class HexMap : MonoBehaviour
 							}
 							else
 							{
-								bool flag11 = this.hexagons[x, y].hexType == HexMap.HexType.Forest;
-								if (flag11)
+								if (this.hexagons[x, y].hexType == HexMap.HexType.Forest)
 								{
-									bool flag12 = this.selectedUnit.unitType == WarUnit.UnitType.Tank || this.selectedUnit.unitType == WarUnit.UnitType.Artilery;
-									if (flag12)
+									if (this.selectedUnit.unitType == WarUnit.UnitType.Tank || this.selectedUnit.unitType == WarUnit.UnitType.Artilery)
 									{
 										return 0;
 									}
 								}
-								bool isBarbedWire = this.hexagons[x, y].isBarbedWire;
-								if (isBarbedWire)
+								if (this.hexagons[x, y].isBarbedWire)
 								{
-									bool flag13 = this.selectedUnit.unitType == WarUnit.UnitType.Infantry;
-									if (flag13)
+									if (this.selectedUnit.unitType == WarUnit.UnitType.Infantry)
 									{
 										return 0;
 									}
 								}
-								bool flag14 = this.units[x, y] == null;
-								if (flag14)
+								if (this.units[x, y] == null)
 								{
-									bool flag15 = this.hexagons[x, y].hexType == HexMap.HexType.Hedgehogs;
-									if (flag15)
+									if (this.hexagons[x, y].hexType == HexMap.HexType.Hedgehogs)
 									{
-										bool flag16 = this.selectedUnit.unitType == WarUnit.UnitType.Tank || this.selectedUnit.unitType == WarUnit.UnitType.Artilery;
-										if (flag16)
+										if (this.selectedUnit.unitType == WarUnit.UnitType.Tank || this.selectedUnit.unitType == WarUnit.UnitType.Artilery)
 										{
 											return 0;
 										}
 									}
-									bool flag17 = this.hexagons[x, y].hexType == HexMap.HexType.Grasslands;
-									if (flag17)
+									if (this.hexagons[x, y].hexType == HexMap.HexType.Grasslands)
 									{
 										result = 1;
 									}
 									else
 									{
-										bool flag18 = this.hexagons[x, y].hexType == HexMap.HexType.Hills || this.hexagons[x, y].hexType == HexMap.HexType.Hedgehogs || this.hexagons[x, y].hexType == HexMap.HexType.Swamp;
-										if (flag18)
+										if (this.hexagons[x, y].hexType == HexMap.HexType.Hills || this.hexagons[x, y].hexType == HexMap.HexType.Hedgehogs || this.hexagons[x, y].hexType == HexMap.HexType.Swamp)
 										{
 											result = 4;
 										}
 										else
 										{
-											bool flag19 = this.hexagons[x, y].hexType == HexMap.HexType.Forest;
-											if (flag19)
+											if (this.hexagons[x, y].hexType == HexMap.HexType.Forest)
 											{
 												result = 5;
 											}
 											else
 											{
-												bool flag20 = this.hexagons[x, y].hexType == HexMap.HexType.Minefields;
-												if (flag20)
+												if (this.hexagons[x, y].hexType == HexMap.HexType.Minefields)
 												{
 													result = 6;
 												}
@@ -1208,29 +1174,25 @@ public class HexMap : MonoBehaviour
 		}
 		else
 		{
-			bool flag2 = this.hexagons[x, y].hexType == HexMap.HexType.BlackFuckingHole;
-			if (flag2)
+			if (this.hexagons[x, y].hexType == HexMap.HexType.BlackFuckingHole)
 			{
 				result = false;
 			}
 			else
 			{
-				bool flag3 = Physics.Raycast(this.GetMapPos(x, y) + new Vector3(0f, 0f, -2f), base.transform.TransformDirection(Vector3.back), 10f);
-				if (flag3)
+				if (Physics.Raycast(this.GetMapPos(x, y) + new Vector3(0f, 0f, -2f), base.transform.TransformDirection(Vector3.back), 10f))
 				{
 					result = false;
 				}
 				else
 				{
-					bool flag4 = this.units[x, y] != null;
-					if (flag4)
+					if (this.units[x, y] != null)
 					{
 						result = false;
 					}
 					else
 					{
-						bool flag5 = this.hexagons[x, y].hexType == HexMap.HexType.Blocked;
-						if (flag5)
+						if (this.hexagons[x, y].hexType == HexMap.HexType.Blocked)
 						{
 							result = false;
 						}
@@ -1247,49 +1209,40 @@ public class HexMap : MonoBehaviour
 
 	public void HighLightSpawningHexes(bool select, int x, int y)
 	{
-		bool flag = this.IsValidSpawnHex(x - 1, y);
-		if (flag)
+		if (this.IsValidSpawnHex(x - 1, y))
 		{
 			this.HighlightHex(select ? 4 : 3, x - 1, y);
 		}
-		bool flag2 = this.IsValidSpawnHex(x + 1, y);
-		if (flag2)
+		if (this.IsValidSpawnHex(x + 1, y))
 		{
 			this.HighlightHex(select ? 4 : 3, x + 1, y);
 		}
-		bool flag3 = this.IsValidSpawnHex(x, y - 1);
-		if (flag3)
+		if (this.IsValidSpawnHex(x, y - 1))
 		{
 			this.HighlightHex(select ? 4 : 3, x, y - 1);
 		}
-		bool flag4 = this.IsValidSpawnHex(x, y + 1);
-		if (flag4)
+		if (this.IsValidSpawnHex(x, y + 1))
 		{
 			this.HighlightHex(select ? 4 : 3, x, y + 1);
 		}
-		bool flag5 = x % 2 == 0;
-		if (flag5)
+		if (x % 2 == 0)
 		{
-			bool flag6 = this.IsValidSpawnHex(x - 1, y - 1);
-			if (flag6)
+			if (this.IsValidSpawnHex(x - 1, y - 1))
 			{
 				this.HighlightHex(select ? 4 : 3, x - 1, y - 1);
 			}
-			bool flag7 = this.IsValidSpawnHex(x + 1, y - 1);
-			if (flag7)
+			if (this.IsValidSpawnHex(x + 1, y - 1))
 			{
 				this.HighlightHex(select ? 4 : 3, x + 1, y - 1);
 			}
 		}
 		else
 		{
-			bool flag8 = this.IsValidSpawnHex(x - 1, y + 1);
-			if (flag8)
+			if (this.IsValidSpawnHex(x - 1, y + 1))
 			{
 				this.HighlightHex(select ? 4 : 3, x - 1, y + 1);
 			}
-			bool flag9 = this.IsValidSpawnHex(x + 1, y + 1);
-			if (flag9)
+			if (this.IsValidSpawnHex(x + 1, y + 1))
 			{
 				this.HighlightHex(select ? 4 : 3, x + 1, y + 1);
 			}
@@ -1302,18 +1255,15 @@ public class HexMap : MonoBehaviour
 		{
 			for (int j = 0; j < this.columns; j++)
 			{
-				bool flag = this.units[i, j] != null && this.units[i, j].nationType == this.players[this.currentPlayer].nation && this.ManhattanDistance(this.selectedUnit.row, this.selectedUnit.column, i, j) < 6;
-				if (flag)
+				if (this.units[i, j] != null && this.units[i, j].nationType == this.players[this.currentPlayer].nation && this.ManhattanDistance(this.selectedUnit.row, this.selectedUnit.column, i, j) < 6)
 				{
-					bool flag2 = this.units[i, j].ShowSupplyInfo_NORMANDY(select);
-					if (flag2)
+					if (this.units[i, j].ShowSupplyInfo_NORMANDY(select))
 					{
 						this.HighlightHex(select ? 4 : 3, i, j);
 					}
 					else
 					{
-						bool flag3 = !select;
-						if (flag3)
+						if (!select)
 						{
 							this.HighlightHex(3, i, j);
 							this.units[i, j].ShowSupplyInfo_NORMANDY(select);
@@ -1335,18 +1285,15 @@ public class HexMap : MonoBehaviour
 		{
 			for (int j = 0; j < this.columns; j++)
 			{
-				bool flag = this.units[i, j] != null && this.units[i, j].nationType == this.players[this.currentPlayer].nation && (this.selectedUnit == null || this.ManhattanDistance(this.selectedUnit.row, this.selectedUnit.column, i, j) < 6);
-				if (flag)
+				if (this.units[i, j] != null && this.units[i, j].nationType == this.players[this.currentPlayer].nation && (this.selectedUnit == null || this.ManhattanDistance(this.selectedUnit.row, this.selectedUnit.column, i, j) < 6))
 				{
-					bool flag2 = this.units[i, j].ShowSupplyInfo(select);
-					if (flag2)
+					if (this.units[i, j].ShowSupplyInfo(select))
 					{
 						this.HighlightHex(select ? 4 : 3, i, j);
 					}
 					else
 					{
-						bool flag3 = !select;
-						if (flag3)
+						if (!select)
 						{
 							this.HighlightHex(3, i, j);
 							this.units[i, j].ShowSupplyInfo(select);
@@ -1367,8 +1314,7 @@ public class HexMap : MonoBehaviour
 		{
 			for (int j = 0; j < this.columns; j++)
 			{
-				bool flag = this.units[i, j] == null && this.hexagons[i, j].isParatroop;
-				if (flag)
+				if (this.units[i, j] == null && this.hexagons[i, j].isParatroop)
 				{
 					this.HighlightHex(select ? 4 : 3, i, j);
 				}
@@ -1410,49 +1356,42 @@ public class HexMap : MonoBehaviour
 		array[startX, startY] = true;
 		for (;;)
 		{
-			bool flag2 = list2.Count == 0;
-			if (flag2)
+			if (list2.Count == 0)
 			{
 				break;
 			}
 			int num = (int)list2[0].z + 1;
 			// The movement-range cap applies only while the human player is active. The AI
 			// searches the whole grid.
-			bool flag3 = (num > movementRange && HumanPlayer.Instance.Active) || !this.IsValidPathfindHex((int)list2[0].x, (int)list2[0].y);
-			if (flag3)
+			if ((num > movementRange && HumanPlayer.Instance.Active) || !this.IsValidPathfindHex((int)list2[0].x, (int)list2[0].y))
 			{
 				// A hex is dropped only when num > 0, which means the start is always expanded.
 				// This holds even when the start hex itself fails IsValidPathfindHex.
-				bool flag4 = num > 0;
-				if (flag4)
+				if (num > 0)
 				{
 					list2.Remove(list2[0]);
 					continue;
 				}
 			}
-			bool flag6 = list2[0].x > 0f && !array[(int)list2[0].x - 1, (int)list2[0].y];
-			if (flag6)
+			if (list2[0].x > 0f && !array[(int)list2[0].x - 1, (int)list2[0].y])
 			{
 				array2[(int)list2[0].x - 1, (int)list2[0].y] = 0;
 				list2.Add(new Vector3(list2[0].x - 1f, list2[0].y, (float)num));
 				array[(int)list2[0].x - 1, (int)list2[0].y] = true;
 			}
-			bool flag7 = list2[0].y > 0f && !array[(int)list2[0].x, (int)list2[0].y - 1];
-			if (flag7)
+			if (list2[0].y > 0f && !array[(int)list2[0].x, (int)list2[0].y - 1])
 			{
 				array2[(int)list2[0].x, (int)list2[0].y - 1] = 1;
 				list2.Add(new Vector3(list2[0].x, list2[0].y - 1f, (float)num));
 				array[(int)list2[0].x, (int)list2[0].y - 1] = true;
 			}
-			bool flag8 = list2[0].x < (float)(this.rows - 1) && !array[(int)list2[0].x + 1, (int)list2[0].y];
-			if (flag8)
+			if (list2[0].x < (float)(this.rows - 1) && !array[(int)list2[0].x + 1, (int)list2[0].y])
 			{
 				array2[(int)list2[0].x + 1, (int)list2[0].y] = 2;
 				list2.Add(new Vector3(list2[0].x + 1f, list2[0].y, (float)num));
 				array[(int)list2[0].x + 1, (int)list2[0].y] = true;
 			}
-			bool flag9 = list2[0].y < (float)(this.columns - 1) && !array[(int)list2[0].x, (int)list2[0].y + 1];
-			if (flag9)
+			if (list2[0].y < (float)(this.columns - 1) && !array[(int)list2[0].x, (int)list2[0].y + 1])
 			{
 				array2[(int)list2[0].x, (int)list2[0].y + 1] = 3;
 				list2.Add(new Vector3(list2[0].x, list2[0].y + 1f, (float)num));
@@ -1460,18 +1399,15 @@ public class HexMap : MonoBehaviour
 			}
 			// Odd rows reach their diagonal neighbours at y+1, and even rows at y-1.
 			// NotifyMovedUnit, HighLightSpawningHexes and EngageInLocalCombat use the same rule.
-			bool flag10 = list2[0].x % 2f == 1f;
-			if (flag10)
+			if (list2[0].x % 2f == 1f)
 			{
-				bool flag11 = list2[0].x > 0f && list2[0].y < (float)(this.columns - 1) && !array[(int)list2[0].x - 1, (int)list2[0].y + 1];
-				if (flag11)
+				if (list2[0].x > 0f && list2[0].y < (float)(this.columns - 1) && !array[(int)list2[0].x - 1, (int)list2[0].y + 1])
 				{
 					array2[(int)list2[0].x - 1, (int)list2[0].y + 1] = 4;
 					list2.Add(new Vector3(list2[0].x - 1f, list2[0].y + 1f, (float)num));
 					array[(int)list2[0].x - 1, (int)list2[0].y + 1] = true;
 				}
-				bool flag12 = list2[0].x < (float)(this.rows - 1) && list2[0].y < (float)(this.columns - 1) && !array[(int)list2[0].x + 1, (int)list2[0].y + 1];
-				if (flag12)
+				if (list2[0].x < (float)(this.rows - 1) && list2[0].y < (float)(this.columns - 1) && !array[(int)list2[0].x + 1, (int)list2[0].y + 1])
 				{
 					array2[(int)list2[0].x + 1, (int)list2[0].y + 1] = 5;
 					list2.Add(new Vector3(list2[0].x + 1f, list2[0].y + 1f, (float)num));
@@ -1480,15 +1416,13 @@ public class HexMap : MonoBehaviour
 			}
 			else
 			{
-				bool flag13 = list2[0].x > 0f && list2[0].y > 0f && !array[(int)list2[0].x - 1, (int)list2[0].y - 1];
-				if (flag13)
+				if (list2[0].x > 0f && list2[0].y > 0f && !array[(int)list2[0].x - 1, (int)list2[0].y - 1])
 				{
 					array2[(int)list2[0].x - 1, (int)list2[0].y - 1] = 6;
 					list2.Add(new Vector3(list2[0].x - 1f, list2[0].y - 1f, (float)num));
 					array[(int)list2[0].x - 1, (int)list2[0].y - 1] = true;
 				}
-				bool flag14 = list2[0].x < (float)(this.rows - 1) && list2[0].y > 0f && !array[(int)list2[0].x + 1, (int)list2[0].y - 1];
-				if (flag14)
+				if (list2[0].x < (float)(this.rows - 1) && list2[0].y > 0f && !array[(int)list2[0].x + 1, (int)list2[0].y - 1])
 				{
 					array2[(int)list2[0].x + 1, (int)list2[0].y - 1] = 7;
 					list2.Add(new Vector3(list2[0].x + 1f, list2[0].y - 1f, (float)num));
@@ -1497,16 +1431,14 @@ public class HexMap : MonoBehaviour
 			}
 			// The destination is recognised only when it is dequeued. An invalid destination is
 			// removed before it reaches this check, so it always yields an empty path.
-			bool flag15 = list2[0].x == (float)destX && list2[0].y == (float)destY;
-			if (flag15)
+			if (list2[0].x == (float)destX && list2[0].y == (float)destY)
 			{
 				flag = true;
 				break;
 			}
 			list2.Remove(list2[0]);
 		}
-		bool flag16 = flag;
-		if (flag16)
+		if (flag)
 		{
 			int num2 = destX;
 			int num3 = destY;
@@ -1569,15 +1501,13 @@ public class HexMap : MonoBehaviour
 	{
 		int num = 0;
 		Vector2 a = new Vector2((float)xAI, (float)yAI);
-		bool flag = xAI > this.rows || yAI > this.columns || xAI < 0 || yAI < 0;
-		if (flag)
+		if (xAI > this.rows || yAI > this.columns || xAI < 0 || yAI < 0)
 		{
 			num = 10000;
 		}
 		else
 		{
-			bool flag2 = xT > this.rows || yT > this.columns || xT < 0 || yT < 0;
-			if (flag2)
+			if (xT > this.rows || yT > this.columns || xT < 0 || yT < 0)
 			{
 				num = 10000;
 			}
@@ -1589,48 +1519,41 @@ public class HexMap : MonoBehaviour
 				{
 					num2 = 0;
 					num3 = 0;
-					bool flag7 = a.x < (float)xT;
-					if (flag7)
+					if (a.x < (float)xT)
 					{
 						num2 = 1;
 					}
 					else
 					{
-						bool flag8 = a.x > (float)xT;
-						if (flag8)
+						if (a.x > (float)xT)
 						{
 							num2 = -1;
 						}
 					}
-					bool flag9 = a.y < (float)yT;
-					if (flag9)
+					if (a.y < (float)yT)
 					{
 						num3 = 1;
 					}
 					else
 					{
-						bool flag10 = a.y > (float)yT;
-						if (flag10)
+						if (a.y > (float)yT)
 						{
 							num3 = -1;
 						}
 					}
-					bool flag11 = num2 == 0 || num2 == 0;
-					if (flag11)
+					if (num2 == 0 || num2 == 0)
 					{
 						a += new Vector2((float)num2, (float)num3);
 					}
 					else
 					{
-						bool flag12 = a.x % 2f == 1f && num3 == 1;
-						if (flag12)
+						if (a.x % 2f == 1f && num3 == 1)
 						{
 							a += new Vector2((float)num2, (float)num3);
 						}
 						else
 						{
-							bool flag13 = a.x % 2f == 0f && num3 == -1;
-							if (flag13)
+							if (a.x % 2f == 0f && num3 == -1)
 							{
 								a += new Vector2((float)num2, (float)num3);
 							}
@@ -1656,75 +1579,62 @@ public class HexMap : MonoBehaviour
 		Vector2 result = Vector2.zero;
 		int num = this.ManhattanDistance(xAI, yAI, xT, yT);
 		int num2 = this.ManhattanDistance(xAI - 1, yAI, xT, yT);
-		bool flag = num2 > num;
-		if (flag)
+		if (num2 > num)
 		{
 			int num3 = HexMap.Instance.IsValidHighlightHex(xAI - 1, yAI);
-			bool flag2 = num3 != 0 && num3 != 2 && num3 != 3 && num3 != 7 && num3 != 8;
-			if (flag2)
+			if (num3 != 0 && num3 != 2 && num3 != 3 && num3 != 7 && num3 != 8)
 			{
 				num = num2;
 				result = new Vector2(-1f, 0f);
 			}
 		}
 		num2 = this.ManhattanDistance(xAI + 1, yAI, xT, yT);
-		bool flag3 = num2 > num;
-		if (flag3)
+		if (num2 > num)
 		{
 			int num4 = HexMap.Instance.IsValidHighlightHex(xAI + 1, yAI);
-			bool flag4 = num4 != 0 && num4 != 2 && num4 != 3 && num4 != 7 && num4 != 8;
-			if (flag4)
+			if (num4 != 0 && num4 != 2 && num4 != 3 && num4 != 7 && num4 != 8)
 			{
 				num = num2;
 				result = new Vector2(1f, 0f);
 			}
 		}
 		num2 = this.ManhattanDistance(xAI, yAI - 1, xT, yT);
-		bool flag5 = num2 > num;
-		if (flag5)
+		if (num2 > num)
 		{
 			int num5 = HexMap.Instance.IsValidHighlightHex(xAI, yAI - 1);
-			bool flag6 = num5 != 0 && num5 != 2 && num5 != 3 && num5 != 7 && num5 != 8;
-			if (flag6)
+			if (num5 != 0 && num5 != 2 && num5 != 3 && num5 != 7 && num5 != 8)
 			{
 				num = num2;
 				result = new Vector2(0f, -1f);
 			}
 		}
 		num2 = this.ManhattanDistance(xAI, yAI + 1, xT, yT);
-		bool flag7 = num2 > num;
-		if (flag7)
+		if (num2 > num)
 		{
 			int num6 = HexMap.Instance.IsValidHighlightHex(xAI, yAI + 1);
-			bool flag8 = num6 != 0 && num6 != 2 && num6 != 3 && num6 != 7 && num6 != 8;
-			if (flag8)
+			if (num6 != 0 && num6 != 2 && num6 != 3 && num6 != 7 && num6 != 8)
 			{
 				num = num2;
 				result = new Vector2(0f, 1f);
 			}
 		}
-		bool flag9 = xAI % 2 == 1;
-		if (flag9)
+		if (xAI % 2 == 1)
 		{
 			num2 = this.ManhattanDistance(xAI - 1, yAI + 1, xT, yT);
-			bool flag10 = num2 > num;
-			if (flag10)
+			if (num2 > num)
 			{
 				int num7 = HexMap.Instance.IsValidHighlightHex(xAI - 1, yAI + 1);
-				bool flag11 = num7 != 0 && num7 != 2 && num7 != 3 && num7 != 7 && num7 != 8;
-				if (flag11)
+				if (num7 != 0 && num7 != 2 && num7 != 3 && num7 != 7 && num7 != 8)
 				{
 					num = num2;
 					result = new Vector2(-1f, 1f);
 				}
 			}
 			num2 = this.ManhattanDistance(xAI + 1, yAI + 1, xT, yT);
-			bool flag12 = num2 > num;
-			if (flag12)
+			if (num2 > num)
 			{
 				int num8 = HexMap.Instance.IsValidHighlightHex(xAI + 1, yAI + 1);
-				bool flag13 = num8 != 0 && num8 != 2 && num8 != 3 && num8 != 7 && num8 != 8;
-				if (flag13)
+				if (num8 != 0 && num8 != 2 && num8 != 3 && num8 != 7 && num8 != 8)
 				{
 					num = num2;
 					result = new Vector2(1f, 1f);
@@ -1733,28 +1643,23 @@ public class HexMap : MonoBehaviour
 		}
 		else
 		{
-			bool flag14 = xAI % 2 == 0;
-			if (flag14)
+			if (xAI % 2 == 0)
 			{
 				num2 = this.ManhattanDistance(xAI - 1, yAI - 1, xT, yT);
-				bool flag15 = num2 > num;
-				if (flag15)
+				if (num2 > num)
 				{
 					int num9 = HexMap.Instance.IsValidHighlightHex(xAI - 1, yAI - 1);
-					bool flag16 = num9 != 0 && num9 != 2 && num9 != 3 && num9 != 7 && num9 != 8;
-					if (flag16)
+					if (num9 != 0 && num9 != 2 && num9 != 3 && num9 != 7 && num9 != 8)
 					{
 						num = num2;
 						result = new Vector2(-1f, -1f);
 					}
 				}
 				num2 = this.ManhattanDistance(xAI + 1, yAI - 1, xT, yT);
-				bool flag17 = num2 > num;
-				if (flag17)
+				if (num2 > num)
 				{
 					int num10 = HexMap.Instance.IsValidHighlightHex(xAI + 1, yAI - 1);
-					bool flag18 = num10 != 0 && num10 != 2 && num10 != 3 && num10 != 7 && num10 != 8;
-					if (flag18)
+					if (num10 != 0 && num10 != 2 && num10 != 3 && num10 != 7 && num10 != 8)
 					{
 						num = num2;
 						result = new Vector2(1f, -1f);
@@ -1771,25 +1676,19 @@ public class HexMap : MonoBehaviour
 	/// </summary>
 	public void ShowAttackable(bool isShow, int x, int y, int distanceFromAttacker, bool brokenArrow)
 	{
-		bool flag = this.selectedUnit == null;
-		if (!flag)
+		if (!(this.selectedUnit == null))
 		{
-			bool flag2 = x < 0 || y < 0 || x >= this.rows || y >= this.columns;
-			if (!flag2)
+			if (!(x < 0 || y < 0 || x >= this.rows || y >= this.columns))
 			{
-				bool flag3 = this.units[x, y] != null;
-				if (flag3)
+				if (this.units[x, y] != null)
 				{
-					bool flag4 = this.units[x, y].nationType == HumanPlayer.Instance.nation;
-					if (!flag4)
+					if (!(this.units[x, y].nationType == HumanPlayer.Instance.nation))
 					{
-						bool flag5 = this.units[x, y].distanceFromDoer > distanceFromAttacker || distanceFromAttacker == 10000;
-						if (flag5)
+						if (this.units[x, y].distanceFromDoer > distanceFromAttacker || distanceFromAttacker == 10000)
 						{
 							this.units[x, y].distanceFromDoer = distanceFromAttacker;
 							int distance = (distanceFromAttacker != 10000) ? distanceFromAttacker : 1;
-							bool flag6 = this.units[x, y].unitType == WarUnit.UnitType.Tank;
-							if (flag6)
+							if (this.units[x, y].unitType == WarUnit.UnitType.Tank)
 							{
 								// The multiplier is DefenseMultiplier ×10 under smoke screen and
 								// ×0.5 when flanked. For example, 1.2 with both gives 1.2 × 10 ×
@@ -1798,14 +1697,12 @@ public class HexMap : MonoBehaviour
 							}
 							else
 							{
-								bool flag7 = this.units[x, y].unitType == WarUnit.UnitType.Infantry;
-								if (flag7)
+								if (this.units[x, y].unitType == WarUnit.UnitType.Infantry)
 								{
 									this.units[x, y].ShowAttackable(isShow, this.selectedUnit.Health, this.selectedUnit.DamageInfantry(distance), this.selectedUnit.unitSize, this.selectedUnit.unitType, this.selectedUnit.IsEntrenched, this.selectedUnit.AttackModifiers.DefenseMultiplier * (float)((!this.selectedUnit.combatState.IsEnabled(WarUnit.CombatStates.SmokeScreen)) ? 1 : 10) * ((!this.selectedUnit.flanked) ? 1f : 0.5f), brokenArrow);
 								}
 							}
-							bool flag8 = this.units[x, y].unitType == WarUnit.UnitType.Artilery;
-							if (flag8)
+							if (this.units[x, y].unitType == WarUnit.UnitType.Artilery)
 							{
 								this.units[x, y].ShowAttackable(isShow, this.selectedUnit.Health, this.selectedUnit.DamageArtilery(distance), this.selectedUnit.unitSize, this.selectedUnit.unitType, this.selectedUnit.IsEntrenched, this.selectedUnit.AttackModifiers.DefenseMultiplier * (float)((!this.selectedUnit.combatState.IsEnabled(WarUnit.CombatStates.SmokeScreen)) ? 1 : 10) * ((!this.selectedUnit.flanked) ? 1f : 0.5f), brokenArrow);
 							}
