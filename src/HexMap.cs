@@ -1724,8 +1724,7 @@ public class HexMap : MonoBehaviour
 		int result;
 		if (flag)
 		{
-			bool flag2 = this.selectedUnit == sel;
-			if (flag2)
+			if (this.selectedUnit == sel)
 			{
 				result = 1;
 			}
@@ -1747,19 +1746,16 @@ public class HexMap : MonoBehaviour
 	/// </summary>
 	public void SelectWarUnit(int i, int j, bool select)
 	{
-		bool flag = this.selectedI != i && this.selectedJ != j && !select;
-		if (!flag)
+		if (!(this.selectedI != i && this.selectedJ != j && !select))
 		{
-			bool flag2 = select && this.selectedUnit;
-			if (flag2)
+			if (select && this.selectedUnit)
 			{
 				this.selectedUnit.SelectUnit(false);
 			}
 			this.selectedI = i;
 			this.selectedJ = j;
 			this.selectedUnit = (select ? this.units[i, j] : null);
-			bool flag3 = this.selectedUnit == null;
-			if (flag3)
+			if (this.selectedUnit == null)
 			{
 				HumanPlayer.Instance.ShowSelectionUnderUnits(true);
 			}
@@ -1780,13 +1776,11 @@ public class HexMap : MonoBehaviour
 		bool result;
 		if (flag)
 		{
-			bool flag2 = this.selectedUnit;
-			if (flag2)
+			if (this.selectedUnit)
 			{
 				Debug.Log("not!");
 				this.selectedUnit.IsIdle = true;
-				bool flag3 = this.selectedUnit.Target;
-				if (flag3)
+				if (this.selectedUnit.Target)
 				{
 					this.selectedUnit.Target.IsIdle = true;
 				}
@@ -1808,8 +1802,7 @@ public class HexMap : MonoBehaviour
 
 	public void RefreshSelected()
 	{
-		bool flag = this.selectedUnit != null;
-		if (flag)
+		if (this.selectedUnit != null)
 		{
 			this.selectedUnit.RefreshSelect();
 		}
@@ -1819,8 +1812,7 @@ public class HexMap : MonoBehaviour
 	{
 		this.units[x1, y1] = null;
 		this.units[x2, y2] = kiki;
-		bool flag = this.hexagons[x1, y1].isBridge && this.hexagons[x1, y1].bridgeLink != null;
-		if (flag)
+		if (this.hexagons[x1, y1].isBridge && this.hexagons[x1, y1].bridgeLink != null)
 		{
 			this.units[x1, y1] = this.hexagons[x1, y1].bridgeLink;
 		}
@@ -1837,65 +1829,52 @@ public class HexMap : MonoBehaviour
 	/// </summary>
 	public void NotifyMovedUnit(int x, int y, bool coming, WarUnit.Nation nation)
 	{
-		bool flag = x > 0;
-		if (flag)
+		if (x > 0)
 		{
 			this.hexagons[x - 1, y].NotifyUnitNear(coming ? 1 : -1, nation);
-			bool flag2 = this.units[x - 1, y];
-			if (flag2)
+			if (this.units[x - 1, y])
 			{
 				this.units[x - 1, y].NotifyUnitNear(coming ? 1 : -1, nation);
 			}
 		}
-		bool flag3 = x < this.rows - 1;
-		if (flag3)
+		if (x < this.rows - 1)
 		{
 			this.hexagons[x + 1, y].NotifyUnitNear(coming ? 1 : -1, nation);
-			bool flag4 = this.units[x + 1, y];
-			if (flag4)
+			if (this.units[x + 1, y])
 			{
 				this.units[x + 1, y].NotifyUnitNear(coming ? 1 : -1, nation);
 			}
 		}
-		bool flag5 = y > 0;
-		if (flag5)
+		if (y > 0)
 		{
 			this.hexagons[x, y - 1].NotifyUnitNear(coming ? 1 : -1, nation);
-			bool flag6 = this.units[x, y - 1];
-			if (flag6)
+			if (this.units[x, y - 1])
 			{
 				this.units[x, y - 1].NotifyUnitNear(coming ? 1 : -1, nation);
 			}
 		}
-		bool flag7 = y < this.columns - 1;
-		if (flag7)
+		if (y < this.columns - 1)
 		{
 			this.hexagons[x, y + 1].NotifyUnitNear(coming ? 1 : -1, nation);
-			bool flag8 = this.units[x, y + 1];
-			if (flag8)
+			if (this.units[x, y + 1])
 			{
 				this.units[x, y + 1].NotifyUnitNear(coming ? 1 : -1, nation);
 			}
 		}
-		bool flag9 = x % 2 == 0;
-		if (flag9)
+		if (x % 2 == 0)
 		{
-			bool flag10 = x > 0 && y > 0;
-			if (flag10)
+			if (x > 0 && y > 0)
 			{
 				this.hexagons[x - 1, y - 1].NotifyUnitNear(coming ? 1 : -1, nation);
-				bool flag11 = this.units[x - 1, y - 1];
-				if (flag11)
+				if (this.units[x - 1, y - 1])
 				{
 					this.units[x - 1, y - 1].NotifyUnitNear(coming ? 1 : -1, nation);
 				}
 			}
-			bool flag12 = x < this.rows - 1 && y > 0;
-			if (flag12)
+			if (x < this.rows - 1 && y > 0)
 			{
 				this.hexagons[x + 1, y - 1].NotifyUnitNear(coming ? 1 : -1, nation);
-				bool flag13 = this.units[x + 1, y - 1];
-				if (flag13)
+				if (this.units[x + 1, y - 1])
 				{
 					this.units[x + 1, y - 1].NotifyUnitNear(coming ? 1 : -1, nation);
 				}
@@ -1903,22 +1882,18 @@ public class HexMap : MonoBehaviour
 		}
 		else
 		{
-			bool flag14 = x > 0 && y < this.columns - 1;
-			if (flag14)
+			if (x > 0 && y < this.columns - 1)
 			{
 				this.hexagons[x - 1, y + 1].NotifyUnitNear(coming ? 1 : -1, nation);
-				bool flag15 = this.units[x - 1, y + 1];
-				if (flag15)
+				if (this.units[x - 1, y + 1])
 				{
 					this.units[x - 1, y + 1].NotifyUnitNear(coming ? 1 : -1, nation);
 				}
 			}
-			bool flag16 = x < this.rows - 1 && y < this.columns - 1;
-			if (flag16)
+			if (x < this.rows - 1 && y < this.columns - 1)
 			{
 				this.hexagons[x + 1, y + 1].NotifyUnitNear(coming ? 1 : -1, nation);
-				bool flag17 = this.units[x + 1, y + 1];
-				if (flag17)
+				if (this.units[x + 1, y + 1])
 				{
 					this.units[x + 1, y + 1].NotifyUnitNear(coming ? 1 : -1, nation);
 				}
@@ -1932,8 +1907,7 @@ public class HexMap : MonoBehaviour
 	/// </summary>
 	public void MoveTo(int x, int y, bool isNormalMovement = true)
 	{
-		bool flag = this.isEndingTurn;
-		if (flag)
+		if (this.isEndingTurn)
 		{
 			Debug.Log("No more action after end turn!", this.selectedUnit);
 		}
@@ -1941,24 +1915,20 @@ public class HexMap : MonoBehaviour
 		{
 			int row = this.selectedUnit.row;
 			int column = this.selectedUnit.column;
-			bool flag2 = row == x && column == y;
-			if (flag2)
+			if (row == x && column == y)
 			{
 				Debug.Log("Useless move :<", this.selectedUnit);
 			}
 			else
 			{
-				bool flag3 = this.players[this.currentPlayer] == AIPlayer.Instance;
-				if (flag3)
+				if (this.players[this.currentPlayer] == AIPlayer.Instance)
 				{
-					bool flag4 = this.selectedUnit.MoveTo(x, y, true);
-					if (flag4)
+					if (this.selectedUnit.MoveTo(x, y, true))
 					{
 						// A Russian AI unit's final cell is read from its AIController.moveTo. The
 						// grid then records where the unit actually went rather than the requested
 						// x, y.
-						bool flag5 = this.selectedUnit.nationType == WarUnit.Nation.Russian;
-						if (flag5)
+						if (this.selectedUnit.nationType == WarUnit.Nation.Russian)
 						{
 							x = (int)this.selectedUnit.GetComponent<AIController>().moveTo.x;
 							y = (int)this.selectedUnit.GetComponent<AIController>().moveTo.y;
@@ -1970,8 +1940,7 @@ public class HexMap : MonoBehaviour
 						// If the vacated hex is a bridge, its bridge unit is put back into the
 						// grid cell. Bridges are themselves WarUnits, and a unit standing on one
 						// replaces it in units.
-						bool flag6 = this.hexagons[row, column].isBridge && this.hexagons[row, column].bridgeLink != null;
-						if (flag6)
+						if (this.hexagons[row, column].isBridge && this.hexagons[row, column].bridgeLink != null)
 						{
 							this.units[row, column] = this.hexagons[row, column].bridgeLink;
 						}
@@ -1984,8 +1953,7 @@ public class HexMap : MonoBehaviour
 				}
 				else
 				{
-					bool flag7 = this.selectedUnit.MoveTo(x, y, isNormalMovement);
-					if (flag7)
+					if (this.selectedUnit.MoveTo(x, y, isNormalMovement))
 					{
 						// The undo entry is registered with the origin before the grid changes.
 						UndoSystem.Instance.RegisterMove(this.selectedUnit, row, column);
@@ -1993,8 +1961,7 @@ public class HexMap : MonoBehaviour
 						this.units[x, y] = this.selectedUnit;
 						this.selectedI = x;
 						this.selectedJ = y;
-						bool flag8 = this.hexagons[row, column].isBridge && this.hexagons[row, column].bridgeLink != null;
-						if (flag8)
+						if (this.hexagons[row, column].isBridge && this.hexagons[row, column].bridgeLink != null)
 						{
 							this.units[row, column] = this.hexagons[row, column].bridgeLink;
 						}
@@ -2011,8 +1978,7 @@ public class HexMap : MonoBehaviour
 		{
 			for (int j = 0; j < this.columns; j++)
 			{
-				bool flag = this.units[i, j] == unit;
-				if (flag)
+				if (this.units[i, j] == unit)
 				{
 					this.units[i, j] = null;
 					Debug.Log("Setting " + unit.name + " to " + x1 + " " + y1 + " instead of " + i + " " + j);
@@ -2032,8 +1998,7 @@ public class HexMap : MonoBehaviour
 	{
 		this.units[hic.row, hic.column] = null;
 		this.units[x, y] = hic;
-		bool flag = this.hexagons[hic.row, hic.column].isBridge && this.hexagons[hic.row, hic.column].bridgeLink != null;
-		if (flag)
+		if (this.hexagons[hic.row, hic.column].isBridge && this.hexagons[hic.row, hic.column].bridgeLink != null)
 		{
 			this.units[hic.row, hic.column] = this.hexagons[hic.row, hic.column].bridgeLink;
 		}
@@ -2054,24 +2019,21 @@ public class HexMap : MonoBehaviour
 		}
 		else
 		{
-			bool flag2 = doer == receiver;
-			if (flag2)
+			if (doer == receiver)
 			{
 				Debug.Log("Action canceled: cannot action on self");
 				result = false;
 			}
 			else
 			{
-				bool flag3 = !doer.IsIdle;
-				if (flag3)
+				if (!doer.IsIdle)
 				{
 					Debug.Log("Action canceled: " + doer.name + " not idle");
 					result = false;
 				}
 				else
 				{
-					bool flag4 = !receiver.IsIdle;
-					if (flag4)
+					if (!receiver.IsIdle)
 					{
 						Debug.Log("Action canceled: " + receiver.name + " not idle", doer);
 						result = false;
@@ -2104,8 +2066,7 @@ public class HexMap : MonoBehaviour
 		this.CheckForNearbyArtilery(x + 1, y, receiver.nationType);
 		this.CheckForNearbyArtilery(x, y - 1, receiver.nationType);
 		this.CheckForNearbyArtilery(x, y + 1, receiver.nationType);
-		bool flag = x % 2 == 0;
-		if (flag)
+		if (x % 2 == 0)
 		{
 			this.CheckForNearbyArtilery(x - 1, y - 1, receiver.nationType);
 			this.CheckForNearbyArtilery(x + 1, y - 1, receiver.nationType);
@@ -2115,8 +2076,7 @@ public class HexMap : MonoBehaviour
 			this.CheckForNearbyArtilery(x - 1, y + 1, receiver.nationType);
 			this.CheckForNearbyArtilery(x + 1, y + 1, receiver.nationType);
 		}
-		bool flag2 = this.supportArtileryUnit != null;
-		if (flag2)
+		if (this.supportArtileryUnit != null)
 		{
 			Debug.Log("support!");
 			this.supportArtileryUnit.NotIdle();
@@ -2131,19 +2091,15 @@ public class HexMap : MonoBehaviour
 
 	public void CheckForNearbyArtilery(int x, int y, WarUnit.Nation nation)
 	{
-		bool flag = x < 0 || y < 0 || x >= this.rows || y >= this.columns;
-		if (!flag)
+		if (!(x < 0 || y < 0 || x >= this.rows || y >= this.columns))
 		{
 			// Only the first match is kept, so neighbour order decides which artillery supports:
 			// up, down, left, right, then the diagonals.
-			bool flag2 = this.supportArtileryUnit != null;
-			if (!flag2)
+			if (!(this.supportArtileryUnit != null))
 			{
-				bool flag3 = this.units[x, y] == null;
-				if (!flag3)
+				if (!(this.units[x, y] == null))
 				{
-					bool flag4 = this.units[x, y].nationType == nation && this.units[x, y].unitType == WarUnit.UnitType.Artilery;
-					if (flag4)
+					if (this.units[x, y].nationType == nation && this.units[x, y].unitType == WarUnit.UnitType.Artilery)
 					{
 						this.supportArtileryUnit = this.units[x, y];
 					}
@@ -2163,8 +2119,7 @@ public class HexMap : MonoBehaviour
 	/// </summary>
 	public void DestroyBarbedWireAtHex(int x, int y)
 	{
-		bool isBarbedWire = this.hexagons[x, y].isBarbedWire;
-		if (isBarbedWire)
+		if (this.hexagons[x, y].isBarbedWire)
 		{
 			this.hexagons[x, y].isBarbedWire = false;
 			ScrollTextManager.Instance.ShowShrapnel(this.hexagons[x, y].transform.position);
@@ -2174,11 +2129,9 @@ public class HexMap : MonoBehaviour
 
 	public void ShowDiffusableMineAtHex(int x, int y, bool show)
 	{
-		bool flag = x < 0 || y < 0 || x >= this.rows || y >= this.columns;
-		if (!flag)
+		if (!(x < 0 || y < 0 || x >= this.rows || y >= this.columns))
 		{
-			bool flag2 = this.hexagons[x, y].hiddenLandMine != null;
-			if (flag2)
+			if (this.hexagons[x, y].hiddenLandMine != null)
 			{
 				this.hexagons[x, y].ShowDiffusableMine(show);
 			}
@@ -2187,11 +2140,9 @@ public class HexMap : MonoBehaviour
 
 	public void ShowHiddenMineAtHex(int x, int y)
 	{
-		bool flag = x < 0 || y < 0 || x >= this.rows || y >= this.columns;
-		if (!flag)
+		if (!(x < 0 || y < 0 || x >= this.rows || y >= this.columns))
 		{
-			bool flag2 = this.hexagons[x, y].hiddenLandMine != null;
-			if (flag2)
+			if (this.hexagons[x, y].hiddenLandMine != null)
 			{
 				this.hexagons[x, y].ShowHiddenMine();
 			}
@@ -2204,11 +2155,9 @@ public class HexMap : MonoBehaviour
 	/// </summary>
 	public void DestroyHiddenMineAtHex(int x, int y)
 	{
-		bool flag = x < 0 || y < 0 || x >= this.rows || y >= this.columns;
-		if (!flag)
+		if (!(x < 0 || y < 0 || x >= this.rows || y >= this.columns))
 		{
-			bool flag2 = this.hexagons[x, y].hiddenLandMine != null;
-			if (flag2)
+			if (this.hexagons[x, y].hiddenLandMine != null)
 			{
 				ScrollTextManager.Instance.ShowShrapnel(this.hexagons[x, y].transform.position);
 				Object.Destroy(this.hexagons[x, y].hiddenLandMine);
@@ -2228,11 +2177,9 @@ public class HexMap : MonoBehaviour
 	/// </summary>
 	public void RegisterWatch(bool select, int x, int y, WarUnit.UnitType watchForUnit, WarUnit watcher)
 	{
-		bool flag = watchForUnit == WarUnit.UnitType.Infantry;
-		if (flag)
+		if (watchForUnit == WarUnit.UnitType.Infantry)
 		{
-			bool flag2 = select;
-			if (flag2)
+			if (select)
 			{
 				this.hexagons[x, y].FireOnInfantry += new Hexagon1.RegisterWatch(watcher.FireOnWatchedHexagon);
 			}
@@ -2241,11 +2188,9 @@ public class HexMap : MonoBehaviour
 				this.hexagons[x, y].FireOnInfantry -= new Hexagon1.RegisterWatch(watcher.FireOnWatchedHexagon);
 			}
 		}
-		bool flag3 = watchForUnit == WarUnit.UnitType.Tank;
-		if (flag3)
+		if (watchForUnit == WarUnit.UnitType.Tank)
 		{
-			bool flag4 = select;
-			if (flag4)
+			if (select)
 			{
 				this.hexagons[x, y].FireOnTank += new Hexagon1.RegisterWatch(watcher.FireOnWatchedHexagon);
 			}
@@ -2254,11 +2199,9 @@ public class HexMap : MonoBehaviour
 				this.hexagons[x, y].FireOnTank -= new Hexagon1.RegisterWatch(watcher.FireOnWatchedHexagon);
 			}
 		}
-		bool flag5 = watchForUnit == WarUnit.UnitType.Artilery;
-		if (flag5)
+		if (watchForUnit == WarUnit.UnitType.Artilery)
 		{
-			bool flag6 = select;
-			if (flag6)
+			if (select)
 			{
 				this.hexagons[x, y].FireOnArtilery += new Hexagon1.RegisterWatch(watcher.FireOnWatchedHexagon);
 			}
@@ -2276,11 +2219,9 @@ public class HexMap : MonoBehaviour
 	/// </summary>
 	public void ProcessActions()
 	{
-		bool flag = this.actions.Count == 0;
-		if (!flag)
+		if (!(this.actions.Count == 0))
 		{
-			bool flag2 = this.currentProcessingAction.events <= 0;
-			if (flag2)
+			if (this.currentProcessingAction.events <= 0)
 			{
 				this.ProcessAction();
 			}
@@ -2297,11 +2238,9 @@ public class HexMap : MonoBehaviour
 			" ",
 			this.currentProcessingAction.actionType
 		}), base.gameObject);
-		bool flag = this.currentProcessingAction.actionType == HexMap.ActionType.Attack;
-		if (flag)
+		if (this.currentProcessingAction.actionType == HexMap.ActionType.Attack)
 		{
-			bool flag2 = !this.currentProcessingAction.receiver.isDying;
-			if (flag2)
+			if (!this.currentProcessingAction.receiver.isDying)
 			{
 				base.StartCoroutine(this.currentProcessingAction.doer.Attack(this.currentProcessingAction.receiver, true, this.currentProcessingAction.distanceFromDoer, false));
 			}
@@ -2315,25 +2254,21 @@ public class HexMap : MonoBehaviour
 		}
 		else
 		{
-			bool flag3 = this.currentProcessingAction.actionType == HexMap.ActionType.EndTurn;
-			if (flag3)
+			if (this.currentProcessingAction.actionType == HexMap.ActionType.EndTurn)
 			{
-				bool flag4 = this.selectedUnit != null;
-				if (flag4)
+				if (this.selectedUnit != null)
 				{
 					this.selectedUnit.SelectUnit(false);
 				}
 				// Units reset only after the last player in the array ends, which means once per
 				// full round.
-				bool flag5 = this.currentPlayer == this.players.Length - 1;
-				if (flag5)
+				if (this.currentPlayer == this.players.Length - 1)
 				{
 					for (int i = 0; i < this.rows; i++)
 					{
 						for (int j = 0; j < this.columns; j++)
 						{
-							bool flag6 = this.units[i, j] != null;
-							if (flag6)
+							if (this.units[i, j] != null)
 							{
 								this.units[i, j].ResetTurn();
 							}
@@ -2348,8 +2283,7 @@ public class HexMap : MonoBehaviour
 			}
 			else
 			{
-				bool flag7 = this.currentProcessingAction.actionType == HexMap.ActionType.Moving;
-				if (flag7)
+				if (this.currentProcessingAction.actionType == HexMap.ActionType.Moving)
 				{
 					this.selectedUnit = this.currentProcessingAction.doer;
 					this.currentProcessingAction.doer.MoveTo(this.currentProcessingAction.x, this.currentProcessingAction.y, true);
@@ -2385,11 +2319,9 @@ public class HexMap : MonoBehaviour
 	/// </summary>
 	public void ProcessEndTurn()
 	{
-		bool flag = this.isEndingTurn;
-		if (flag)
+		if (this.isEndingTurn)
 		{
-			bool flag2 = this.isDoneWithMainObjective;
-			if (flag2)
+			if (this.isDoneWithMainObjective)
 			{
 				base.StartCoroutine(ObjectivesManager.Instance.Win());
 				this.isEndingTurn = false;
@@ -2401,8 +2333,7 @@ public class HexMap : MonoBehaviour
 				{
 					for (int j = 0; j < this.columns; j++)
 					{
-						bool flag3 = this.units[i, j] != null && !this.units[i, j].IsIdle;
-						if (flag3)
+						if (this.units[i, j] != null && !this.units[i, j].IsIdle)
 						{
 							return;
 						}
@@ -2410,16 +2341,14 @@ public class HexMap : MonoBehaviour
 				}
 				// On the last player's turn, the objectives' EndTurn is called and every unit's
 				// turn is reset before play wraps.
-				bool flag4 = this.currentPlayer == this.players.Length - 1;
-				if (flag4)
+				if (this.currentPlayer == this.players.Length - 1)
 				{
 					ObjectivesManager.Instance.EndTurn();
 					for (int k = 0; k < this.rows; k++)
 					{
 						for (int l = 0; l < this.columns; l++)
 						{
-							bool flag5 = this.units[k, l] != null;
-							if (flag5)
+							if (this.units[k, l] != null)
 							{
 								this.units[k, l].ResetTurn();
 							}
@@ -2429,8 +2358,7 @@ public class HexMap : MonoBehaviour
 				SupplyDepotBar.Instance.Toggle("Untoggle");
 				// SelectedUnitPrefab reports the selected unit or an open station or depot, and
 				// DeselectAll closes either. The unit is remembered in lastSelectedUnit first.
-				bool flag6 = SelectedUnitPrefab.Instance.GetSelected() != null;
-				if (flag6)
+				if (SelectedUnitPrefab.Instance.GetSelected() != null)
 				{
 					this.lastSelectedUnit = this.selectedUnit;
 					InputManager.Instance.DeselectAll();
@@ -2448,8 +2376,7 @@ public class HexMap : MonoBehaviour
 	/// </summary>
 	public void EndTurn(string aux = "")
 	{
-		bool flag = this.initialEndButtonScale < 0f;
-		if (flag)
+		if (this.initialEndButtonScale < 0f)
 		{
 			this.initialEndButtonScale = this.endTurnButton.transform.localScale.x;
 		}
@@ -2497,8 +2424,7 @@ public class HexMap : MonoBehaviour
 			this.receiver = r;
 			this.actionType = a;
 			this.id = index;
-			bool flag = this.actionType == HexMap.ActionType.Attack;
-			if (flag)
+			if (this.actionType == HexMap.ActionType.Attack)
 			{
 				this.events = 2;
 			}
