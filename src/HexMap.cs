@@ -1336,109 +1336,109 @@ public class HexMap : MonoBehaviour
 	{
 		this.comingFromZoneOfControlHex = false;
 		List<Vector2> list = new List<Vector2>();
-		List<Vector3> list2 = new List<Vector3>();
-		// array marks hexes already queued. array2 records, per hex, which of eight direction
+		List<Vector3> queue = new List<Vector3>();
+		// visited marks hexes already queued. reachedBy records, per hex, which of eight direction
 		// codes (0 to 7) reached it; -1 means it was never reached.
-		bool[,] array = new bool[this.rows, this.columns];
-		int[,] array2 = new int[this.rows, this.columns];
-		bool flag = false;
+		bool[,] visited = new bool[this.rows, this.columns];
+		int[,] reachedBy = new int[this.rows, this.columns];
+		bool found = false;
 		for (int i = 0; i < this.rows; i++)
 		{
 			for (int j = 0; j < this.columns; j++)
 			{
-				array2[i, j] = -1;
-				array[i, j] = false;
+				reachedBy[i, j] = -1;
+				visited[i, j] = false;
 			}
 		}
-		// The queue entry's z holds the cost so far. The start gets -1, so its own cost num comes
+		// The queue entry's z holds the cost so far. The start gets -1, so its own cost comes
 		// out as 0.
-		list2.Add(new Vector3((float)startX, (float)startY, -1f));
-		array[startX, startY] = true;
+		queue.Add(new Vector3(startX, startY, -1f));
+		visited[startX, startY] = true;
 		for (;;)
 		{
-			if (list2.Count == 0)
+			if (queue.Count == 0)
 			{
 				break;
 			}
-			int num = (int)list2[0].z + 1;
+			int cost = (int)queue[0].z + 1;
 			// The movement-range cap applies only while the human player is active. The AI
 			// searches the whole grid.
-			if ((num > movementRange && HumanPlayer.Instance.Active) || !this.IsValidPathfindHex((int)list2[0].x, (int)list2[0].y))
+			if ((cost > movementRange && HumanPlayer.Instance.Active) || !this.IsValidPathfindHex((int)queue[0].x, (int)queue[0].y))
 			{
-				// A hex is dropped only when num > 0, which means the start is always expanded.
+				// A hex is dropped only when cost > 0, which means the start is always expanded.
 				// This holds even when the start hex itself fails IsValidPathfindHex.
-				if (num > 0)
+				if (cost > 0)
 				{
-					list2.Remove(list2[0]);
+					queue.Remove(queue[0]);
 					continue;
 				}
 			}
-			if (list2[0].x > 0f && !array[(int)list2[0].x - 1, (int)list2[0].y])
+			if (queue[0].x > 0f && !visited[(int)queue[0].x - 1, (int)queue[0].y])
 			{
-				array2[(int)list2[0].x - 1, (int)list2[0].y] = 0;
-				list2.Add(new Vector3(list2[0].x - 1f, list2[0].y, (float)num));
-				array[(int)list2[0].x - 1, (int)list2[0].y] = true;
+				reachedBy[(int)queue[0].x - 1, (int)queue[0].y] = 0;
+				queue.Add(new Vector3(queue[0].x - 1f, queue[0].y, cost));
+				visited[(int)queue[0].x - 1, (int)queue[0].y] = true;
 			}
-			if (list2[0].y > 0f && !array[(int)list2[0].x, (int)list2[0].y - 1])
+			if (queue[0].y > 0f && !visited[(int)queue[0].x, (int)queue[0].y - 1])
 			{
-				array2[(int)list2[0].x, (int)list2[0].y - 1] = 1;
-				list2.Add(new Vector3(list2[0].x, list2[0].y - 1f, (float)num));
-				array[(int)list2[0].x, (int)list2[0].y - 1] = true;
+				reachedBy[(int)queue[0].x, (int)queue[0].y - 1] = 1;
+				queue.Add(new Vector3(queue[0].x, queue[0].y - 1f, cost));
+				visited[(int)queue[0].x, (int)queue[0].y - 1] = true;
 			}
-			if (list2[0].x < (float)(this.rows - 1) && !array[(int)list2[0].x + 1, (int)list2[0].y])
+			if (queue[0].x < this.rows - 1 && !visited[(int)queue[0].x + 1, (int)queue[0].y])
 			{
-				array2[(int)list2[0].x + 1, (int)list2[0].y] = 2;
-				list2.Add(new Vector3(list2[0].x + 1f, list2[0].y, (float)num));
-				array[(int)list2[0].x + 1, (int)list2[0].y] = true;
+				reachedBy[(int)queue[0].x + 1, (int)queue[0].y] = 2;
+				queue.Add(new Vector3(queue[0].x + 1f, queue[0].y, cost));
+				visited[(int)queue[0].x + 1, (int)queue[0].y] = true;
 			}
-			if (list2[0].y < (float)(this.columns - 1) && !array[(int)list2[0].x, (int)list2[0].y + 1])
+			if (queue[0].y < this.columns - 1 && !visited[(int)queue[0].x, (int)queue[0].y + 1])
 			{
-				array2[(int)list2[0].x, (int)list2[0].y + 1] = 3;
-				list2.Add(new Vector3(list2[0].x, list2[0].y + 1f, (float)num));
-				array[(int)list2[0].x, (int)list2[0].y + 1] = true;
+				reachedBy[(int)queue[0].x, (int)queue[0].y + 1] = 3;
+				queue.Add(new Vector3(queue[0].x, queue[0].y + 1f, cost));
+				visited[(int)queue[0].x, (int)queue[0].y + 1] = true;
 			}
 			// Odd rows reach their diagonal neighbours at y+1, and even rows at y-1.
 			// NotifyMovedUnit, HighLightSpawningHexes and EngageInLocalCombat use the same rule.
-			if (list2[0].x % 2f == 1f)
+			if (queue[0].x % 2f == 1f)
 			{
-				if (list2[0].x > 0f && list2[0].y < (float)(this.columns - 1) && !array[(int)list2[0].x - 1, (int)list2[0].y + 1])
+				if (queue[0].x > 0f && queue[0].y < this.columns - 1 && !visited[(int)queue[0].x - 1, (int)queue[0].y + 1])
 				{
-					array2[(int)list2[0].x - 1, (int)list2[0].y + 1] = 4;
-					list2.Add(new Vector3(list2[0].x - 1f, list2[0].y + 1f, (float)num));
-					array[(int)list2[0].x - 1, (int)list2[0].y + 1] = true;
+					reachedBy[(int)queue[0].x - 1, (int)queue[0].y + 1] = 4;
+					queue.Add(new Vector3(queue[0].x - 1f, queue[0].y + 1f, cost));
+					visited[(int)queue[0].x - 1, (int)queue[0].y + 1] = true;
 				}
-				if (list2[0].x < (float)(this.rows - 1) && list2[0].y < (float)(this.columns - 1) && !array[(int)list2[0].x + 1, (int)list2[0].y + 1])
+				if (queue[0].x < this.rows - 1 && queue[0].y < this.columns - 1 && !visited[(int)queue[0].x + 1, (int)queue[0].y + 1])
 				{
-					array2[(int)list2[0].x + 1, (int)list2[0].y + 1] = 5;
-					list2.Add(new Vector3(list2[0].x + 1f, list2[0].y + 1f, (float)num));
-					array[(int)list2[0].x + 1, (int)list2[0].y + 1] = true;
+					reachedBy[(int)queue[0].x + 1, (int)queue[0].y + 1] = 5;
+					queue.Add(new Vector3(queue[0].x + 1f, queue[0].y + 1f, cost));
+					visited[(int)queue[0].x + 1, (int)queue[0].y + 1] = true;
 				}
 			}
 			else
 			{
-				if (list2[0].x > 0f && list2[0].y > 0f && !array[(int)list2[0].x - 1, (int)list2[0].y - 1])
+				if (queue[0].x > 0f && queue[0].y > 0f && !visited[(int)queue[0].x - 1, (int)queue[0].y - 1])
 				{
-					array2[(int)list2[0].x - 1, (int)list2[0].y - 1] = 6;
-					list2.Add(new Vector3(list2[0].x - 1f, list2[0].y - 1f, (float)num));
-					array[(int)list2[0].x - 1, (int)list2[0].y - 1] = true;
+					reachedBy[(int)queue[0].x - 1, (int)queue[0].y - 1] = 6;
+					queue.Add(new Vector3(queue[0].x - 1f, queue[0].y - 1f, cost));
+					visited[(int)queue[0].x - 1, (int)queue[0].y - 1] = true;
 				}
-				if (list2[0].x < (float)(this.rows - 1) && list2[0].y > 0f && !array[(int)list2[0].x + 1, (int)list2[0].y - 1])
+				if (queue[0].x < this.rows - 1 && queue[0].y > 0f && !visited[(int)queue[0].x + 1, (int)queue[0].y - 1])
 				{
-					array2[(int)list2[0].x + 1, (int)list2[0].y - 1] = 7;
-					list2.Add(new Vector3(list2[0].x + 1f, list2[0].y - 1f, (float)num));
-					array[(int)list2[0].x + 1, (int)list2[0].y - 1] = true;
+					reachedBy[(int)queue[0].x + 1, (int)queue[0].y - 1] = 7;
+					queue.Add(new Vector3(queue[0].x + 1f, queue[0].y - 1f, cost));
+					visited[(int)queue[0].x + 1, (int)queue[0].y - 1] = true;
 				}
 			}
 			// The destination is recognised only when it is dequeued. An invalid destination is
 			// removed before it reaches this check, so it always yields an empty path.
-			if (list2[0].x == (float)destX && list2[0].y == (float)destY)
+			if (queue[0].x == destX && queue[0].y == destY)
 			{
-				flag = true;
+				found = true;
 				break;
 			}
-			list2.Remove(list2[0]);
+			queue.Remove(queue[0]);
 		}
-		if (flag)
+		if (found)
 		{
 			int num2 = destX;
 			int num3 = destY;
@@ -1446,7 +1446,7 @@ public class HexMap : MonoBehaviour
 			{
 				// Each code undoes the step that reached the hex. Code 0 means the hex was entered
 				// by moving -1 in x, so the walk back increments x.
-				switch (array2[num2, num3])
+				switch (reachedBy[num2, num3])
 				{
 				case 0:
 					list.Add(new Vector2(-1f, 0f));
