@@ -1519,24 +1519,24 @@ public class HexMap : MonoBehaviour
 				{
 					num2 = 0;
 					num3 = 0;
-					if (a.x < (float)xT)
+					if (a.x < xT)
 					{
 						num2 = 1;
 					}
 					else
 					{
-						if (a.x > (float)xT)
+						if (a.x > xT)
 						{
 							num2 = -1;
 						}
 					}
-					if (a.y < (float)yT)
+					if (a.y < yT)
 					{
 						num3 = 1;
 					}
 					else
 					{
-						if (a.y > (float)yT)
+						if (a.y > yT)
 						{
 							num3 = -1;
 						}
@@ -1808,10 +1808,10 @@ public class HexMap : MonoBehaviour
 		}
 	}
 
-	public void MovedWarUnit(int x1, int y1, int x2, int y2, WarUnit kiki)
+	public void MovedWarUnit(int x1, int y1, int x2, int y2, WarUnit unit)
 	{
 		this.units[x1, y1] = null;
-		this.units[x2, y2] = kiki;
+		this.units[x2, y2] = unit;
 		if (this.hexagons[x1, y1].isBridge && this.hexagons[x1, y1].bridgeLink != null)
 		{
 			this.units[x1, y1] = this.hexagons[x1, y1].bridgeLink;
