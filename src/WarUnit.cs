@@ -293,9 +293,9 @@ public class WarUnit : MonoBehaviour
         russiansNearHex = (int)val.x;
         germansNearHex = (int)val.y;
     }
-    public void SetOwnership(Player playah)
+    public void SetOwnership(Player player)
     {
-        owningPlayer = playah;
+        owningPlayer = player;
     }
     void UpdateModifierIcons()
     {
@@ -3002,7 +3002,7 @@ public class WarUnit : MonoBehaviour
     [System.Serializable]
     public class CombatState
     {
-        WarUnit thiS;
+        WarUnit unit;
         CombatStates currentState;
         int retaliationsThisTurn;
         float integrityLostThisTurn;
@@ -3016,10 +3016,10 @@ public class WarUnit : MonoBehaviour
 
 
 
-        public CombatState(WarUnit this1)
+        public CombatState(WarUnit owner)
         {
             currentState = CombatStates.ReturnFire;
-            thiS = this1;
+            unit = owner;
             retaliationsThisTurn = 0;
             integrityLostThisTurn = 0.0f;
             supressedTurns = 0;
@@ -3082,7 +3082,7 @@ public class WarUnit : MonoBehaviour
         {
             // Elite units cannot be suppressed. Fatigue, and being knocked out or suppressed,
             // exclude each other: whichever comes first blocks the others.
-            if (st == CombatStates.Supressed && thiS.isElite) return;
+            if (st == CombatStates.Supressed && unit.isElite) return;
             if (IsEnabled(st)) return;
             if (IsEnabled(CombatStates.CombatFatigue))
             {
@@ -3098,7 +3098,7 @@ public class WarUnit : MonoBehaviour
                 Disable(CombatStates.ReturnFire);
                 supressedTurns = 1;
                 // Suppression starts an immediate retreat away from the unit's Target.
-                thiS.StartSuppressedFallback();
+                unit.StartSuppressedFallback();
             }
             if (st == CombatStates.CombatFatigue)
             {
@@ -3106,13 +3106,13 @@ public class WarUnit : MonoBehaviour
                 combatiFatigueTurns = 1;
                 // Fatigue halves damage; Disable doubles it back. This only balances out if the
                 // multipliers have not been reset in between.
-                thiS.AttackModifiers.DamageMultiplierInfantry *= 0.5f;
-                thiS.AttackModifiers.DamageMultiplierTank *= 0.5f;
-                ScrollTextManager.Instance.ShowText(thiS.transform.position, st.ToString());
+                unit.AttackModifiers.DamageMultiplierInfantry *= 0.5f;
+                unit.AttackModifiers.DamageMultiplierTank *= 0.5f;
+                ScrollTextManager.Instance.ShowText(unit.transform.position, st.ToString());
             }
             if (st == CombatStates.ShellShocked)
             {
-                ScrollTextManager.Instance.ShowText(thiS.transform.position, "Shell Shocked");
+                ScrollTextManager.Instance.ShowText(unit.transform.position, "Shell Shocked");
                 shellshockedTurns = 1;
                 Disable(CombatStates.ReturnFire);
             }
@@ -3130,8 +3130,8 @@ public class WarUnit : MonoBehaviour
                 currentState ^= st;
                 if (st == CombatStates.CombatFatigue)
                 {
-                    thiS.AttackModifiers.DamageMultiplierInfantry *= 2f;
-                    thiS.AttackModifiers.DamageMultiplierTank *= 2f;
+                    unit.AttackModifiers.DamageMultiplierInfantry *= 2f;
+                    unit.AttackModifiers.DamageMultiplierTank *= 2f;
                 }
                 if (st == CombatStates.SmokeScreen)
                 {
@@ -3153,12 +3153,12 @@ public class WarUnit : MonoBehaviour
         {
             retaliationsThisTurn++;
             // The third retaliation in a turn brings on fatigue. Kv1Boss is exempt.
-            if (retaliationsThisTurn == 3 && thiS.name != "Kv1Boss")
+            if (retaliationsThisTurn == 3 && unit.name != "Kv1Boss")
             {
                 if (PlayerPrefs.GetInt("bubbleInfo_fatigue") == 0 && BubbleInfo.Instance != null)
                 {
                     PlayerPrefs.SetInt("bubbleInfo_fatigue", 1);
-                    BubbleInfo.Instance.ShowText(TextManager.GetText("bubbleInfo_fatigue"), thiS.transform.position, "CombatFatigue");
+                    BubbleInfo.Instance.ShowText(TextManager.GetText("bubbleInfo_fatigue"), unit.transform.position, "CombatFatigue");
                 }
                 Enable(WarUnit.CombatStates.CombatFatigue);
                 Disable(WarUnit.CombatStates.ReturnFire);
