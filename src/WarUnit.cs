@@ -1875,17 +1875,17 @@ public class WarUnit : MonoBehaviour
 
         }
 
-        float kiki = ShowEffect("fire");
+        float effectLength = ShowEffect("fire");
 
         // The effect's length is split in two: damage lands halfway through and the rest plays out
         // afterwards.
-        yield return new WaitForSeconds(kiki / 2f);
-        if (aux1 < aux2)
+        yield return new WaitForSeconds(effectLength / 2f);
+        if (hitRoll < hitThreshold)
         {
             // Total damage is the per-soldier damage times the attacker's rounded-up size.
             // Example: 30 per soldier from a unit of 6.2 gives 30 × 7 = 210. The return value is
             // the losses caused, which Attack uses to weight the XP it grants.
-            multiplier = target.RecieveDamage(calculatedDamage * Mathf.CeilToInt(unitSize), true);
+            lossesCaused = target.RecieveDamage(calculatedDamage * Mathf.CeilToInt(unitSize), true);
         }
 
         if (unitType == UnitType.Artilery || isMobileArtilery || name == "Mortar")
@@ -1906,7 +1906,7 @@ public class WarUnit : MonoBehaviour
             RecieveDamage(10000f, false);
             renderer.enabled = false;
         }
-        yield return new WaitForSeconds(kiki / 2f);
+        yield return new WaitForSeconds(effectLength / 2f);
     }
     public IEnumerator Attack(WarUnit target, bool firstAttack, int attackRange, bool isSupportFireFromArtilery = false)
     {
@@ -1996,27 +1996,27 @@ public class WarUnit : MonoBehaviour
             isBrokenArrowAttack = true;
             calculatedDamage *= 0.5f;
         }
-        // Hit roll. aux1 is a uniform value in [0, 10) and aux2 is the accuracy divided by ten, so
-        // a hit needs aux1 < aux2. Example: accuracy 85 gives aux2 8.5, which is about an 85% hit
+        // Hit roll. hitRoll is a uniform value in [0, 10) and hitThreshold is the accuracy divided by ten, so
+        // a hit needs hitRoll < hitThreshold. Example: accuracy 85 gives hitThreshold 8.5, which is about an 85% hit
         // chance. Accuracy of 100 or more always hits.
-        aux1 = UnityEngine.Random.Range(0f, 100f) % 10f;
-        aux2 = Accuracy / 10;
-        // At range 1 aux1 becomes -1, and -1 is below any aux2 that is not negative, so adjacent
+        hitRoll = UnityEngine.Random.Range(0f, 100f) % 10f;
+        hitThreshold = Accuracy / 10;
+        // At range 1 hitRoll becomes -1, and -1 is below any hitThreshold that is not negative, so adjacent
         // attacks hit whenever accuracy is not negative.
-        if (attackRange == 1) aux1 = -1;
+        if (attackRange == 1) hitRoll = -1;
         // After a German miss the "missedHit" flag is set. The next German attack then takes this
-        // branch even if the roll failed, and the flag is cleared again. The branch sets aux1 below
-        // aux2, so FiringAnimation and the XP award below count it as the hit it is.
-        if (aux1 < aux2 || (PlayerPrefs.GetInt("missedHit" + nationType.ToString()) == 1 && nationType == Nation.German))
+        // branch even if the roll failed, and the flag is cleared again. The branch sets hitRoll below
+        // hitThreshold, so FiringAnimation and the XP award below count it as the hit it is.
+        if (hitRoll < hitThreshold || (PlayerPrefs.GetInt("missedHit" + nationType.ToString()) == 1 && nationType == Nation.German))
         {
             if (nationType == Nation.German) PlayerPrefs.SetInt("missedHit" + nationType.ToString(), 0);
-            aux1 = aux2 - 1;
+            hitRoll = hitThreshold - 1;
 
 
-            // Critical roll. aux3 is a whole number from 0 to 99. The test needs an even tens
+            // Critical roll. criticalRoll is a whole number from 0 to 99. The test needs an even tens
             // digit and a units digit of 0, so only 0, 20, 40, 60 and 80 qualify, a 5% chance.
-            float aux3 = UnityEngine.Random.Range(0, 100);
-            if (((int)aux3 / 10) % 2 == 0 && ((int)aux3 % 10 == 0) && PlayerPrefs.GetInt("criticalHit" + nationType.ToString()) == 0)
+            int criticalRoll = UnityEngine.Random.Range(0, 100);
+            if ((criticalRoll / 10) % 2 == 0 && (criticalRoll % 10 == 0) && PlayerPrefs.GetInt("criticalHit" + nationType.ToString()) == 0)
             {
                 isCriticalHit = true;
                 if (nationType == Nation.German) PlayerPrefs.SetInt("criticalHit" + nationType.ToString(), 1);
@@ -2066,12 +2066,12 @@ public class WarUnit : MonoBehaviour
         yield return StartCoroutine(FiringAnimation(target));
         // XP is awarded only on a hit and only to German units. It is the per-soldier damage times
         // the losses caused, and it is saved to the profile so it survives between missions.
-        if (aux1 < aux2)
+        if (hitRoll < hitThreshold)
         {
             if (nationType == Nation.German)
             {
-                xp += calculatedDamage * multiplier;
-                PlayerProfile.Instance.AddXP(gameObject, calculatedDamage * multiplier);
+                xp += calculatedDamage * lossesCaused;
+                PlayerProfile.Instance.AddXP(gameObject, calculatedDamage * lossesCaused);
             }
         }
         else
@@ -2162,7 +2162,6 @@ public class WarUnit : MonoBehaviour
         string sufix = string.Empty;
         string suffix2 = string.Empty;
         string suffix3 = string.Empty;
-        string suffix4 = string.Empty;
         if (Target)
         {
             if (Target.AttackModifiers.isAPCRAttack)
@@ -2252,10 +2251,10 @@ public class WarUnit : MonoBehaviour
             }
             if (name == "Hetzer" || name == "Js2")
             {
-                int kk = UnityEngine.Random.Range(0, 100);
+                int roll = UnityEngine.Random.Range(0, 100);
                 // Values above 50 that are also even (52, 54 … 98) make 24 of the 100 possible
                 // rolls, so these units deflect 24% of mitigable hits.
-                if (kk > 50 && kk % 2 == 0)
+                if (roll > 50 && roll % 2 == 0)
                 {
                     ScrollTextManager.Instance.ShowText(transform.position, "Deflected");
                     if (nationType == Nation.German)
@@ -2277,9 +2276,9 @@ public class WarUnit : MonoBehaviour
                 // when the roll is 0 to 29.
                 if (deflectAgainstTank > 0 && Target.unitType == UnitType.Tank)
                 {
-                    int kk = UnityEngine.Random.Range(0, 100);
+                    int roll = UnityEngine.Random.Range(0, 100);
 
-                    if (kk < deflectAgainstTank)
+                    if (roll < deflectAgainstTank)
                     {
                         ScrollTextManager.Instance.ShowText(transform.position, "Deflected");
                         PlayerPrefs.SetInt("deflectedHit" + nationType.ToString(), 1);
@@ -2301,8 +2300,8 @@ public class WarUnit : MonoBehaviour
                 }
                 else if (deflectAgainstInfantry > 0 && Target.unitType == UnitType.Infantry)
                 {
-                    int kk = UnityEngine.Random.Range(0, 100);
-                    if (kk < deflectAgainstInfantry)
+                    int roll = UnityEngine.Random.Range(0, 100);
+                    if (roll < deflectAgainstInfantry)
                     {
 
                         ScrollTextManager.Instance.ShowText(transform.position, "Deflected");
@@ -2339,12 +2338,12 @@ public class WarUnit : MonoBehaviour
         // Damage is pooled hit points. The remaining size is the pool left divided by health per
         // soldier. Example: unitSize 10 and Health 100 give a pool of 1000. After 250 damage the
         // pool is 750, so unitSizeAux is 7.5 and the losses are 2.5.
-        float _losses = unitSize * Health - damage;
+        float poolLeft = unitSize * Health - damage;
         // The objectives tally is capped at the pool the unit still had, so overkill is not
         // counted.
         ObjectivesManager.Instance.DamageReceived(nationType, damage < unitSize * Health ? damage : unitSize * Health);
 
-        unitSizeAux = _losses / Health;
+        unitSizeAux = poolLeft / Health;
         // A size of zero or below means the unit is destroyed. The full pre-hit size is reported
         // as the losses, and the result is committed at once instead of waiting for the exchange
         // to end.
@@ -3318,9 +3317,9 @@ public class WarUnit : MonoBehaviour
     private bool isBrokenArrowAttack;
 
     private float calculatedDamage;
-    private float aux1;
-    private float aux2;
-    private float multiplier;
+    private float hitRoll;
+    private float hitThreshold;
+    private float lossesCaused;
     public Vector3 moveDir;
     private bool isNormalMovement;
     private int old_sprite;
