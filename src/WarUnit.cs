@@ -483,59 +483,59 @@ public class WarUnit : MonoBehaviour
             // The heading is measured from the +x axis and split into six 60° sectors around 0°,
             // 60°, 120°, 180°, 240° and 300°. Each sector picks one facing frame; frames 6 to 11
             // are the extra set for walking.
-            float i = Utils.AngleSigned(moveDir, new Vector3(1.0f, 0, 0), new Vector3(0, 0, -1));
+            float angle = Utils.AngleSigned(moveDir, new Vector3(1.0f, 0, 0), new Vector3(0, 0, -1));
             if (usesExtraFrames && !isTransport)
             {
                 if (nationType == Nation.German)
                 {
-                    if (i < 30 || i > 330)
+                    if (angle < 30 || angle > 330)
                     {
                         sprite.spriteId = sprite.GetSpriteIdByName("6");
                     }
-                    else if (i < 90)
+                    else if (angle < 90)
                     {
                         sprite.spriteId = sprite.GetSpriteIdByName("11");
                     }
-                    else if (i < 150)
+                    else if (angle < 150)
                     {
                         sprite.spriteId = sprite.GetSpriteIdByName("10");
                     }
-                    else if (i < 210)
+                    else if (angle < 210)
                     {
                         sprite.spriteId = sprite.GetSpriteIdByName("9");
                     }
-                    else if (i < 270)
+                    else if (angle < 270)
                     {
                         sprite.spriteId = sprite.GetSpriteIdByName("8");
                     }
-                    else if (i < 330)
+                    else if (angle < 330)
                     {
                         sprite.spriteId = sprite.GetSpriteIdByName("7");
                     }
                 }
                 if (nationType == Nation.Russian)
                 {
-                    if (i < 30 || i > 330)
+                    if (angle < 30 || angle > 330)
                     {
                         sprite.spriteId = sprite.GetSpriteIdByName("6");
                     }
-                    else if (i < 90)
+                    else if (angle < 90)
                     {
                         sprite.spriteId = sprite.GetSpriteIdByName("11");
                     }
-                    else if (i < 150)
+                    else if (angle < 150)
                     {
                         sprite.spriteId = sprite.GetSpriteIdByName("10");
                     }
-                    else if (i < 210)
+                    else if (angle < 210)
                     {
                         sprite.spriteId = sprite.GetSpriteIdByName("9");
                     }
-                    else if (i < 270)
+                    else if (angle < 270)
                     {
                         sprite.spriteId = sprite.GetSpriteIdByName("8");
                     }
-                    else if (i < 330)
+                    else if (angle < 330)
                     {
                         sprite.spriteId = sprite.GetSpriteIdByName("7");
                     }
@@ -544,27 +544,27 @@ public class WarUnit : MonoBehaviour
             }
             else
             {
-                if (i < 30 || i > 330)
+                if (angle < 30 || angle > 330)
                 {
                     sprite.spriteId = sprite.GetSpriteIdByName("0");
                 }
-                else if (i < 90)
+                else if (angle < 90)
                 {
                     sprite.spriteId = sprite.GetSpriteIdByName("5");
                 }
-                else if (i < 150)
+                else if (angle < 150)
                 {
                     sprite.spriteId = sprite.GetSpriteIdByName("4");
                 }
-                else if (i < 210)
+                else if (angle < 210)
                 {
                     sprite.spriteId = sprite.GetSpriteIdByName("3");
                 }
-                else if (i < 270)
+                else if (angle < 270)
                 {
                     sprite.spriteId = sprite.GetSpriteIdByName("2");
                 }
-                else if (i < 330)
+                else if (angle < 330)
                 {
                     sprite.spriteId = sprite.GetSpriteIdByName("1");
                 }
@@ -1544,33 +1544,33 @@ public class WarUnit : MonoBehaviour
 
         if (desiredSprite >= 6) desiredSprite -= 6;
         if (desiredSprite < 0) desiredSprite += 6;
-        int sprAux = Convert.ToInt32(sprite.Collection.spriteDefinitions[sprite.spriteId].name);
+        int currentSprite = Convert.ToInt32(sprite.Collection.spriteDefinitions[sprite.spriteId].name);
  
-        int dee = 1;
+        int turnStep = 1;
 
         // This picks the shorter way round the six facings. When the target frame is less than
         // three steps below, or more than three steps above, the loop counts down. Example: from 1
         // to 5 the gap is 4, so it steps 1, 0, 5 (two steps) instead of 1, 2, 3, 4, 5.
-        if ((sprAux > desiredSprite && sprAux - desiredSprite < 3) || (sprAux < desiredSprite && desiredSprite - sprAux > 3)) dee = -1;
+        if ((currentSprite > desiredSprite && currentSprite - desiredSprite < 3) || (currentSprite < desiredSprite && desiredSprite - currentSprite > 3)) turnStep = -1;
 
-        while (sprAux != desiredSprite)
+        while (currentSprite != desiredSprite)
         {
-            sprAux += dee;
+            currentSprite += turnStep;
             // Wraps the facing index into 0 to 5 so stepping past either end continues round the
             // circle.
-            if (sprAux >= 6)
+            if (currentSprite >= 6)
             {
-                sprAux = 0;
+                currentSprite = 0;
             }
-            else if (sprAux <= -1)
+            else if (currentSprite <= -1)
             {
-                sprAux = 5;
+                currentSprite = 5;
             }
 
             // One frame per step. A higher turretRotationSpeed shortens the wait: at 2 each step
             // takes 0.075 s, so a half turn of three steps takes about 0.23 s.
             yield return new WaitForSeconds(0.15f / turretRotationSpeed);
-            if (sprite) sprite.spriteId = sprite.GetSpriteIdByName(sprAux.ToString());
+            if (sprite) sprite.spriteId = sprite.GetSpriteIdByName(currentSprite.ToString());
         }
     }
     public IEnumerator RotateTowardsTarget_Kv1Boss(WarUnit target)
@@ -1648,31 +1648,31 @@ public class WarUnit : MonoBehaviour
             desiredSprite = old_sprite;
         }
 
-        int sprAux = Convert.ToInt32(sprite.Collection.spriteDefinitions[sprite.spriteId].name);
+        int currentSprite = Convert.ToInt32(sprite.Collection.spriteDefinitions[sprite.spriteId].name);
 
-        int dee = 1;
+        int turnStep = 1;
 
         // This boss uses frames 24 to 35, a ring of twelve facings. As with the six-frame version,
         // it turns the shorter way round: down when the target is less than six frames below, or
         // more than six above.
-        if ((sprAux > desiredSprite && sprAux - desiredSprite < 6) || (sprAux < desiredSprite && desiredSprite - sprAux > 6)) dee = -1;
+        if ((currentSprite > desiredSprite && currentSprite - desiredSprite < 6) || (currentSprite < desiredSprite && desiredSprite - currentSprite > 6)) turnStep = -1;
 
-        while (sprAux != desiredSprite)
+        while (currentSprite != desiredSprite)
         {
-            sprAux += dee;
+            currentSprite += turnStep;
             // Wraps the boss facing within 24 to 35. A value above 35 restarts at 24, and
             // anything below 24 restarts at 35.
-            if (sprAux > 35)
+            if (currentSprite > 35)
             {
-                sprAux = 24;
+                currentSprite = 24;
             }
-            else if (sprAux < 24)
+            else if (currentSprite < 24)
             {
-                sprAux = 35;
+                currentSprite = 35;
             }
 
             yield return new WaitForSeconds(0.15f / turretRotationSpeed);
-            if (sprite) sprite.spriteId = sprite.GetSpriteIdByName(sprAux.ToString());
+            if (sprite) sprite.spriteId = sprite.GetSpriteIdByName(currentSprite.ToString());
         }
     }
     //return the length in seconds of the effect
