@@ -92,9 +92,9 @@ public class WarUnit : MonoBehaviour
     public float[] tankDamage;
     public float[] infantryDamage;
     public float[] artileryDamage;
-    tk2dSpriteCollectionData truck_coll_data;
+    tk2dSpriteCollectionData water_coll_data;
     tk2dSpriteCollectionData my_coll_data;
-    tk2dSpriteCollectionData truck_coll_data2;
+    tk2dSpriteCollectionData truck_coll_data;
     public WarUnit Target;
     public int row;
     public int column;
@@ -265,7 +265,7 @@ public class WarUnit : MonoBehaviour
         Invoke("UpdateSurroundingUnits", 0.2f);
         if (GameObject.Find("Transport") != null)
         {
-            truck_coll_data2 = GameObject.Find("Transport").GetComponent<tk2dSprite>().Collection;
+            truck_coll_data = GameObject.Find("Transport").GetComponent<tk2dSprite>().Collection;
         }
         // Units that start on water use the landing sprite set and cannot use abilities until they
         // reach the coast.
@@ -274,13 +274,13 @@ public class WarUnit : MonoBehaviour
             isOnWater = true;
             if (name == "Sherman")
             {
-                truck_coll_data = GameObject.Find("SermanWater").GetComponent<tk2dSprite>().Collection;
+                water_coll_data = GameObject.Find("SermanWater").GetComponent<tk2dSprite>().Collection;
             }
             else
             {
-                truck_coll_data = GameObject.Find("LandingCraft").GetComponent<tk2dSprite>().Collection;
+                water_coll_data = GameObject.Find("LandingCraft").GetComponent<tk2dSprite>().Collection;
             }
-            sprite.SetSprite(truck_coll_data, truck_coll_data.GetSpriteIdByName("1"));
+            sprite.SetSprite(water_coll_data, water_coll_data.GetSpriteIdByName("1"));
             interfaceUnit.SetAbility(1, false);
             interfaceUnit.SetAbility(2, false);
         }
@@ -2878,13 +2878,13 @@ public class WarUnit : MonoBehaviour
             isTransport = !isTransport;
             movementLeft = MovementRange;
             HighlighMovement(true, MovementRange, row, column);
-            tk2dUIItem icon1 = transform.FindChild("Interface").transform.FindChild("Ability2").GetComponent<tk2dUIItem>();
-            tk2dSprite spr = transform.FindChild("Interface").transform.FindChild("Ability1").transform.FindChild("ButtonGraphic").GetComponent<tk2dSprite>();
+            tk2dUIItem ability2Button = transform.FindChild("Interface").transform.FindChild("Ability2").GetComponent<tk2dUIItem>();
+            tk2dSprite ability1Graphic = transform.FindChild("Interface").transform.FindChild("Ability1").transform.FindChild("ButtonGraphic").GetComponent<tk2dSprite>();
             if (isTransport)
             {
-                sprite.SetSprite(truck_coll_data2, truck_coll_data2.GetSpriteIdByName("1"));
-                icon1.Enable(false);
-                spr.SetSprite(spr.GetSpriteIdByName("abil_transportup"));
+                sprite.SetSprite(truck_coll_data, truck_coll_data.GetSpriteIdByName("1"));
+                ability2Button.Enable(false);
+                ability1Graphic.SetSprite(ability1Graphic.GetSpriteIdByName("abil_transportup"));
 
             }
             else
@@ -2892,10 +2892,10 @@ public class WarUnit : MonoBehaviour
                 // Ability 2 becomes usable again only from level 1.
                 if (Level > 0)
                 {
-                    icon1.Enable(true);
+                    ability2Button.Enable(true);
                 }
                 sprite.SetSprite(my_coll_data, my_coll_data.GetSpriteIdByName("1"));
-                spr.SetSprite(spr.GetSpriteIdByName("abil_transportdn"));
+                ability1Graphic.SetSprite(ability1Graphic.GetSpriteIdByName("abil_transportdn"));
                 HighLightAttack(true, 0, row, column);
             }
             return;
@@ -3732,10 +3732,10 @@ public class WarUnit : MonoBehaviour
         }
         HexMap.Instance.HighlightHex(3, row, column);
         Vector2 retreatDirection = HexMap.Instance.MoveFromTarget(row, column, Target.row, Target.column);
-        int cumPos = HexMap.Instance.IsValidHighlightHex(row + (int)retreatDirection.x, column + (int)retreatDirection.y);
+        int retreatHexCode = HexMap.Instance.IsValidHighlightHex(row + (int)retreatDirection.x, column + (int)retreatDirection.y);
         // No retreat into an impassable or occupied hex (codes 0, 2, 3, 7, 8). The unit then stays
         // put and is released.
-        if (cumPos == 0 || cumPos == 2 || cumPos == 3 || cumPos == 7 || cumPos == 8)
+        if (retreatHexCode == 0 || retreatHexCode == 2 || retreatHexCode == 3 || retreatHexCode == 7 || retreatHexCode == 8)
         {
             IsIdle = true;
         }
