@@ -130,7 +130,7 @@ public class WarUnit : MonoBehaviour
     public Levels[] levels;
     public SpecialAbilities Ability1;
     public SpecialAbilities Ability2;
-    public AM AttackModifiers;
+    public AttackModifierSet AttackModifiers;
     public CombatState combatState;
     public String printableName;
     int kv1Counter = -99;
@@ -144,12 +144,12 @@ public class WarUnit : MonoBehaviour
         movementSpeed = 300.0f;
         if (gameObject.GetComponent<ObjectHandler>() == null)
         {
-            ObjectHandler oc = gameObject.AddComponent<ObjectHandler>();
+            ObjectHandler handler = gameObject.AddComponent<ObjectHandler>();
             if (nationType == Nation.Russian)
             {
-                oc.delay = 0.6f;
+                handler.delay = 0.6f;
             }
-            oc.Object_Name = name;
+            handler.Object_Name = name;
         }
 
         movementLeft = MovementRange;
@@ -229,7 +229,7 @@ public class WarUnit : MonoBehaviour
         {
             firepoint[i] = transform.FindChild("FirePoints").FindChild("FirePoint" + i).transform;
         }
-        sprite = (tk2dSprite)gameObject.GetComponent<tk2dSprite>();
+        sprite = gameObject.GetComponent<tk2dSprite>();
         movementList = new List<Vector2>();
 
         if (name == "arm_train") mapOffset += new Vector3(0, 0, .5f);
@@ -289,9 +289,9 @@ public class WarUnit : MonoBehaviour
 
     private void UpdateSurroundingUnits()
     {
-        Vector2 val = HexMap.Instance.UpdateSurroundingUnits(row, column);
-        russiansNearHex = (int)val.x;
-        germansNearHex = (int)val.y;
+        Vector2 nearCounts = HexMap.Instance.UpdateSurroundingUnits(row, column);
+        russiansNearHex = (int)nearCounts.x;
+        germansNearHex = (int)nearCounts.y;
     }
     public void SetOwnership(Player player)
     {
@@ -407,16 +407,16 @@ public class WarUnit : MonoBehaviour
         // below 10.
         int sizeCeil = Mathf.CeilToInt(unitSizeAuxAnimation);
 
-        int s = sizeCeil / 10;
-        if (s < 1) unitSizeText1.text = " ";
-        else unitSizeText1.text = s.ToString();
-        unitSizeText2.text = (Mathf.CeilToInt(sizeCeil) % 10).ToString();
+        int tens = sizeCeil / 10;
+        if (tens < 1) unitSizeText1.text = " ";
+        else unitSizeText1.text = tens.ToString();
+        unitSizeText2.text = (sizeCeil % 10).ToString();
 
         // The life bar's height is the fractional soldier, scaled to 13. Example: 7.25 gives 3.25.
         // A whole-number size shows a full 13 so the bar never looks empty.
-        float t = 13f * (unitSizeAuxAnimation == Mathf.FloorToInt(unitSizeAuxAnimation) ? 1f : (unitSizeAuxAnimation - Mathf.FloorToInt(unitSizeAuxAnimation)));
+        float barHeight = 13f * (unitSizeAuxAnimation == Mathf.FloorToInt(unitSizeAuxAnimation) ? 1f : (unitSizeAuxAnimation - Mathf.FloorToInt(unitSizeAuxAnimation)));
 
-        life_bar.dimensions = new Vector2(life_bar.dimensions.x, t);
+        life_bar.dimensions = new Vector2(life_bar.dimensions.x, barHeight);
         // Colour rule: red when flanked or on terrain with a bonus below 1, white on neutral
         // terrain (bonus exactly 1), green when the terrain gives a bonus.
         if (flanked)
@@ -841,14 +841,12 @@ public class WarUnit : MonoBehaviour
             {
 
                 Vector2 goal = new Vector2(row, column);
-                int cuts = 0;
                 if (MovementLeft > 0 && movementList.Count > MovementLeft)
                 {
                     movementList.RemoveRange(0, (movementList.Count) - MovementLeft);
                 }
                 for (int i = movementList.Count - 1; i >= 0; i--)
                 {
-                    cuts++;
                     goal += movementList[i];
                 }
 
@@ -3185,7 +3183,7 @@ public class WarUnit : MonoBehaviour
         SmokeScreen = 512,
     }
 
-    public struct AM
+    public struct AttackModifierSet
     {
         public int RangeTank;
         public int RangeInfantry;
@@ -3253,18 +3251,18 @@ public class WarUnit : MonoBehaviour
     {
         if (HexMap.Instance.showDebugInfo)
         {
-            Vector3 txt = Camera.main.WorldToScreenPoint(transform.position);
+            Vector3 screenPos = Camera.main.WorldToScreenPoint(transform.position);
             if (!IsIdle)
             {
                 GUI.color = Color.red;
                 if (nationType == Nation.Russian && Target)
                 {
-                    GUI.Label(new Rect(txt.x - 25, Screen.height - txt.y - 90, 150, 50), "T: " + Target.name);
+                    GUI.Label(new Rect(screenPos.x - 25, Screen.height - screenPos.y - 90, 150, 50), "T: " + Target.name);
                 }
 
             }
 
-            GUI.Label(new Rect(txt.x - 25, Screen.height - txt.y - 60, 150, 50), "g:" + germansNearHex + " r:" + russiansNearHex);
+            GUI.Label(new Rect(screenPos.x - 25, Screen.height - screenPos.y - 60, 150, 50), "g:" + germansNearHex + " r:" + russiansNearHex);
         }
     }
     private struct pos
@@ -3477,7 +3475,7 @@ public class WarUnit : MonoBehaviour
         {
             TextMesh data = icon_supplyCost.GetComponentInChildren<TextMesh>();
             // Ammo and fuel cost 30 each when below maximum, 0, 30 or 60 in total.
-            data.text = Mathf.CeilToInt((ammo < maxAmmo ? 30 : 0) + (fuel < maxFuel ? 30 : 0)).ToString();
+            data.text = ((ammo < maxAmmo ? 30 : 0) + (fuel < maxFuel ? 30 : 0)).ToString();
         }
         return true;
     }
