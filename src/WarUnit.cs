@@ -3503,13 +3503,13 @@ public class WarUnit : MonoBehaviour
             // A transport's health per soldier is a fixed 75. German units at level 2 or above get
             // 20% more health per soldier: 100 becomes 120.
             if (isTransport) return 75f;
-            float cnt = 1f;
+            float factor = 1f;
 
             if (Level >= 2 && nationType == Nation.German)
             {
-                cnt = 1.20f;
+                factor = 1.20f;
             }
-            return health * cnt;
+            return health * factor;
         }
     }
 
@@ -3543,22 +3543,22 @@ public class WarUnit : MonoBehaviour
         // attacker cuts damage to a tenth.
         if (i > 0 && i <= tankDamage.Length)
         {
-            float cnt = 1f;
+            float factor = 1f;
             if (Level == 3 && nationType == Nation.German)
             {
-                cnt = 1.15f;
+                factor = 1.15f;
             }
             if (name == "PanzerShreck")
             {
-                cnt += 0.15f * Level;
+                factor += 0.15f * Level;
             }
             if (combatState.IsEnabled(CombatStates.SmokeScreen))
             {
-                cnt /= 10f;
+                factor /= 10f;
             }
             // A multiplier of 0 is treated as unset and the base value is used.
-            if (AttackModifiers.DamageMultiplierTank == 0) return Mathf.FloorToInt(tankDamage[i - 1] * cnt);
-            return Mathf.FloorToInt(tankDamage[i - 1] * AttackModifiers.DamageMultiplierTank * cnt);
+            if (AttackModifiers.DamageMultiplierTank == 0) return Mathf.FloorToInt(tankDamage[i - 1] * factor);
+            return Mathf.FloorToInt(tankDamage[i - 1] * AttackModifiers.DamageMultiplierTank * factor);
         }
         else
         {
@@ -3570,23 +3570,23 @@ public class WarUnit : MonoBehaviour
     {
         if ((i > 0 && i <= infantryDamage.Length) || AttackModifiers.isSniperAttack)
         {
-            float cnt = 1f;
+            float factor = 1f;
             if (Level == 3 && nationType == Nation.German)
             {
-                cnt = 1.15f;
+                factor = 1.15f;
             }
             if (name == "PanzerShreck")
             {
-                cnt += 0.15f * Level;
+                factor += 0.15f * Level;
             }
             if (combatState.IsEnabled(CombatStates.SmokeScreen))
             {
-                cnt /= 10f;
+                factor /= 10f;
             }
             // A sniper shot uses the range-1 value at any distance and is not rounded down.
-            if (AttackModifiers.isSniperAttack) return (infantryDamage[0] * AttackModifiers.DamageMultiplierInfantry) * cnt;
-            if (AttackModifiers.DamageMultiplierInfantry == 0) return Mathf.FloorToInt(infantryDamage[i - 1] * cnt);
-            return Mathf.FloorToInt(infantryDamage[i - 1] * AttackModifiers.DamageMultiplierInfantry * cnt);
+            if (AttackModifiers.isSniperAttack) return (infantryDamage[0] * AttackModifiers.DamageMultiplierInfantry) * factor;
+            if (AttackModifiers.DamageMultiplierInfantry == 0) return Mathf.FloorToInt(infantryDamage[i - 1] * factor);
+            return Mathf.FloorToInt(infantryDamage[i - 1] * AttackModifiers.DamageMultiplierInfantry * factor);
         }
         else
         {
@@ -3598,22 +3598,22 @@ public class WarUnit : MonoBehaviour
     {
         if (i > 0 && i <= artileryDamage.Length)
         {
-            float cnt = 1f;
+            float factor = 1f;
             if (Level == 3 && nationType == Nation.German)
             {
-                cnt = 1.15f;
+                factor = 1.15f;
             }
             if (name == "PanzerShreck")
             {
-                cnt += 0.15f * Level;
+                factor += 0.15f * Level;
             }
             if (combatState.IsEnabled(CombatStates.SmokeScreen))
             {
-                cnt /= 10f;
+                factor /= 10f;
             }
 
             // Artillery targets use the tank multiplier, and their range uses RangeTank too.
-            return Mathf.FloorToInt(artileryDamage[i - 1] * AttackModifiers.DamageMultiplierTank * cnt);
+            return Mathf.FloorToInt(artileryDamage[i - 1] * AttackModifiers.DamageMultiplierTank * factor);
         }
         else
         {
