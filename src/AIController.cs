@@ -55,7 +55,7 @@ public class AIController : MonoBehaviour {
 	public int movement;
 	public bool isRunningAway;
 	public bool debugVerbose = false;
-	Queue<pos> pos1;
+	Queue<pos> hexQueue;
 
 	/// <summary>
 	/// A slot keeps the first unit offered; DetectEnemies2 offers nearer hexes first, so each slot
@@ -109,7 +109,7 @@ public class AIController : MonoBehaviour {
 		possibleMovements.Add(new Vector2(-1, 0));
 		possibleMovements.Add(new Vector2(-1, -1));
 		possibleMovements.Add(new Vector2(0, -1));
-		pos1 = new Queue<pos>();
+		hexQueue = new Queue<pos>();
 		// Assumes at most 100 rows and columns; IsMoveValid checks bounds against the map size,
 		// not this array.
 		visitedHex = new int [100,100];
@@ -125,9 +125,9 @@ public class AIController : MonoBehaviour {
 
 	bool ValidateMove(int currentX, int currentY)
 	{
-		var isValid = HexMap.Instance.IsValidHighlightHex(currentX, currentY);
+		var highlight = HexMap.Instance.IsValidHighlightHex(currentX, currentY);
 		// Only these highlight states count as enterable for the planned walk.
-		if (isValid == (int)HexMap.HexHighlight.RunAway || isValid == (int)HexMap.HexHighlight.Empty || isValid == (int)HexMap.HexHighlight.Objective || isValid == (int)HexMap.HexHighlight.BoostSupply)
+		if (highlight == (int)HexMap.HexHighlight.RunAway || highlight == (int)HexMap.HexHighlight.Empty || highlight == (int)HexMap.HexHighlight.Objective || highlight == (int)HexMap.HexHighlight.BoostSupply)
 			return true;
 		return false;
 	}
@@ -485,86 +485,86 @@ public class AIController : MonoBehaviour {
 	{
 		this.ClearTargets();
 		this.isTargetInRange = false;
-		pos1.Clear();
+		hexQueue.Clear();
 		ClearVisits();
-		pos1.Enqueue(new pos(x, y, 0));
+		hexQueue.Enqueue(new pos(x, y, 0));
 		// Hexes are marked when queued, so each is queued at most once and keeps its shortest step
 		// count.
 		visitedHex[x,y] = 0;
-		while (pos1.Count > 0)
+		while (hexQueue.Count > 0)
 		{
-			pos pps = pos1.Dequeue();
+			pos current = hexQueue.Dequeue();
 			// Lengths leave the queue in nondecreasing order, so every remaining entry is also out
 			// of range.
-			if (pps.length > this.detectionRange)
+			if (current.length > this.detectionRange)
 				break;
-			int valid = HexMap.Instance.IsValidHighlightHex(pps.x, pps.y);
+			int highlight = HexMap.Instance.IsValidHighlightHex(current.x, current.y);
 			
 			int attackDmgRange = gameObject.GetComponent<WarUnit>().DamageRangeTank;
 			
-			if (valid == (int)HexMap.HexHighlight.Enemy || valid == (int)HexMap.HexHighlight.EnemyAmbush || valid == (int)HexMap.HexHighlight.EnemyArtilery)
+			if (highlight == (int)HexMap.HexHighlight.Enemy || highlight == (int)HexMap.HexHighlight.EnemyAmbush || highlight == (int)HexMap.HexHighlight.EnemyArtilery)
 			{
 				// Camouflaged enemies are not offered as targets, but their hex is still expanded.
-				if (!HexMap.Instance.GetWarUnitAtPos(pps.x, pps.y).IsCamouflaged)
+				if (!HexMap.Instance.GetWarUnitAtPos(current.x, current.y).IsCamouflaged)
 				{
-					target = HexMap.Instance.GetWarUnitAtPos(pps.x, pps.y);
-					targetDistance = pps.length;
+					target = HexMap.Instance.GetWarUnitAtPos(current.x, current.y);
+					targetDistance = current.length;
 					AddAsPossibleTarget(target,targetDistance);
 				}
 			}
 
 			// Blocking hexes farther than the tank damage range end the scan in that direction;
 			// nearer ones are looked through.
-			if (valid == (int)HexMap.HexHighlight.NoEntry && pps.length > attackDmgRange)
+			if (highlight == (int)HexMap.HexHighlight.NoEntry && current.length > attackDmgRange)
 			{
 				continue;
 			}
-				if (IsMoveValid(pps.x - 1, pps.y))
+				if (IsMoveValid(current.x - 1, current.y))
 			{
-				visitedHex[pps.x - 1, pps.y] = pps.length + 1;
-				pos1.Enqueue(new pos(pps.x - 1, pps.y, pps.length + 1));
+				visitedHex[current.x - 1, current.y] = current.length + 1;
+				hexQueue.Enqueue(new pos(current.x - 1, current.y, current.length + 1));
 			}
-			if (IsMoveValid(pps.x + 1, pps.y))
+			if (IsMoveValid(current.x + 1, current.y))
 			{
-				visitedHex[pps.x + 1, pps.y] = pps.length + 1;
-				pos1.Enqueue(new pos(pps.x + 1, pps.y, pps.length + 1));
+				visitedHex[current.x + 1, current.y] = current.length + 1;
+				hexQueue.Enqueue(new pos(current.x + 1, current.y, current.length + 1));
 			}
-			if (IsMoveValid(pps.x, pps.y - 1))
+			if (IsMoveValid(current.x, current.y - 1))
 			{
-				visitedHex[pps.x, pps.y - 1] = pps.length + 1;
-				pos1.Enqueue(new pos(pps.x, pps.y - 1, pps.length + 1));
+				visitedHex[current.x, current.y - 1] = current.length + 1;
+				hexQueue.Enqueue(new pos(current.x, current.y - 1, current.length + 1));
 			}
-			if (IsMoveValid(pps.x, pps.y + 1))
+			if (IsMoveValid(current.x, current.y + 1))
 			{
-				visitedHex[pps.x, pps.y + 1] = pps.length + 1;
-				pos1.Enqueue(new pos(pps.x, pps.y + 1, pps.length + 1));
+				visitedHex[current.x, current.y + 1] = current.length + 1;
+				hexQueue.Enqueue(new pos(current.x, current.y + 1, current.length + 1));
 			}
 			
 			// Same parity rule as MoveAtEnemy2: even x adds the y-1 diagonals, odd x the y+1 ones.
-			if (pps.x % 2 == 0)
+			if (current.x % 2 == 0)
 			{
-				if (IsMoveValid(pps.x - 1, pps.y - 1))
+				if (IsMoveValid(current.x - 1, current.y - 1))
 				{
-					visitedHex[pps.x - 1, pps.y - 1] = pps.length + 1;
-					pos1.Enqueue(new pos(pps.x - 1, pps.y - 1, pps.length + 1));
+					visitedHex[current.x - 1, current.y - 1] = current.length + 1;
+					hexQueue.Enqueue(new pos(current.x - 1, current.y - 1, current.length + 1));
 				}
-				if (IsMoveValid(pps.x + 1, pps.y - 1))
+				if (IsMoveValid(current.x + 1, current.y - 1))
 				{
-					visitedHex[pps.x + 1, pps.y - 1] = pps.length + 1;
-					pos1.Enqueue(new pos(pps.x + 1, pps.y - 1, pps.length + 1));
+					visitedHex[current.x + 1, current.y - 1] = current.length + 1;
+					hexQueue.Enqueue(new pos(current.x + 1, current.y - 1, current.length + 1));
 				}
 			}
 			else
 			{
-				if (IsMoveValid(pps.x - 1, pps.y + 1))
+				if (IsMoveValid(current.x - 1, current.y + 1))
 				{
-					visitedHex[pps.x - 1, pps.y + 1] = pps.length + 1;
-					pos1.Enqueue(new pos(pps.x - 1, pps.y + 1, pps.length + 1));
+					visitedHex[current.x - 1, current.y + 1] = current.length + 1;
+					hexQueue.Enqueue(new pos(current.x - 1, current.y + 1, current.length + 1));
 				}
-				if (IsMoveValid(pps.x + 1, pps.y + 1))
+				if (IsMoveValid(current.x + 1, current.y + 1))
 				{
-					visitedHex[pps.x + 1, pps.y + 1] = pps.length + 1;
-					pos1.Enqueue(new pos(pps.x + 1, pps.y + 1, pps.length + 1));
+					visitedHex[current.x + 1, current.y + 1] = current.length + 1;
+					hexQueue.Enqueue(new pos(current.x + 1, current.y + 1, current.length + 1));
 				}
 			}
 			
