@@ -62,7 +62,7 @@ public class AIController : MonoBehaviour {
 	/// ends with the nearest match. A medic can fill both the SupplyTruck slot and its unit-type
 	/// slot.
 	/// </summary>
-	void AddAsPossibleTarget(WarUnit wu, int distace)
+	void AddAsPossibleTarget(WarUnit wu, int distance)
 	{
 		if (debugVerbose)
 		{
@@ -73,22 +73,22 @@ public class AIController : MonoBehaviour {
 			if (attackPriority[i] == TargetType.SupplyTruck && wu.isMedic && possibleTargets[i] == null)
 			{
 				possibleTargets[i] = wu;
-					attackDistanceForPossibleTarget[i] = distace;
+					attackDistanceForPossibleTarget[i] = distance;
 			}
 			if (attackPriority[i] == TargetType.Infantry && wu.unitType == WarUnit.UnitType.Infantry && possibleTargets[i] == null)
 			{
 				possibleTargets[i] = wu;
-					attackDistanceForPossibleTarget[i] = distace;
+					attackDistanceForPossibleTarget[i] = distance;
 			}
 			if (attackPriority[i] == TargetType.Artilery && wu.unitType == WarUnit.UnitType.Artilery && possibleTargets[i] == null)
 			{
 				possibleTargets[i] = wu;
-					attackDistanceForPossibleTarget[i] = distace;
+					attackDistanceForPossibleTarget[i] = distance;
 			}
 			if (attackPriority[i] == TargetType.Tank && wu.unitType == WarUnit.UnitType.Tank && possibleTargets[i] == null)
 			{
 				possibleTargets[i] = wu;
-					attackDistanceForPossibleTarget[i] = distace;
+					attackDistanceForPossibleTarget[i] = distance;
 			}
 		}
 	}
@@ -152,9 +152,8 @@ public class AIController : MonoBehaviour {
 		// These hold the x and y of the walker's current hex.
 		int totalMovement = xAI;
 		int totalMovement1 = yAI;
-		int movableRange = HexMap.Instance.ManhattanDistance(xT, yT, xAI, yAI);
-		var currentDistance = movableRange;
-		int iii = -1;
+		var currentDistance = HexMap.Instance.ManhattanDistance(xT, yT, xAI, yAI);
+		int steps = -1;
 		if (distanceToTarget > optimalRange)
 		{
 			DebugVerbose("Moving TO " + target.name);
@@ -163,8 +162,8 @@ public class AIController : MonoBehaviour {
 			// steps.
 			while (distanceToTarget != optimalRange)
 			{
-				iii++;
-				if (iii >= gameObject.GetComponent<WarUnit>().movementLeft)
+				steps++;
+				if (steps >= gameObject.GetComponent<WarUnit>().movementLeft)
 				{
 					moveTo.x = totalMovement;
 					moveTo.y = totalMovement1;
@@ -240,9 +239,9 @@ public class AIController : MonoBehaviour {
 			// increase the distance; it stops sooner after movementLeft steps, or when none does.
 			while (distanceToTarget != optimalRange)
 			{
-				iii++;
+				steps++;
 
-				if (iii >= gameObject.GetComponent<WarUnit>().movementLeft)
+				if (steps >= gameObject.GetComponent<WarUnit>().movementLeft)
 				{
 					moveTo.x = totalMovement;
 					moveTo.y = totalMovement1;
@@ -340,31 +339,31 @@ public class AIController : MonoBehaviour {
 			if (targetDistance <= rangeToCome)
 			{
 				target.distanceFromDoer = targetDistance;
-				WarUnit buhaha = gameObject.GetComponent<WarUnit>();
-				buhaha.IsIdle = true;
+				WarUnit myUnit = gameObject.GetComponent<WarUnit>();
+				myUnit.IsIdle = true;
 				
 				float myPredictedDamage;
 				int dis = targetDistance;
-				if (buhaha.unitType == WarUnit.UnitType.Artilery)
+				if (myUnit.unitType == WarUnit.UnitType.Artilery)
 					myPredictedDamage = target.DamageArtilery(dis);
-				else if (buhaha.unitType == WarUnit.UnitType.Tank)
+				else if (myUnit.unitType == WarUnit.UnitType.Tank)
 					myPredictedDamage = target.DamageTank(dis);
 				else
 					myPredictedDamage = target.DamageInfantry(dis);
 				
 				// Expected loss. Example: damage 4, target unitSize 2.3 (rounded up to 3), defense
 				// bonus 2 gives 4*3/2 = 6, compared with health*unitSize.
-				float iWillLose = myPredictedDamage * Mathf.CeilToInt(target.unitSize) / HexMap.Instance.GetDefenseBonusAtHex(buhaha.row, buhaha.column);
+				float iWillLose = myPredictedDamage * Mathf.CeilToInt(target.unitSize) / HexMap.Instance.GetDefenseBonusAtHex(myUnit.row, myUnit.column);
 				
-				if (iWillLose > buhaha.health * buhaha.unitSize && gameObject.name != "GOLIATH")
+				if (iWillLose > myUnit.health * myUnit.unitSize && gameObject.name != "GOLIATH")
 				{
 					// Entrenches only where the hex gives cover; otherwise nothing happens and the
 					// method returns false.
-					if (HexMap.Instance.GetDefenseBonusAtHex(buhaha.row, buhaha.column) > 1)
+					if (HexMap.Instance.GetDefenseBonusAtHex(myUnit.row, myUnit.column) > 1)
 					{
-						buhaha.TriggerAbility(WarUnit.SpecialAbilities.Entrench);
+						myUnit.TriggerAbility(WarUnit.SpecialAbilities.Entrench);
 					}
-				} else if (HexMap.Instance.GetLOS(buhaha.row, buhaha.column, target.row, target.column, buhaha.isSPG) > 0 || buhaha.isMobileArtilery || buhaha.unitType == WarUnit.UnitType.Artilery)
+				} else if (HexMap.Instance.GetLOS(myUnit.row, myUnit.column, target.row, target.column, myUnit.isSPG) > 0 || myUnit.isMobileArtilery || myUnit.unitType == WarUnit.UnitType.Artilery)
 				{
 					// Reached only with line of sight, or when this unit is artillery or mobile
 					// artillery.
@@ -436,22 +435,22 @@ public class AIController : MonoBehaviour {
 				break;
 			}
 			
-			float myPredictedDamage3;
-			int iTarget =	attackDistanceForPossibleTarget[bestTarget];
-			WarUnit buhaha = gameObject.GetComponent<WarUnit>();
+			float myPredictedDamage;
+			int distance =	attackDistanceForPossibleTarget[bestTarget];
+			WarUnit myUnit = gameObject.GetComponent<WarUnit>();
 			
-			if (buhaha.unitType == WarUnit.UnitType.Artilery)
-				myPredictedDamage3 = target.DamageArtilery(iTarget);
-			else if (buhaha.unitType == WarUnit.UnitType.Tank)
-				myPredictedDamage3 = target.DamageTank(iTarget);
+			if (myUnit.unitType == WarUnit.UnitType.Artilery)
+				myPredictedDamage = target.DamageArtilery(distance);
+			else if (myUnit.unitType == WarUnit.UnitType.Tank)
+				myPredictedDamage = target.DamageTank(distance);
 			else
-				myPredictedDamage3 = target.DamageInfantry(iTarget);
+				myPredictedDamage = target.DamageInfantry(distance);
 
-			float iWillLose = myPredictedDamage3 * Mathf.CeilToInt(target.unitSize) / HexMap.Instance.GetDefenseBonusAtHex(buhaha.row, buhaha.column);
+			float iWillLose = myPredictedDamage * Mathf.CeilToInt(target.unitSize) / HexMap.Instance.GetDefenseBonusAtHex(myUnit.row, myUnit.column);
 			
 			// Flees or digs in when the expected loss exceeds remaining strength; the unit named
 			// GOLIATH never does.
-			if (iWillLose > buhaha.health * buhaha.unitSize && gameObject.name != "GOLIATH")
+			if (iWillLose > myUnit.health * myUnit.unitSize && gameObject.name != "GOLIATH")
 			{
 				int trgX = target.row;
 				int trgY = target.column;
@@ -459,10 +458,10 @@ public class AIController : MonoBehaviour {
 				int meX = gameObject.GetComponent<WarUnit>().row;
 				int meY = gameObject.GetComponent<WarUnit>().column;
 				
-				if (HexMap.Instance.GetDefenseBonusAtHex(buhaha.row, buhaha.column) > 1)
+				if (HexMap.Instance.GetDefenseBonusAtHex(myUnit.row, myUnit.column) > 1)
 				{
 					DebugVerbose("I will die from fighting " + target.name + ", better entrench");
-					buhaha.TriggerAbility(WarUnit.SpecialAbilities.Entrench);
+					myUnit.TriggerAbility(WarUnit.SpecialAbilities.Entrench);
 				} else
 				{
 					DebugVerbose("I will die from fighting " + target.name + ", better RUN");
