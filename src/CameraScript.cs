@@ -242,10 +242,10 @@ public class CameraScript : MonoBehaviour {
 
 	public void UnitPromote2(Vector3 pos, string s1, string s2)
 	{
-		GameObject teo =		GameObject.Find("Tooltip_Promotion");
+		GameObject tooltipTemplate =		GameObject.Find("Tooltip_Promotion");
 		// Clones the scene object named Tooltip_Promotion, which must exist. The -4 z places the
 		// clone in front.
-		GameObject mess = (GameObject) Instantiate(teo, pos + new Vector3(0.007071853f,.3536124f,-4), Quaternion.identity);
+		GameObject mess = (GameObject) Instantiate(tooltipTemplate, pos + new Vector3(0.007071853f,.3536124f,-4), Quaternion.identity);
         TextMesh text = mess.transform.FindChild("Title").FindChild("text").GetComponent<TextMesh>();
 		
 		text.text = "Unit promoted" ;

@@ -10,11 +10,11 @@ public class CloudSpawner : MonoBehaviour {
 		// appears somewhere between 0 and 30 s.
 		startTime = Random.value*spawnTime*4 - 2*spawnTime;
 	}
-	Cloud ck1;
+	Cloud spawnedCloud;
 	// Update is called once per frame
 	void Update () {
 		if(Time.time - startTime > spawnTime){
 		startTime = Time.time;
-		ck1 = Instantiate(cloud,transform.position,Quaternion.identity) as Cloud;}
+		spawnedCloud = Instantiate(cloud,transform.position,Quaternion.identity) as Cloud;}
 	}
 }

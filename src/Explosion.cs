@@ -10,14 +10,14 @@ public class Explosion : MonoBehaviour {
 	public Transform origin;
 
 	private bool done = false;
-	private Vector3 [] poss;
+	private Vector3 [] startPositions;
 	// Use this for initialization
 	void Start () {
 		// Starting local positions are stored so ResetPos can put every body back.
-		poss = new Vector3[rs.Length];
+		startPositions = new Vector3[rs.Length];
 		for (int i = 0; i < rs.Length; i++) 
 		{
-			poss[i] = rs[i].transform.localPosition;		
+			startPositions[i] = rs[i].transform.localPosition;		
 		}
 	}
 	
@@ -62,7 +62,7 @@ public class Explosion : MonoBehaviour {
 			rs[i].useGravity = false;
 			rs[i].velocity = Vector3.zero;
 			rs[i].angularVelocity = Vector3.zero;
-			rs[i].transform.localPosition = poss[i];
+			rs[i].transform.localPosition = startPositions[i];
 		}
 		transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
 	}

@@ -17,11 +17,11 @@ public class FighterPlane : MonoBehaviour {
 	float lerpingIndex = 0;
 	tk2dSprite sprite;
 	int index = 0;
-	List<WarUnit> locsAA;
+	List<WarUnit> aaGuns;
 	public WarUnit target;
 	public float speed = 1;
 	bool hasDeployed = false;
-	int index1 = 0;
+	int shotIndex = 0;
 	GameObject go;
 	bool isDying = false;
 		
@@ -46,8 +46,8 @@ public class FighterPlane : MonoBehaviour {
 		movementDirectionLerp = movementDirection;
 		movementDirection2 = movementDirection;
 		
-		locsAA = new List<WarUnit>();
-		locsAA = AIPlayer.Instance.GetAAGunsLocations();
+		aaGuns = new List<WarUnit>();
+		aaGuns = AIPlayer.Instance.GetAAGunsLocations();
 	}
 	
 	void SetFocus() {
@@ -61,12 +61,12 @@ public class FighterPlane : MonoBehaviour {
 		go = (GameObject)Instantiate(Resources.Load ("Effects/PlaneShoot"),
 									transform.position+movementDirection/2 + bulletPos/14, 
 									Quaternion.identity);
-		go.name = "PS_"+index1.ToString();
+		go.name = "PS_"+shotIndex.ToString();
 		go = (GameObject)Instantiate(Resources.Load ("Effects/PlaneShoot"),
 									transform.position+movementDirection/2 + bulletPos/7, 
 									Quaternion.identity);
-		go.name = "PS_"+index1.ToString()+"_0";
-		index1+=1;
+		go.name = "PS_"+shotIndex.ToString()+"_0";
+		shotIndex+=1;
 	}
 	
 	void ShowEffectOnTarget() {
@@ -159,18 +159,18 @@ public class FighterPlane : MonoBehaviour {
 		lerpingIndex += speed / 75;
 		if (lerpingIndex > 1) lerpingIndex = 1;
 		
-		for (int i = 0; i< locsAA.Count; i++) {
-			if (Vector3.Distance(transform.position, locsAA[i].transform.position) < 1 && !isDying) {
+		for (int i = 0; i< aaGuns.Count; i++) {
+			if (Vector3.Distance(transform.position, aaGuns[i].transform.position) < 1 && !isDying) {
 				// Random.Range with ints excludes 10, so 1..9: 7..9 miss (1 in 3), 1..6 hit.
 				int randomShoot = Random.Range(1,10);
 				if (randomShoot > 6) {
-					ScrollTextManager.Instance.ShowText(locsAA[i].transform.position, "Miss");
+					ScrollTextManager.Instance.ShowText(aaGuns[i].transform.position, "Miss");
 					// A gun that missed is removed so it cannot fire again; the list index then
 					// points at the next gun, which this pass skips.
-					locsAA.RemoveAt(i);
+					aaGuns.RemoveAt(i);
 				}
 				else {
-					locsAA[i].ShowEffect("fire");
+					aaGuns[i].ShowEffect("fire");
 					isDying = true;
 					// isDying stops Update and further AA checks while the crash plays out.
 					StartCoroutine(GetShotDown());
