@@ -12,7 +12,7 @@ public class FighterPlane : MonoBehaviour {
 	public int infantryDamage = 150;
 	Vector3[] destinationPos;
 	Vector3 movementDirection;
-	Vector3 movementDirection2;
+	Vector3 waypointDirection;
 	Vector3 movementDirectionLerp;
 	float lerpingIndex = 0;
 	tk2dSprite sprite;
@@ -44,7 +44,7 @@ public class FighterPlane : MonoBehaviour {
 		movementDirection = destinationPos[index] - transform.position;
 		movementDirection.Normalize();
 		movementDirectionLerp = movementDirection;
-		movementDirection2 = movementDirection;
+		waypointDirection = movementDirection;
 		
 		aaGuns = new List<WarUnit>();
 		aaGuns = AIPlayer.Instance.GetAAGunsLocations();
@@ -120,15 +120,15 @@ public class FighterPlane : MonoBehaviour {
 			
 			// Starts the turn from the heading just used, so FixedUpdate blends to the new heading
 			// over about 75/speed steps.
-			movementDirection = movementDirection2;
+			movementDirection = waypointDirection;
 			lerpingIndex = 0;
 		}
 		
-		movementDirection2 = destinationPos[index] - transform.position;
-		movementDirection2.Normalize();
+		waypointDirection = destinationPos[index] - transform.position;
+		waypointDirection.Normalize();
 		
 		// Six 60-degree sectors, each centred on a hex direction, pick sprites "0" to "5".
-		float rot = Utils.AngleSigned(movementDirection2, new Vector3(1,0,0), new Vector3(0,0,-1));
+		float rot = Utils.AngleSigned(waypointDirection, new Vector3(1,0,0), new Vector3(0,0,-1));
 		
 		if (rot < 30 || rot > 330) {
 			sprite.spriteId = sprite.GetSpriteIdByName("0");
@@ -152,7 +152,7 @@ public class FighterPlane : MonoBehaviour {
 	}
 	
 	void FixedUpdate() {
-		movementDirectionLerp = Vector3.Lerp(movementDirection, movementDirection2, lerpingIndex);
+		movementDirectionLerp = Vector3.Lerp(movementDirection, waypointDirection, lerpingIndex);
 		
 		// At speed 1 this is 0.01 units per physics step.
 		transform.position += movementDirectionLerp*speed / 100;
