@@ -89,7 +89,7 @@ public class InputManager : MonoBehaviour {
 	public float panningSpeed = 100f;
 
 	private bool validChoice;
-	private Vector2 aux1;
+	private Vector2 pressedHex;
 	
 	public Camera selectedCamera;
 	
@@ -201,17 +201,17 @@ public class InputManager : MonoBehaviour {
 				if (isSwipe == false && Physics.Raycast(ray, out hit, 100, 1023)) {
 					if (selectedUnit && hit.collider.GetComponent<Hexagon1>() != null){
 						if(hit.collider.GetComponent<tk2dSprite>().spriteId == 0) {
-							int val;
+							int hexIndex;
 							// Drops the first seven characters of the name and parses the rest as
 							// the hex index. A failed parse leaves 0.
-							int.TryParse(hit.collider.name.Remove(0, 7), out val);
-							Vector2 rowCol = theMap.NumberOnMatrix(val);
+							int.TryParse(hit.collider.name.Remove(0, 7), out hexIndex);
+							Vector2 rowCol = theMap.NumberOnMatrix(hexIndex);
 							
 							
 							// The move is confirmed only when the release lands on the same hex
-							// recorded in aux1 at press time.
-							if(aux1.x == rowCol.x && aux1.y == rowCol.y) {
-								theMap.MoveTo((int) aux1.x, (int) aux1.y, true);
+							// recorded in pressedHex at press time.
+							if(pressedHex.x == rowCol.x && pressedHex.y == rowCol.y) {
+								theMap.MoveTo((int) pressedHex.x, (int) pressedHex.y, true);
 							
 							}
 						} else {
@@ -279,9 +279,9 @@ public class InputManager : MonoBehaviour {
 						// hex if it is highlighted; otherwise closes the bar.
 						if (SupplyDepotBar.Instance.selectedItem != -1) {
 							// if toggled, check whether it is inside highlighted hex
-							Vector2 necklace = HexMap.Instance.GetHexagonOfUnit(hit2.collider.GetComponent<WarUnit>());
-							if (HexMap.Instance.IsHighlightedSupplyHex((int)necklace.x, (int)necklace.y)) {
-								SupplyDepotBar.Instance.Deploy((int)necklace.x, (int)necklace.y);
+							Vector2 unitHex = HexMap.Instance.GetHexagonOfUnit(hit2.collider.GetComponent<WarUnit>());
+							if (HexMap.Instance.IsHighlightedSupplyHex((int)unitHex.x, (int)unitHex.y)) {
+								SupplyDepotBar.Instance.Deploy((int)unitHex.x, (int)unitHex.y);
 							}
 
 							else {
@@ -294,8 +294,8 @@ public class InputManager : MonoBehaviour {
 						else if (selectedDepot) {
 							// An open depot gives its item to the unit tapped on a highlighted hex;
 							// any tap closes it.
-							Vector2 necklace = HexMap.Instance.GetHexagonOfUnit(hit2.collider.GetComponent<WarUnit>());
-							if (HexMap.Instance.IsHighlightedSupplyHex((int)necklace.x, (int)necklace.y)) {
+							Vector2 unitHex = HexMap.Instance.GetHexagonOfUnit(hit2.collider.GetComponent<WarUnit>());
+							if (HexMap.Instance.IsHighlightedSupplyHex((int)unitHex.x, (int)unitHex.y)) {
 								selectedDepot.Deploy(hit2.collider.GetComponent<WarUnit>());
 							}
 							selectedDepot.DeClick();
@@ -307,7 +307,7 @@ public class InputManager : MonoBehaviour {
 							// Adds the smaller of the missing size and the medic power. Example:
 							// max 10, size 6, power 3 adds 3, costing ceil(supplyCostPerUnit*3).
 							float sizeToAdd = Mathf.Min(choice.maxUnitSize - choice.unitSize, selectedUnit.healingPowerAsMedic);
-							Vector2 necklace = HexMap.Instance.GetHexagonOfUnit(hit2.collider.GetComponent<WarUnit>());
+							Vector2 unitHex = HexMap.Instance.GetHexagonOfUnit(hit2.collider.GetComponent<WarUnit>());
 							
 							HumanPlayer.Instance.cash -= Mathf.CeilToInt(choice.supplyCostPerUnit * sizeToAdd);
 							// Cash is clamped at zero instead of blocking the refill.
@@ -331,7 +331,7 @@ public class InputManager : MonoBehaviour {
 							
 							ScrollTextManager.Instance.ShowText(choice.transform.position, "Supplies added!");							
 							
-							GameObject parachute = (GameObject) Instantiate(Resources.Load("Effects/Parachute_diamond"), choice.transform.position, Quaternion.identity);							
+							Instantiate(Resources.Load("Effects/Parachute_diamond"), choice.transform.position, Quaternion.identity);							
 							SoundManager.Instance.PlayEffect(SoundManager.SoundType.Reload);
 							
 							// Highlights are cleared and shown again only while cash remains.
@@ -343,7 +343,7 @@ public class InputManager : MonoBehaviour {
 						} 
 						else if (hit2.collider.GetComponent<WarUnit>().showsSupplyInfo2) {
 							WarUnit choice = hit2.collider.GetComponent<WarUnit>();
-							Vector2 necklace = HexMap.Instance.GetHexagonOfUnit(hit2.collider.GetComponent<WarUnit>());
+							Vector2 unitHex = HexMap.Instance.GetHexagonOfUnit(hit2.collider.GetComponent<WarUnit>());
 							
 							// A flat 30 each for ammo and fuel when below max. Both low costs 60,
 							// one low costs 30, neither costs 0, but the turn is still spent.
@@ -367,7 +367,7 @@ public class InputManager : MonoBehaviour {
 							
 							ScrollTextManager.Instance.ShowText(choice.transform.position, "Supplies added!");							
 							
-							GameObject parachute = (GameObject) Instantiate(Resources.Load("Effects/Parachute_diamond"), choice.transform.position, Quaternion.identity);							
+							Instantiate(Resources.Load("Effects/Parachute_diamond"), choice.transform.position, Quaternion.identity);							
 							SoundManager.Instance.PlayEffect(SoundManager.SoundType.Reload);
 							
 							HumanPlayer.Instance.HighLightSupplyHexes(false, 0);
@@ -408,9 +408,9 @@ public class InputManager : MonoBehaviour {
 					  } else{
 							// With nothing selected, a tap deploys on a highlighted supply hex,
 							// otherwise selects the player's own unit.
-							Vector2 necklace = HexMap.Instance.GetHexagonOfUnit(hit2.collider.GetComponent<WarUnit>());
-							if (HexMap.Instance.IsHighlightedSupplyHex((int)necklace.x, (int)necklace.y)) {
-								SupplyDepotBar.Instance.Deploy((int)necklace.x, (int)necklace.y);
+							Vector2 unitHex = HexMap.Instance.GetHexagonOfUnit(hit2.collider.GetComponent<WarUnit>());
+							if (HexMap.Instance.IsHighlightedSupplyHex((int)unitHex.x, (int)unitHex.y)) {
+								SupplyDepotBar.Instance.Deploy((int)unitHex.x, (int)unitHex.y);
 							} else if (HumanPlayer.Instance.nation == hit2.collider.GetComponent<WarUnit>().nationType){
 								SupplyDepotBar.Instance.Toggle("Untoggle");
 
@@ -423,10 +423,10 @@ public class InputManager : MonoBehaviour {
 						// Names with 'x' as the third character are parsed as hex indexes to
 						// deploy onto. A false result from Deploy closes the station.
 						if(hit2.collider.name[2] == 'x') {
-						int val;
-						int.TryParse(hit2.collider.name.Remove(0, 7), out val);				
+						int hexIndex;
+						int.TryParse(hit2.collider.name.Remove(0, 7), out hexIndex);				
 						// Deploy unit
-						Vector2 rowCol = theMap.NumberOnMatrix(val);
+						Vector2 rowCol = theMap.NumberOnMatrix(hexIndex);
 						if (selectedStation.Deploy((int) rowCol.x, (int) rowCol.y)==false) {
 							// The station wasn't empty
 							selectedStation.DeClick();
@@ -439,9 +439,9 @@ public class InputManager : MonoBehaviour {
 							selectedStation = null;
 						}
 					} else if (selectedDepot) {
-						int val;
-						int.TryParse(hit2.collider.name.Remove(0, 7), out val);				
-						Vector2 rowCol = theMap.NumberOnMatrix(val);
+						int hexIndex;
+						int.TryParse(hit2.collider.name.Remove(0, 7), out hexIndex);				
+						Vector2 rowCol = theMap.NumberOnMatrix(hexIndex);
 						// Any tap closes an open depot.
 						selectedDepot.DeClick();
 						selectedDepot = null;
@@ -451,9 +451,9 @@ public class InputManager : MonoBehaviour {
 							// Sprite id 0 records the hex for the move on release. Any other
 							// sprite marks the unit to be deselected on release.
 							if(hit2.collider.GetComponent<tk2dSprite>().spriteId == 0) {
-								int val;
-								int.TryParse(hit2.collider.name.Remove(0, 7), out val);				
-								aux1 = theMap.NumberOnMatrix(val);
+								int hexIndex;
+								int.TryParse(hit2.collider.name.Remove(0, 7), out hexIndex);				
+								pressedHex = theMap.NumberOnMatrix(hexIndex);
 							} else {
 								deselectUnit = true;
 							}
@@ -466,10 +466,10 @@ public class InputManager : MonoBehaviour {
 								// With no unit selected, a sprite id 4 hex deploys from the depot
 								// bar. Any 'H' collider stops processing here.
 								if (hit2.collider.GetComponent<tk2dSprite>().spriteId == 4) {
-									int val;
-									int.TryParse(hit2.collider.name.Remove(0, 7), out val);				
+									int hexIndex;
+									int.TryParse(hit2.collider.name.Remove(0, 7), out hexIndex);				
 									
-									Vector2 rowCol = theMap.NumberOnMatrix(val);
+									Vector2 rowCol = theMap.NumberOnMatrix(hexIndex);
 									
 									SupplyDepotBar.Instance.Deploy((int) rowCol.x, (int) rowCol.y);
 									
