@@ -50,7 +50,7 @@ public class Hexagon1 : MonoBehaviour
     public event RegisterWatch FireOnInfantry;
 
     HexMap theMap;
-    Vector2 aux1;
+    Vector2 hexCoords;
     bool isUnderFog;
 
     public int defenseBonus = 100;
@@ -65,33 +65,33 @@ public class Hexagon1 : MonoBehaviour
         sprite = gameObject.GetComponent<tk2dSprite>();
 
         theMap = GameObject.Find("HexMap").GetComponent<HexMap>();
-        int i;
+        int hexIndex;
 
         // The hex index is parsed from the name after its first seven characters. A non-numeric
-        // rest leaves i at 0, and a name shorter than seven characters throws.
-        int.TryParse(name.Remove(0, 7), out i);
+        // rest leaves hexIndex at 0, and a name shorter than seven characters throws.
+        int.TryParse(name.Remove(0, 7), out hexIndex);
 
-        aux1 = theMap.NumberOnMatrix(i); // I take the x & y of the Hex:
+        hexCoords = theMap.NumberOnMatrix(hexIndex); // I take the x & y of the Hex:
 
         // Stations and depots get only grid coordinates, while a city also gets a back-reference
         // to this hex.
         if (station != null)
         {
-            station.owningHexX = (int)aux1.x;
-            station.owningHexY = (int)aux1.y;
+            station.owningHexX = (int)hexCoords.x;
+            station.owningHexY = (int)hexCoords.y;
         }
 
         if (depot != null)
         {
-            depot.owningHexX = (int)aux1.x;
-            depot.owningHexY = (int)aux1.y;
+            depot.owningHexX = (int)hexCoords.x;
+            depot.owningHexY = (int)hexCoords.y;
         }
 
         if (city != null)
         {
             city.owningHex = this;
-            city.owningHexX = (int)aux1.x;
-            city.owningHexY = (int)aux1.y;
+            city.owningHexX = (int)hexCoords.x;
+            city.owningHexY = (int)hexCoords.y;
             // A city hex doubles defense, so the tooltip shows "Bonus defense +100%".
             defenseBonus = 200;
         }
@@ -205,11 +205,11 @@ public class Hexagon1 : MonoBehaviour
             theMap = GameObject.Find("HexMap").GetComponent<HexMap>();
         }
 
-        int num;
+        int hexIndex;
 
-        int.TryParse(name.Remove(0, 7), out num);
+        int.TryParse(name.Remove(0, 7), out hexIndex);
 
-        aux1 = theMap.NumberOnMatrix(num); // I take the x & y of the Hex:
+        hexCoords = theMap.NumberOnMatrix(hexIndex); // I take the x & y of the Hex:
 
         GUI.color = Color.white;
 
@@ -279,8 +279,6 @@ public class Hexagon1 : MonoBehaviour
         {
             Gizmos.color = Color.cyan;
         }
-
-        Ray camRay = new Ray(transform.position + new Vector3(0, 0, -4), transform.TransformDirection(Vector3.back));
 
         // Drawn in whichever gizmo color was set last.
         Gizmos.DrawSphere(transform.position + new Vector3(0, 0, 0), 0.03f);
