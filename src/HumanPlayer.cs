@@ -51,7 +51,7 @@ public class HumanPlayer : Player
         queuedSupplies = new List<Supplies>();
         supplies = new List<Supplies>();
 
-        int lol = SoundManager.Instance.GetInstanceID();
+        SoundManager.Instance.GetInstanceID();
     }
 
     void OnDestroy()
@@ -190,17 +190,17 @@ public class HumanPlayer : Player
         unitsUnderControl.Remove(wu);
     }
 
-    WarUnit wu;
+    WarUnit unitToSelect;
 
     /// <summary>
     /// Called by name through Invoke, so renaming it breaks unit cycling silently.
     /// </summary>
     void SelectUnit()
     {
-        InputManager.Instance.selectedUnit = wu;
+        InputManager.Instance.selectedUnit = unitToSelect;
         InputManager.Instance.deselectUnit = false;
 
-        wu.SelectUnit(true);
+        unitToSelect.SelectUnit(true);
     }
 
     private void OnGUI()
@@ -229,12 +229,12 @@ public class HumanPlayer : Player
 
         GUI.skin = guiSkin;
 
-        int escalitoButtons = 1;
+        int buttonScale = 1;
 
-        escalitoButtons = 2;
+        buttonScale = 2;
 
         // The button sits on the left edge at mid-height, 138 by 72 pixels at scale 2.
-        if (GUI.Button(new Rect(0, Screen.height / 2, (69) * escalitoButtons, (36) * escalitoButtons), string.Empty))
+        if (GUI.Button(new Rect(0, Screen.height / 2, (69) * buttonScale, (36) * buttonScale), string.Empty))
         {
             for (int i = 0; i < unitsUnderControl.Count; i++)
             {
@@ -247,9 +247,9 @@ public class HumanPlayer : Player
                         if (!unitsUnderControl[j].AttackedThisTurn() && unitsUnderControl[j].movementLeft > 0 && unitsUnderControl[j].gameObject != null)
                         {
                             unitsUnderControl[i].SelectUnit(false);
-                            // wu carries the target into the delayed SelectUnit, so a second click
+                            // unitToSelect carries the target into the delayed SelectUnit, so a second click
                             // within 0.15 s overwrites it.
-                            wu = unitsUnderControl[j];
+                            unitToSelect = unitsUnderControl[j];
                             Invoke("SelectUnit", 0.15f);
 
                             CameraScript.Instance.FocusOn(unitsUnderControl[j].transform.position);
@@ -267,7 +267,7 @@ public class HumanPlayer : Player
             {
                 if (!unitsUnderControl[i].AttackedThisTurn() && unitsUnderControl[i].movementLeft > 0 && unitsUnderControl[i].gameObject != null)
                 {
-                    wu = unitsUnderControl[i];
+                    unitToSelect = unitsUnderControl[i];
                     Invoke("SelectUnit", 0.15f);
 
                     CameraScript.Instance.FocusOn(unitsUnderControl[i].transform.position);
