@@ -71,12 +71,12 @@ public class KatushaFire : MonoBehaviour {
 								
 				
 				if (index == 6) { 
-					RaycastHit hit2;
+					RaycastHit hit;
 					// Casts from 0.1 below the impact point along +z, up to 2 units.
 					Ray ray = new Ray(this.transform.position - new Vector3(0f, 0.1f, 0f), Vector3.forward);
 
-					if (Physics.Raycast(ray, out hit2, 2)) {
-						WarUnit hitEnemy = hit2.collider.GetComponent<WarUnit>();
+					if (Physics.Raycast(ray, out hit, 2)) {
+						WarUnit hitEnemy = hit.collider.GetComponent<WarUnit>();
 						if (hitEnemy != null) {
 							hitEnemy.RecieveDamage(200f, false);
 							hitEnemy.ApplyDamageResult();

@@ -90,7 +90,7 @@ public class Player : MonoBehaviour
 	/// Re-checks promotion of every other unit of this nation that has the same GameObject name as
 	/// the given one. The given unit itself is skipped.
 	/// </summary>
-	public void PromoteAll(WarUnit unitName)
+	public void PromoteAll(WarUnit unit)
 	{
 		for (int i = 0; i < unitsUnderControl.Count; i++)
 		{
@@ -98,9 +98,9 @@ public class Player : MonoBehaviour
 			{
 				if (nation == unitsUnderControl[i].nationType)
 				{
-					if (unitName.name == unitsUnderControl[i].name)
+					if (unit.name == unitsUnderControl[i].name)
 					{
-						if (unitName != unitsUnderControl[i])
+						if (unit != unitsUnderControl[i])
 						{
 							unitsUnderControl[i].CheckPromotion(false);
 						}
@@ -112,18 +112,18 @@ public class Player : MonoBehaviour
 	
 	public WarUnit[] GetUnitsToSave()
 	{
-		List<WarUnit> uts = new List<WarUnit>();
+		List<WarUnit> unitsToSave = new List<WarUnit>();
 		for (int i = 0; i < unitsUnderControl.Count; i++)
 		{
 			if (unitsUnderControl[i] != null)
 			{
 				if (nation == unitsUnderControl[i].nationType)
 				{
-					uts.Add(unitsUnderControl[i]);
+					unitsToSave.Add(unitsUnderControl[i]);
 				}
 			}
 		}
-		return uts.ToArray();
+		return unitsToSave.ToArray();
 	}
 	
 	/// <summary>

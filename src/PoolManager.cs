@@ -86,10 +86,10 @@ public class PoolManager : MonoBehaviour
 		{
 			// Creates a new effect on every call rather than using the pool. show == false does
 			// nothing.
-			GameObject plane = (GameObject)Instantiate(Resources.Load("Effects/SmokeHurt"));
-			plane.name = "SmokeHurt";				
-			plane.transform.parent = target;
-			plane.transform.localPosition = new Vector3(0,0.06f, -1);
+			GameObject smoke = (GameObject)Instantiate(Resources.Load("Effects/SmokeHurt"));
+			smoke.name = "SmokeHurt";				
+			smoke.transform.parent = target;
+			smoke.transform.localPosition = new Vector3(0,0.06f, -1);
 		}
 	}
 	
