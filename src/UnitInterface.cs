@@ -251,8 +251,8 @@ public class UnitInterface : MonoBehaviour {
 		// The panel is moved so its collider's lower-left corner sits on the screen's bottom-left
 		// corner: world origin of the screen plus the collider's extents.
 		Vector3 temp = new Vector3 (cameraGUI.ScreenToWorldPoint (new Vector3 (0, 0, 0)).x, cameraGUI.ScreenToWorldPoint (new Vector3 (0, 0, 0)).y, 0);
-		Bounds kk = collider.bounds;
-		kk.SetMinMax (temp, temp + (2 * collider.bounds.extents));
+		Bounds bounds = collider.bounds;
+		bounds.SetMinMax (temp, temp + (2 * collider.bounds.extents));
 		transform.position = temp + collider.bounds.extents;
 
 		// ReCalculate "rect2" position ========================
@@ -285,7 +285,7 @@ public class UnitInterface : MonoBehaviour {
 		else if(papa.Level == 2)
 			LevelUp = papa.level3;
 		else
-			LevelUp = 2147483647;//MaxInt.Value		//EXPERIENCIA QUE NECESITA LA UNIDAD
+			LevelUp = int.MaxValue;		//EXPERIENCIA QUE NECESITA LA UNIDAD
 		
 		UnitSize = papa.unitSize;//Tamaño de la unidad
 

@@ -93,8 +93,7 @@ public class UnitManager : MonoBehaviour {
 				// A failed prefab load is logged and that unit is left out of units. The hexagon
 				// lookup above runs outside the try, so its failure is not caught.
 				try{
-					Object loadedObjectiv = Resources.Load ("Units/Axis/" + GameSateData.Instance.myData.unitsInfo.russianUnits [i].name);
-					WarUnit unit = ((GameObject)Instantiate (loadedObjectiv, pos, Quaternion.identity)).GetComponent<WarUnit> ();
+					WarUnit unit = ((GameObject)Instantiate (Resources.Load ("Units/Axis/" + GameSateData.Instance.myData.unitsInfo.russianUnits [i].name), pos, Quaternion.identity)).GetComponent<WarUnit> ();
 					unit.unitSize = GameSateData.Instance.myData.unitsInfo.russianUnits [i].unitSize;
 					unit.unitSizeAux = GameSateData.Instance.myData.unitsInfo.russianUnits [i].unitSize;
 					unit.row = GameSateData.Instance.myData.unitsInfo.russianUnits [i].x;
