@@ -55,44 +55,44 @@ public class UnitInterface : MonoBehaviour {
 
 		// Each button gets its own copy of the scene's "Tooltip_Ability" template, so the two
 		// tooltips can hold different text.
-		GameObject t = (GameObject)Instantiate (GameObject.Find ("Tooltip_Ability"));
-		GameObject t2 = (GameObject)Instantiate (GameObject.Find ("Tooltip_Ability"));
-		t.transform.parent = abilButton1.transform;
-		t2.transform.parent = abilButton2.transform;
-		t.transform.localPosition = new Vector3 (0.212f, 0.25f, -3.0f);
-		t2.transform.localPosition = new Vector3 (0.212f, 0.25f, -3.0f);
-		t.name = "Tooltip";
-		t2.name = "Tooltip";
+		GameObject tooltip1 = (GameObject)Instantiate (GameObject.Find ("Tooltip_Ability"));
+		GameObject tooltip2 = (GameObject)Instantiate (GameObject.Find ("Tooltip_Ability"));
+		tooltip1.transform.parent = abilButton1.transform;
+		tooltip2.transform.parent = abilButton2.transform;
+		tooltip1.transform.localPosition = new Vector3 (0.212f, 0.25f, -3.0f);
+		tooltip2.transform.localPosition = new Vector3 (0.212f, 0.25f, -3.0f);
+		tooltip1.name = "Tooltip";
+		tooltip2.name = "Tooltip";
 
 		abilButton1.gameObject.AddComponent<ObjectHandler> ();
 		abilButton2.gameObject.AddComponent<ObjectHandler> ();
 
-		TextMesh title = t.transform.FindChild ("Title").FindChild ("text").GetComponent<TextMesh> ();
+		TextMesh title = tooltip1.transform.FindChild ("Title").FindChild ("text").GetComponent<TextMesh> ();
 		title.text = TextManager.GetText ("Abils_title_" + papa.Ability1.ToString ());
 
-		title = t.transform.FindChild ("0").GetComponent<TextMesh> ();
+		title = tooltip1.transform.FindChild ("0").GetComponent<TextMesh> ();
 		title.text = TextManager.GetText ("Abils_txt1_" + papa.Ability1.ToString ());
 		// The second text line is shown only when its text is non-empty; otherwise the tooltip
 		// sits lower (y 0.181 instead of 0.25).
 		if (TextManager.GetText ("Abils_txt2_" + papa.Ability1.ToString ()).Length > 0) {		
-			title = t.transform.FindChild ("2").GetComponent<TextMesh> ();
+			title = tooltip1.transform.FindChild ("2").GetComponent<TextMesh> ();
 			title.text = TextManager.GetText ("Abils_txt2_" + papa.Ability1.ToString ());
-			t.transform.FindChild ("2").FindChild ("bg").renderer.enabled = true;
+			tooltip1.transform.FindChild ("2").FindChild ("bg").renderer.enabled = true;
 		} else {
-			t.transform.localPosition = new Vector3 (0.212f, 0.181f, -3.0f);
+			tooltip1.transform.localPosition = new Vector3 (0.212f, 0.181f, -3.0f);
 		}
 
-		title = t2.transform.FindChild ("Title").FindChild ("text").GetComponent<TextMesh> ();
+		title = tooltip2.transform.FindChild ("Title").FindChild ("text").GetComponent<TextMesh> ();
 		title.text = TextManager.GetText ("Abils_title_" + papa.Ability2.ToString ());
 
-		title = t2.transform.FindChild ("0").GetComponent<TextMesh> ();
+		title = tooltip2.transform.FindChild ("0").GetComponent<TextMesh> ();
 		title.text = TextManager.GetText ("Abils_txt1_" + papa.Ability2.ToString ());
 		if (TextManager.GetText ("Abils_txt2_" + papa.Ability2.ToString ()).Length > 0) {		
-			title = t2.transform.FindChild ("2").GetComponent<TextMesh> ();
+			title = tooltip2.transform.FindChild ("2").GetComponent<TextMesh> ();
 			title.text = TextManager.GetText ("Abils_txt2_" + papa.Ability2.ToString ());
-			t2.transform.FindChild ("2").FindChild ("bg").renderer.enabled = true;
+			tooltip2.transform.FindChild ("2").FindChild ("bg").renderer.enabled = true;
 		} else {
-			t2.transform.localPosition = new Vector3 (0.212f, 0.181f, -3.0f);
+			tooltip2.transform.localPosition = new Vector3 (0.212f, 0.181f, -3.0f);
 		}
 	}
 
