@@ -150,8 +150,8 @@ public class AIController : MonoBehaviour {
 		moveTo.x = xAI;
 		moveTo.y = yAI;
 		// These hold the x and y of the walker's current hex.
-		int totalMovement = xAI;
-		int totalMovement1 = yAI;
+		int currentX = xAI;
+		int currentY = yAI;
 		var currentDistance = HexMap.Instance.ManhattanDistance(xT, yT, xAI, yAI);
 		int steps = -1;
 		if (distanceToTarget > optimalRange)
@@ -165,69 +165,69 @@ public class AIController : MonoBehaviour {
 				steps++;
 				if (steps >= gameObject.GetComponent<WarUnit>().movementLeft)
 				{
-					moveTo.x = totalMovement;
-					moveTo.y = totalMovement1;
+					moveTo.x = currentX;
+					moveTo.y = currentY;
 					return;
 				}
-				currentDistance = HexMap.Instance.ManhattanDistance(xT, yT, totalMovement, totalMovement1);
+				currentDistance = HexMap.Instance.ManhattanDistance(xT, yT, currentX, currentY);
 	
 				// Axis neighbours are tried in a fixed order, and the first that reduces the
 				// distance wins.
-				if (ValidateMove(totalMovement - 1, totalMovement1) && HexMap.Instance.ManhattanDistance(xT, yT, totalMovement - 1, totalMovement1) < currentDistance)
+				if (ValidateMove(currentX - 1, currentY) && HexMap.Instance.ManhattanDistance(xT, yT, currentX - 1, currentY) < currentDistance)
 				{
-					totalMovement--;
+					currentX--;
 					distanceToTarget--;
-				} else if (ValidateMove(totalMovement + 1, totalMovement1) && HexMap.Instance.ManhattanDistance(xT, yT, totalMovement + 1, totalMovement1) < currentDistance)
+				} else if (ValidateMove(currentX + 1, currentY) && HexMap.Instance.ManhattanDistance(xT, yT, currentX + 1, currentY) < currentDistance)
 				{
-					totalMovement++;
+					currentX++;
 					distanceToTarget--;
-				} else if (ValidateMove(totalMovement, totalMovement1 - 1) && HexMap.Instance.ManhattanDistance(xT, yT, totalMovement, totalMovement1 - 1) < currentDistance)
+				} else if (ValidateMove(currentX, currentY - 1) && HexMap.Instance.ManhattanDistance(xT, yT, currentX, currentY - 1) < currentDistance)
 				{
-					totalMovement1--;
+					currentY--;
 					distanceToTarget--;
-				} else if (ValidateMove(totalMovement, totalMovement1 + 1) && HexMap.Instance.ManhattanDistance(xT, yT, totalMovement, totalMovement1 + 1) < currentDistance)
+				} else if (ValidateMove(currentX, currentY + 1) && HexMap.Instance.ManhattanDistance(xT, yT, currentX, currentY + 1) < currentDistance)
 				{
-					totalMovement1++;
+					currentY++;
 					distanceToTarget--;
 				} else
 				{
 					// Diagonals depend on column parity: even x reaches y-1, odd x reaches y+1,
 					// the same layout DetectEnemies2 scans.
-					if (totalMovement % 2 == 0) {
-						if (ValidateMove(totalMovement - 1, totalMovement1 - 1) && HexMap.Instance.ManhattanDistance(xT, yT, totalMovement - 1, totalMovement1 - 1) < currentDistance)
+					if (currentX % 2 == 0) {
+						if (ValidateMove(currentX - 1, currentY - 1) && HexMap.Instance.ManhattanDistance(xT, yT, currentX - 1, currentY - 1) < currentDistance)
 						{
-							totalMovement1--;
-							totalMovement--;
+							currentY--;
+							currentX--;
 							distanceToTarget--;
 							continue;
 						}
-						if (ValidateMove(totalMovement + 1, totalMovement1 - 1) && HexMap.Instance.ManhattanDistance(xT, yT, totalMovement + 1, totalMovement1 - 1) < currentDistance)
+						if (ValidateMove(currentX + 1, currentY - 1) && HexMap.Instance.ManhattanDistance(xT, yT, currentX + 1, currentY - 1) < currentDistance)
 						{
-							totalMovement1--;
-							totalMovement++;
+							currentY--;
+							currentX++;
 							distanceToTarget--;
 							continue;
 						}
 					} else {
-						if (ValidateMove(totalMovement - 1, totalMovement1 + 1) && HexMap.Instance.ManhattanDistance(xT, yT, totalMovement - 1, totalMovement1 + 1) < currentDistance)
+						if (ValidateMove(currentX - 1, currentY + 1) && HexMap.Instance.ManhattanDistance(xT, yT, currentX - 1, currentY + 1) < currentDistance)
 						{
-							totalMovement1++;
-							totalMovement--;
+							currentY++;
+							currentX--;
 							distanceToTarget--;
 							continue;
 						}
-						if (ValidateMove(totalMovement + 1, totalMovement1 + 1) && HexMap.Instance.ManhattanDistance(xT, yT, totalMovement + 1, totalMovement1 + 1) < currentDistance)
+						if (ValidateMove(currentX + 1, currentY + 1) && HexMap.Instance.ManhattanDistance(xT, yT, currentX + 1, currentY + 1) < currentDistance)
 						{
-							totalMovement1++;
-							totalMovement++;
+							currentY++;
+							currentX++;
 							distanceToTarget--;
 							continue;
 						}
 					}
 
 
-					moveTo.x = totalMovement;
-					moveTo.y = totalMovement1;
+					moveTo.x = currentX;
+					moveTo.y = currentY;
 					break;
 				}
 	
@@ -243,72 +243,72 @@ public class AIController : MonoBehaviour {
 
 				if (steps >= gameObject.GetComponent<WarUnit>().movementLeft)
 				{
-					moveTo.x = totalMovement;
-					moveTo.y = totalMovement1;
+					moveTo.x = currentX;
+					moveTo.y = currentY;
 					break;
 				}
-				currentDistance = HexMap.Instance.ManhattanDistance(xT, yT, totalMovement, totalMovement1);
+				currentDistance = HexMap.Instance.ManhattanDistance(xT, yT, currentX, currentY);
 				
-				if (ValidateMove(totalMovement - 1, totalMovement1) && HexMap.Instance.ManhattanDistance(xT, yT, totalMovement - 1, totalMovement1) > currentDistance)
+				if (ValidateMove(currentX - 1, currentY) && HexMap.Instance.ManhattanDistance(xT, yT, currentX - 1, currentY) > currentDistance)
 				{
-					totalMovement--;
+					currentX--;
 					distanceToTarget++;
-				} else if (ValidateMove(totalMovement + 1, totalMovement1) && HexMap.Instance.ManhattanDistance(xT, yT, totalMovement + 1, totalMovement1) > currentDistance)
+				} else if (ValidateMove(currentX + 1, currentY) && HexMap.Instance.ManhattanDistance(xT, yT, currentX + 1, currentY) > currentDistance)
 				{
-					totalMovement++;
+					currentX++;
 					distanceToTarget++;
-				} else if (ValidateMove(totalMovement, totalMovement1 - 1) && HexMap.Instance.ManhattanDistance(xT, yT, totalMovement, totalMovement1 - 1) > currentDistance)
+				} else if (ValidateMove(currentX, currentY - 1) && HexMap.Instance.ManhattanDistance(xT, yT, currentX, currentY - 1) > currentDistance)
 				{
-					totalMovement1--;
+					currentY--;
 					distanceToTarget++;
-				} else if (ValidateMove(totalMovement, totalMovement1 + 1) && HexMap.Instance.ManhattanDistance(xT, yT, totalMovement, totalMovement1 + 1) > currentDistance)
+				} else if (ValidateMove(currentX, currentY + 1) && HexMap.Instance.ManhattanDistance(xT, yT, currentX, currentY + 1) > currentDistance)
 				{
-					totalMovement1++;
+					currentY++;
 					distanceToTarget++;
 				} else
 				{
-					if (totalMovement % 2 == 0) {
-						if (ValidateMove(totalMovement - 1, totalMovement1 - 1) && HexMap.Instance.ManhattanDistance(xT, yT, totalMovement - 1, totalMovement1 - 1) > currentDistance)
+					if (currentX % 2 == 0) {
+						if (ValidateMove(currentX - 1, currentY - 1) && HexMap.Instance.ManhattanDistance(xT, yT, currentX - 1, currentY - 1) > currentDistance)
 						{
-							totalMovement1--;
-							totalMovement--;
+							currentY--;
+							currentX--;
 							distanceToTarget++;
 							continue;
 						}
-						if (ValidateMove(totalMovement + 1, totalMovement1 - 1) && HexMap.Instance.ManhattanDistance(xT, yT, totalMovement + 1, totalMovement1 - 1) > currentDistance)
+						if (ValidateMove(currentX + 1, currentY - 1) && HexMap.Instance.ManhattanDistance(xT, yT, currentX + 1, currentY - 1) > currentDistance)
 						{
-							totalMovement1--;
-							totalMovement++;
+							currentY--;
+							currentX++;
 							distanceToTarget++;
 							continue;
 						}
 					} else {
-						if (ValidateMove(totalMovement - 1, totalMovement1 + 1) && HexMap.Instance.ManhattanDistance(xT, yT, totalMovement - 1, totalMovement1 + 1) > currentDistance)
+						if (ValidateMove(currentX - 1, currentY + 1) && HexMap.Instance.ManhattanDistance(xT, yT, currentX - 1, currentY + 1) > currentDistance)
 						{
-							totalMovement1++;
-							totalMovement--;
+							currentY++;
+							currentX--;
 							distanceToTarget++;
 							continue;
 						}
-						if (ValidateMove(totalMovement + 1, totalMovement1 + 1) && HexMap.Instance.ManhattanDistance(xT, yT, totalMovement + 1, totalMovement1 + 1) > currentDistance)
+						if (ValidateMove(currentX + 1, currentY + 1) && HexMap.Instance.ManhattanDistance(xT, yT, currentX + 1, currentY + 1) > currentDistance)
 						{
-							totalMovement1++;
-							totalMovement++;
+							currentY++;
+							currentX++;
 							distanceToTarget++;
 							continue;
 						}
 					}
 					
-					moveTo.x = totalMovement;
-					moveTo.y = totalMovement1;
+					moveTo.x = currentX;
+					moveTo.y = currentY;
 					break;
 				}
 	
 			}
 		}
 		// Written on every exit so moveTo always holds the last hex reached.
-		moveTo.x = totalMovement;
-		moveTo.y = totalMovement1;
+		moveTo.x = currentX;
+		moveTo.y = currentY;
 	}
 	
 	/// <summary>
