@@ -1193,10 +1193,10 @@ public class WarUnit : MonoBehaviour
         if (currentColumn < 0 || currentRow < 0 || currentColumn >= 100 || currentRow >= 100) return;
         // Breadth-first search from the unit's own hex, so each hex is reached first at its true
         // hex distance. The row and column arguments are not used as the start.
-        pos1 = new Queue<pos>();
+        hexQueue = new Queue<pos>();
         int prevRow = row;
         int prevColumn = column;
-        pos1.Clear();
+        hexQueue.Clear();
 
         visitedHex1 = new int[50, 50];
         for (int i = 0; i < 50; i++)
@@ -1207,12 +1207,12 @@ public class WarUnit : MonoBehaviour
             }
         }
 
-        pos1.Enqueue(new pos(row, prevColumn, 0));
+        hexQueue.Enqueue(new pos(row, prevColumn, 0));
         visitedHex1[prevRow, prevColumn] = 0;
 
-        while (pos1.Count > 0)
+        while (hexQueue.Count > 0)
         {
-            pos x = pos1.Dequeue();
+            pos x = hexQueue.Dequeue();
             // Since the queue comes out in order of distance, the first hex beyond every range
             // means all hexes in range are done, and the border is drawn then.
             if (x.length > DamageRangeTank && x.length > DamageRangeInfantry && x.length > DamageRangeArtilery)
@@ -1274,34 +1274,34 @@ public class WarUnit : MonoBehaviour
             if (IsMoveValid(x.x - 1, x.y))
             {
                 visitedHex1[x.x - 1, x.y] = x.length + 1;
-                pos1.Enqueue(new pos(x.x - 1, x.y, x.length + 1));
+                hexQueue.Enqueue(new pos(x.x - 1, x.y, x.length + 1));
             }
             if (IsMoveValid(x.x + 1, x.y))
             {
                 visitedHex1[x.x + 1, x.y] = x.length + 1;
-                pos1.Enqueue(new pos(x.x + 1, x.y, x.length + 1));
+                hexQueue.Enqueue(new pos(x.x + 1, x.y, x.length + 1));
             }
             if (IsMoveValid(x.x, x.y - 1))
             {
                 visitedHex1[x.x, x.y - 1] = x.length + 1;
-                pos1.Enqueue(new pos(x.x, x.y - 1, x.length + 1));
+                hexQueue.Enqueue(new pos(x.x, x.y - 1, x.length + 1));
             }
             if (IsMoveValid(x.x, x.y + 1))
             {
                 visitedHex1[x.x, x.y + 1] = x.length + 1;
-                pos1.Enqueue(new pos(x.x, x.y + 1, x.length + 1));
+                hexQueue.Enqueue(new pos(x.x, x.y + 1, x.length + 1));
             }
             if (x.x % 2 == 0)
             {
                 if (IsMoveValid(x.x - 1, x.y - 1))
                 {
                     visitedHex1[x.x - 1, x.y - 1] = x.length + 1;
-                    pos1.Enqueue(new pos(x.x - 1, x.y - 1, x.length + 1));
+                    hexQueue.Enqueue(new pos(x.x - 1, x.y - 1, x.length + 1));
                 }
                 if (IsMoveValid(x.x + 1, x.y - 1))
                 {
                     visitedHex1[x.x + 1, x.y - 1] = x.length + 1;
-                    pos1.Enqueue(new pos(x.x + 1, x.y - 1, x.length + 1));
+                    hexQueue.Enqueue(new pos(x.x + 1, x.y - 1, x.length + 1));
                 }
             }
             else
@@ -1309,12 +1309,12 @@ public class WarUnit : MonoBehaviour
                 if (IsMoveValid(x.x - 1, x.y + 1))
                 {
                     visitedHex1[x.x - 1, x.y + 1] = x.length + 1;
-                    pos1.Enqueue(new pos(x.x - 1, x.y + 1, x.length + 1));
+                    hexQueue.Enqueue(new pos(x.x - 1, x.y + 1, x.length + 1));
                 }
                 if (IsMoveValid(x.x + 1, x.y + 1))
                 {
                     visitedHex1[x.x + 1, x.y + 1] = x.length + 1;
-                    pos1.Enqueue(new pos(x.x + 1, x.y + 1, x.length + 1));
+                    hexQueue.Enqueue(new pos(x.x + 1, x.y + 1, x.length + 1));
                 }
             }
         }
@@ -2646,7 +2646,7 @@ public class WarUnit : MonoBehaviour
     public bool CheckEnemySurroundings()
     {
 
-        pos1 = new Queue<pos>();
+        hexQueue = new Queue<pos>();
         visitedHex1 = new int[HexMap.Instance.rows, HexMap.Instance.columns];
         for (int i = 0; i < HexMap.Instance.rows; i++)
         {
@@ -2655,11 +2655,11 @@ public class WarUnit : MonoBehaviour
                 visitedHex1[i, j] = -1000;
             }
         }
-        pos1.Enqueue(new pos(row, column, 0));
+        hexQueue.Enqueue(new pos(row, column, 0));
 
-        while (pos1.Count > 0)
+        while (hexQueue.Count > 0)
         {
-            pos x = pos1.Dequeue();
+            pos x = hexQueue.Dequeue();
             // The search radius is 3. An enemy within it that is not camouflaged blocks
             // camouflage, and a search that ends with none allows it.
             if (x.length > 3) return true;
@@ -2676,34 +2676,34 @@ public class WarUnit : MonoBehaviour
             if (IsMoveValid(x.x - 1, x.y))
             {
                 visitedHex1[x.x - 1, x.y] = x.length + 1;
-                pos1.Enqueue(new pos(x.x - 1, x.y, x.length + 1));
+                hexQueue.Enqueue(new pos(x.x - 1, x.y, x.length + 1));
             }
             if (IsMoveValid(x.x + 1, x.y))
             {
                 visitedHex1[x.x + 1, x.y] = x.length + 1;
-                pos1.Enqueue(new pos(x.x + 1, x.y, x.length + 1));
+                hexQueue.Enqueue(new pos(x.x + 1, x.y, x.length + 1));
             }
             if (IsMoveValid(x.x, x.y - 1))
             {
                 visitedHex1[x.x, x.y - 1] = x.length + 1;
-                pos1.Enqueue(new pos(x.x, x.y - 1, x.length + 1));
+                hexQueue.Enqueue(new pos(x.x, x.y - 1, x.length + 1));
             }
             if (IsMoveValid(x.x, x.y + 1))
             {
                 visitedHex1[x.x, x.y + 1] = x.length + 1;
-                pos1.Enqueue(new pos(x.x, x.y + 1, x.length + 1));
+                hexQueue.Enqueue(new pos(x.x, x.y + 1, x.length + 1));
             }
             if (x.x % 2 == 0)
             {
                 if (IsMoveValid(x.x - 1, x.y - 1))
                 {
                     visitedHex1[x.x - 1, x.y - 1] = x.length + 1;
-                    pos1.Enqueue(new pos(x.x - 1, x.y - 1, x.length + 1));
+                    hexQueue.Enqueue(new pos(x.x - 1, x.y - 1, x.length + 1));
                 }
                 if (IsMoveValid(x.x + 1, x.y - 1))
                 {
                     visitedHex1[x.x + 1, x.y - 1] = x.length + 1;
-                    pos1.Enqueue(new pos(x.x + 1, x.y - 1, x.length + 1));
+                    hexQueue.Enqueue(new pos(x.x + 1, x.y - 1, x.length + 1));
                 }
             }
             else
@@ -2711,12 +2711,12 @@ public class WarUnit : MonoBehaviour
                 if (IsMoveValid(x.x - 1, x.y + 1))
                 {
                     visitedHex1[x.x - 1, x.y + 1] = x.length + 1;
-                    pos1.Enqueue(new pos(x.x - 1, x.y + 1, x.length + 1));
+                    hexQueue.Enqueue(new pos(x.x - 1, x.y + 1, x.length + 1));
                 }
                 if (IsMoveValid(x.x + 1, x.y + 1))
                 {
                     visitedHex1[x.x + 1, x.y + 1] = x.length + 1;
-                    pos1.Enqueue(new pos(x.x + 1, x.y + 1, x.length + 1));
+                    hexQueue.Enqueue(new pos(x.x + 1, x.y + 1, x.length + 1));
                 }
             }
         }
@@ -2724,7 +2724,7 @@ public class WarUnit : MonoBehaviour
     }
     public void AddHexagonsToWatch(bool select)
     {
-        pos1 = new Queue<pos>();
+        hexQueue = new Queue<pos>();
         visitedHex1 = new int[HexMap.Instance.rows, HexMap.Instance.columns];
         for (int i = 0; i < HexMap.Instance.rows; i++)
         {
@@ -2733,12 +2733,12 @@ public class WarUnit : MonoBehaviour
                 visitedHex1[i, j] = -1000;
             }
         }
-        pos1.Enqueue(new pos(row, column, 0));
+        hexQueue.Enqueue(new pos(row, column, 0));
 
 
-        while (pos1.Count > 0)
+        while (hexQueue.Count > 0)
         {
-            pos x = pos1.Dequeue();
+            pos x = hexQueue.Dequeue();
             // Each hex is registered once per target type whose range covers it, so watch fire
             // answers each type only within that type's range.
             if (x.length > DamageRangeArtilery && x.length > DamageRangeInfantry && x.length > DamageRangeTank) return;
@@ -2757,34 +2757,34 @@ public class WarUnit : MonoBehaviour
             if (IsMoveValid(x.x - 1, x.y))
             {
                 visitedHex1[x.x - 1, x.y] = x.length + 1;
-                pos1.Enqueue(new pos(x.x - 1, x.y, x.length + 1));
+                hexQueue.Enqueue(new pos(x.x - 1, x.y, x.length + 1));
             }
             if (IsMoveValid(x.x + 1, x.y))
             {
                 visitedHex1[x.x + 1, x.y] = x.length + 1;
-                pos1.Enqueue(new pos(x.x + 1, x.y, x.length + 1));
+                hexQueue.Enqueue(new pos(x.x + 1, x.y, x.length + 1));
             }
             if (IsMoveValid(x.x, x.y - 1))
             {
                 visitedHex1[x.x, x.y - 1] = x.length + 1;
-                pos1.Enqueue(new pos(x.x, x.y - 1, x.length + 1));
+                hexQueue.Enqueue(new pos(x.x, x.y - 1, x.length + 1));
             }
             if (IsMoveValid(x.x, x.y + 1))
             {
                 visitedHex1[x.x, x.y + 1] = x.length + 1;
-                pos1.Enqueue(new pos(x.x, x.y + 1, x.length + 1));
+                hexQueue.Enqueue(new pos(x.x, x.y + 1, x.length + 1));
             }
             if (x.x % 2 == 0)
             {
                 if (IsMoveValid(x.x - 1, x.y - 1))
                 {
                     visitedHex1[x.x - 1, x.y - 1] = x.length + 1;
-                    pos1.Enqueue(new pos(x.x - 1, x.y - 1, x.length + 1));
+                    hexQueue.Enqueue(new pos(x.x - 1, x.y - 1, x.length + 1));
                 }
                 if (IsMoveValid(x.x + 1, x.y - 1))
                 {
                     visitedHex1[x.x + 1, x.y - 1] = x.length + 1;
-                    pos1.Enqueue(new pos(x.x + 1, x.y - 1, x.length + 1));
+                    hexQueue.Enqueue(new pos(x.x + 1, x.y - 1, x.length + 1));
                 }
             }
             else
@@ -2792,12 +2792,12 @@ public class WarUnit : MonoBehaviour
                 if (IsMoveValid(x.x - 1, x.y + 1))
                 {
                     visitedHex1[x.x - 1, x.y + 1] = x.length + 1;
-                    pos1.Enqueue(new pos(x.x - 1, x.y + 1, x.length + 1));
+                    hexQueue.Enqueue(new pos(x.x - 1, x.y + 1, x.length + 1));
                 }
                 if (IsMoveValid(x.x + 1, x.y + 1))
                 {
                     visitedHex1[x.x + 1, x.y + 1] = x.length + 1;
-                    pos1.Enqueue(new pos(x.x + 1, x.y + 1, x.length + 1));
+                    hexQueue.Enqueue(new pos(x.x + 1, x.y + 1, x.length + 1));
                 }
             }
         }
@@ -3277,7 +3277,7 @@ public class WarUnit : MonoBehaviour
             length = c;
         }
     }
-    private Queue<pos> pos1;
+    private Queue<pos> hexQueue;
     public enum UnitType
     {
         Tank,
