@@ -279,9 +279,8 @@ public class HexMap : MonoBehaviour
 	/// </summary>
 	public float GetDefenseBonusAtHex(int x, int y)
 	{
-		bool flag = x >= this.rows || x < 0 || y >= this.columns || y < 0;
 		float result;
-		if (flag)
+		if (x >= this.rows || x < 0 || y >= this.columns || y < 0)
 		{
 			Debug.LogWarning("Map out of bounds " + x + " " + y);
 			result = 1f;
@@ -411,8 +410,7 @@ public class HexMap : MonoBehaviour
 
 	private bool IsOutsideBorder(int i, int j, bool aerial)
 	{
-		bool flag = aerial && this.hexagons[i, j].sprite.spriteId != 3;
-		return flag || !this.hexagons[i, j].isHighLighted;
+		return (aerial && this.hexagons[i, j].sprite.spriteId != 3) || !this.hexagons[i, j].isHighLighted;
 	}
 
 	/// <summary>
@@ -824,16 +822,14 @@ public class HexMap : MonoBehaviour
 
 	public bool IsEnemyInHex(int x, int y, WarUnit.Nation nat)
 	{
-		bool flag = x < 0 || y < 0 || x >= this.rows || y >= this.columns;
 		bool result;
-		if (flag)
+		if (x < 0 || y < 0 || x >= this.rows || y >= this.columns)
 		{
 			result = false;
 		}
 		else
 		{
-			bool flag2 = this.units[x, y] != null && this.units[x, y].nationType != nat;
-			result = flag2;
+			result = this.units[x, y] != null && this.units[x, y].nationType != nat;
 		}
 		return result;
 	}
@@ -862,9 +858,8 @@ public class HexMap : MonoBehaviour
 
 	public bool IsHighlightedSupplyHex(int x, int y)
 	{
-		bool flag = x < 0 || y < 0 || x >= this.rows || y >= this.columns;
 		bool result;
-		if (flag)
+		if (x < 0 || y < 0 || x >= this.rows || y >= this.columns)
 		{
 			result = false;
 		}
@@ -880,9 +875,8 @@ public class HexMap : MonoBehaviour
 	/// </summary>
 	public bool IsHighlightedSupplyHex_NORMANDY(int x, int y)
 	{
-		bool flag = x < 0 || y < 0 || x >= this.rows || y >= this.columns;
 		bool result;
-		if (flag)
+		if (x < 0 || y < 0 || x >= this.rows || y >= this.columns)
 		{
 			result = false;
 		}
@@ -900,9 +894,8 @@ public class HexMap : MonoBehaviour
 	/// </summary>
 	public bool IsValidPathfindHex(int x, int y)
 	{
-		bool flag = x < 0 || y < 0 || x >= this.rows || y >= this.columns;
 		bool result;
-		if (flag)
+		if (x < 0 || y < 0 || x >= this.rows || y >= this.columns)
 		{
 			result = false;
 		}
@@ -989,17 +982,15 @@ public class HexMap : MonoBehaviour
 	/// </summary>
 	public bool IsUnderFog(int x, int y)
 	{
-		bool flag = x < 0 || y < 0 || x >= this.rows || y >= this.columns;
 		bool result;
-		if (flag)
+		if (x < 0 || y < 0 || x >= this.rows || y >= this.columns)
 		{
 			result = true;
 		}
 		else
 		{
 			Hexagon1 component = base.transform.FindChild("Hexagon" + (x * this.columns + y)).GetComponent<Hexagon1>();
-			bool flag2 = component.IsUnderFog();
-			result = flag2;
+			result = component.IsUnderFog();
 		}
 		return result;
 	}
@@ -1028,9 +1019,8 @@ public class HexMap : MonoBehaviour
 	/// </summary>
 	public int IsValidHighlightHex(int x, int y)
 	{
-		bool flag = this.selectedUnit == null;
 		int result;
-		if (flag)
+		if (this.selectedUnit == null)
 		{
 			result = 0;
 		}
@@ -1166,9 +1156,8 @@ public class HexMap : MonoBehaviour
 	/// </summary>
 	public bool IsValidSpawnHex(int x, int y)
 	{
-		bool flag = x < 0 || y < 0 || x >= this.rows || y >= this.columns;
 		bool result;
-		if (flag)
+		if (x < 0 || y < 0 || x >= this.rows || y >= this.columns)
 		{
 			result = false;
 		}
@@ -1720,9 +1709,8 @@ public class HexMap : MonoBehaviour
 
 	public int WhatIsSelected(WarUnit sel)
 	{
-		bool flag = this.selectedUnit != null;
 		int result;
-		if (flag)
+		if (this.selectedUnit != null)
 		{
 			if (this.selectedUnit == sel)
 			{
@@ -1772,9 +1760,8 @@ public class HexMap : MonoBehaviour
 	/// </summary>
 	public bool SelectUnitInQueue()
 	{
-		bool flag = this.queueUnit;
 		bool result;
-		if (flag)
+		if (this.queueUnit)
 		{
 			if (this.selectedUnit)
 			{
@@ -2010,9 +1997,8 @@ public class HexMap : MonoBehaviour
 	/// </summary>
 	public bool Action(WarUnit doer, WarUnit receiver)
 	{
-		bool flag = this.isEndingTurn;
 		bool result;
-		if (flag)
+		if (this.isEndingTurn)
 		{
 			Debug.Log("Action canceled: ending turn");
 			result = false;
