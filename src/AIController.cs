@@ -55,14 +55,14 @@ public class AIController : MonoBehaviour {
 	public int movement;
 	public bool isRunningAway;
 	public bool debugVerbose = false;
-	Queue<pos> pos1;
+	Queue<pos> hexQueue;
 
 	/// <summary>
 	/// A slot keeps the first unit offered; DetectEnemies2 offers nearer hexes first, so each slot
 	/// ends with the nearest match. A medic can fill both the SupplyTruck slot and its unit-type
 	/// slot.
 	/// </summary>
-	void AddAsPossibleTarget(WarUnit wu, int distace)
+	void AddAsPossibleTarget(WarUnit wu, int distance)
 	{
 		if (debugVerbose)
 		{
@@ -73,22 +73,22 @@ public class AIController : MonoBehaviour {
 			if (attackPriority[i] == TargetType.SupplyTruck && wu.isMedic && possibleTargets[i] == null)
 			{
 				possibleTargets[i] = wu;
-					attackDistanceForPossibleTarget[i] = distace;
+					attackDistanceForPossibleTarget[i] = distance;
 			}
 			if (attackPriority[i] == TargetType.Infantry && wu.unitType == WarUnit.UnitType.Infantry && possibleTargets[i] == null)
 			{
 				possibleTargets[i] = wu;
-					attackDistanceForPossibleTarget[i] = distace;
+					attackDistanceForPossibleTarget[i] = distance;
 			}
 			if (attackPriority[i] == TargetType.Artilery && wu.unitType == WarUnit.UnitType.Artilery && possibleTargets[i] == null)
 			{
 				possibleTargets[i] = wu;
-					attackDistanceForPossibleTarget[i] = distace;
+					attackDistanceForPossibleTarget[i] = distance;
 			}
 			if (attackPriority[i] == TargetType.Tank && wu.unitType == WarUnit.UnitType.Tank && possibleTargets[i] == null)
 			{
 				possibleTargets[i] = wu;
-					attackDistanceForPossibleTarget[i] = distace;
+					attackDistanceForPossibleTarget[i] = distance;
 			}
 		}
 	}
@@ -109,7 +109,7 @@ public class AIController : MonoBehaviour {
 		possibleMovements.Add(new Vector2(-1, 0));
 		possibleMovements.Add(new Vector2(-1, -1));
 		possibleMovements.Add(new Vector2(0, -1));
-		pos1 = new Queue<pos>();
+		hexQueue = new Queue<pos>();
 		// Assumes at most 100 rows and columns; IsMoveValid checks bounds against the map size,
 		// not this array.
 		visitedHex = new int [100,100];
@@ -125,9 +125,9 @@ public class AIController : MonoBehaviour {
 
 	bool ValidateMove(int currentX, int currentY)
 	{
-		var isValid = HexMap.Instance.IsValidHighlightHex(currentX, currentY);
+		var highlight = HexMap.Instance.IsValidHighlightHex(currentX, currentY);
 		// Only these highlight states count as enterable for the planned walk.
-		if (isValid == (int)HexMap.HexHighlight.RunAway || isValid == (int)HexMap.HexHighlight.Empty || isValid == (int)HexMap.HexHighlight.Objective || isValid == (int)HexMap.HexHighlight.BoostSupply)
+		if (highlight == (int)HexMap.HexHighlight.RunAway || highlight == (int)HexMap.HexHighlight.Empty || highlight == (int)HexMap.HexHighlight.Objective || highlight == (int)HexMap.HexHighlight.BoostSupply)
 			return true;
 		return false;
 	}
@@ -150,11 +150,10 @@ public class AIController : MonoBehaviour {
 		moveTo.x = xAI;
 		moveTo.y = yAI;
 		// These hold the x and y of the walker's current hex.
-		int totalMovement = xAI;
-		int totalMovement1 = yAI;
-		int movableRange = HexMap.Instance.ManhattanDistance(xT, yT, xAI, yAI);
-		var currentDistance = movableRange;
-		int iii = -1;
+		int currentX = xAI;
+		int currentY = yAI;
+		var currentDistance = HexMap.Instance.ManhattanDistance(xT, yT, xAI, yAI);
+		int steps = -1;
 		if (distanceToTarget > optimalRange)
 		{
 			DebugVerbose("Moving TO " + target.name);
@@ -163,72 +162,72 @@ public class AIController : MonoBehaviour {
 			// steps.
 			while (distanceToTarget != optimalRange)
 			{
-				iii++;
-				if (iii >= gameObject.GetComponent<WarUnit>().movementLeft)
+				steps++;
+				if (steps >= gameObject.GetComponent<WarUnit>().movementLeft)
 				{
-					moveTo.x = totalMovement;
-					moveTo.y = totalMovement1;
+					moveTo.x = currentX;
+					moveTo.y = currentY;
 					return;
 				}
-				currentDistance = HexMap.Instance.ManhattanDistance(xT, yT, totalMovement, totalMovement1);
+				currentDistance = HexMap.Instance.ManhattanDistance(xT, yT, currentX, currentY);
 	
 				// Axis neighbours are tried in a fixed order, and the first that reduces the
 				// distance wins.
-				if (ValidateMove(totalMovement - 1, totalMovement1) && HexMap.Instance.ManhattanDistance(xT, yT, totalMovement - 1, totalMovement1) < currentDistance)
+				if (ValidateMove(currentX - 1, currentY) && HexMap.Instance.ManhattanDistance(xT, yT, currentX - 1, currentY) < currentDistance)
 				{
-					totalMovement--;
+					currentX--;
 					distanceToTarget--;
-				} else if (ValidateMove(totalMovement + 1, totalMovement1) && HexMap.Instance.ManhattanDistance(xT, yT, totalMovement + 1, totalMovement1) < currentDistance)
+				} else if (ValidateMove(currentX + 1, currentY) && HexMap.Instance.ManhattanDistance(xT, yT, currentX + 1, currentY) < currentDistance)
 				{
-					totalMovement++;
+					currentX++;
 					distanceToTarget--;
-				} else if (ValidateMove(totalMovement, totalMovement1 - 1) && HexMap.Instance.ManhattanDistance(xT, yT, totalMovement, totalMovement1 - 1) < currentDistance)
+				} else if (ValidateMove(currentX, currentY - 1) && HexMap.Instance.ManhattanDistance(xT, yT, currentX, currentY - 1) < currentDistance)
 				{
-					totalMovement1--;
+					currentY--;
 					distanceToTarget--;
-				} else if (ValidateMove(totalMovement, totalMovement1 + 1) && HexMap.Instance.ManhattanDistance(xT, yT, totalMovement, totalMovement1 + 1) < currentDistance)
+				} else if (ValidateMove(currentX, currentY + 1) && HexMap.Instance.ManhattanDistance(xT, yT, currentX, currentY + 1) < currentDistance)
 				{
-					totalMovement1++;
+					currentY++;
 					distanceToTarget--;
 				} else
 				{
 					// Diagonals depend on column parity: even x reaches y-1, odd x reaches y+1,
 					// the same layout DetectEnemies2 scans.
-					if (totalMovement % 2 == 0) {
-						if (ValidateMove(totalMovement - 1, totalMovement1 - 1) && HexMap.Instance.ManhattanDistance(xT, yT, totalMovement - 1, totalMovement1 - 1) < currentDistance)
+					if (currentX % 2 == 0) {
+						if (ValidateMove(currentX - 1, currentY - 1) && HexMap.Instance.ManhattanDistance(xT, yT, currentX - 1, currentY - 1) < currentDistance)
 						{
-							totalMovement1--;
-							totalMovement--;
+							currentY--;
+							currentX--;
 							distanceToTarget--;
 							continue;
 						}
-						if (ValidateMove(totalMovement + 1, totalMovement1 - 1) && HexMap.Instance.ManhattanDistance(xT, yT, totalMovement + 1, totalMovement1 - 1) < currentDistance)
+						if (ValidateMove(currentX + 1, currentY - 1) && HexMap.Instance.ManhattanDistance(xT, yT, currentX + 1, currentY - 1) < currentDistance)
 						{
-							totalMovement1--;
-							totalMovement++;
+							currentY--;
+							currentX++;
 							distanceToTarget--;
 							continue;
 						}
 					} else {
-						if (ValidateMove(totalMovement - 1, totalMovement1 + 1) && HexMap.Instance.ManhattanDistance(xT, yT, totalMovement - 1, totalMovement1 + 1) < currentDistance)
+						if (ValidateMove(currentX - 1, currentY + 1) && HexMap.Instance.ManhattanDistance(xT, yT, currentX - 1, currentY + 1) < currentDistance)
 						{
-							totalMovement1++;
-							totalMovement--;
+							currentY++;
+							currentX--;
 							distanceToTarget--;
 							continue;
 						}
-						if (ValidateMove(totalMovement + 1, totalMovement1 + 1) && HexMap.Instance.ManhattanDistance(xT, yT, totalMovement + 1, totalMovement1 + 1) < currentDistance)
+						if (ValidateMove(currentX + 1, currentY + 1) && HexMap.Instance.ManhattanDistance(xT, yT, currentX + 1, currentY + 1) < currentDistance)
 						{
-							totalMovement1++;
-							totalMovement++;
+							currentY++;
+							currentX++;
 							distanceToTarget--;
 							continue;
 						}
 					}
 
 
-					moveTo.x = totalMovement;
-					moveTo.y = totalMovement1;
+					moveTo.x = currentX;
+					moveTo.y = currentY;
 					break;
 				}
 	
@@ -240,76 +239,76 @@ public class AIController : MonoBehaviour {
 			// increase the distance; it stops sooner after movementLeft steps, or when none does.
 			while (distanceToTarget != optimalRange)
 			{
-				iii++;
+				steps++;
 
-				if (iii >= gameObject.GetComponent<WarUnit>().movementLeft)
+				if (steps >= gameObject.GetComponent<WarUnit>().movementLeft)
 				{
-					moveTo.x = totalMovement;
-					moveTo.y = totalMovement1;
+					moveTo.x = currentX;
+					moveTo.y = currentY;
 					break;
 				}
-				currentDistance = HexMap.Instance.ManhattanDistance(xT, yT, totalMovement, totalMovement1);
+				currentDistance = HexMap.Instance.ManhattanDistance(xT, yT, currentX, currentY);
 				
-				if (ValidateMove(totalMovement - 1, totalMovement1) && HexMap.Instance.ManhattanDistance(xT, yT, totalMovement - 1, totalMovement1) > currentDistance)
+				if (ValidateMove(currentX - 1, currentY) && HexMap.Instance.ManhattanDistance(xT, yT, currentX - 1, currentY) > currentDistance)
 				{
-					totalMovement--;
+					currentX--;
 					distanceToTarget++;
-				} else if (ValidateMove(totalMovement + 1, totalMovement1) && HexMap.Instance.ManhattanDistance(xT, yT, totalMovement + 1, totalMovement1) > currentDistance)
+				} else if (ValidateMove(currentX + 1, currentY) && HexMap.Instance.ManhattanDistance(xT, yT, currentX + 1, currentY) > currentDistance)
 				{
-					totalMovement++;
+					currentX++;
 					distanceToTarget++;
-				} else if (ValidateMove(totalMovement, totalMovement1 - 1) && HexMap.Instance.ManhattanDistance(xT, yT, totalMovement, totalMovement1 - 1) > currentDistance)
+				} else if (ValidateMove(currentX, currentY - 1) && HexMap.Instance.ManhattanDistance(xT, yT, currentX, currentY - 1) > currentDistance)
 				{
-					totalMovement1--;
+					currentY--;
 					distanceToTarget++;
-				} else if (ValidateMove(totalMovement, totalMovement1 + 1) && HexMap.Instance.ManhattanDistance(xT, yT, totalMovement, totalMovement1 + 1) > currentDistance)
+				} else if (ValidateMove(currentX, currentY + 1) && HexMap.Instance.ManhattanDistance(xT, yT, currentX, currentY + 1) > currentDistance)
 				{
-					totalMovement1++;
+					currentY++;
 					distanceToTarget++;
 				} else
 				{
-					if (totalMovement % 2 == 0) {
-						if (ValidateMove(totalMovement - 1, totalMovement1 - 1) && HexMap.Instance.ManhattanDistance(xT, yT, totalMovement - 1, totalMovement1 - 1) > currentDistance)
+					if (currentX % 2 == 0) {
+						if (ValidateMove(currentX - 1, currentY - 1) && HexMap.Instance.ManhattanDistance(xT, yT, currentX - 1, currentY - 1) > currentDistance)
 						{
-							totalMovement1--;
-							totalMovement--;
+							currentY--;
+							currentX--;
 							distanceToTarget++;
 							continue;
 						}
-						if (ValidateMove(totalMovement + 1, totalMovement1 - 1) && HexMap.Instance.ManhattanDistance(xT, yT, totalMovement + 1, totalMovement1 - 1) > currentDistance)
+						if (ValidateMove(currentX + 1, currentY - 1) && HexMap.Instance.ManhattanDistance(xT, yT, currentX + 1, currentY - 1) > currentDistance)
 						{
-							totalMovement1--;
-							totalMovement++;
+							currentY--;
+							currentX++;
 							distanceToTarget++;
 							continue;
 						}
 					} else {
-						if (ValidateMove(totalMovement - 1, totalMovement1 + 1) && HexMap.Instance.ManhattanDistance(xT, yT, totalMovement - 1, totalMovement1 + 1) > currentDistance)
+						if (ValidateMove(currentX - 1, currentY + 1) && HexMap.Instance.ManhattanDistance(xT, yT, currentX - 1, currentY + 1) > currentDistance)
 						{
-							totalMovement1++;
-							totalMovement--;
+							currentY++;
+							currentX--;
 							distanceToTarget++;
 							continue;
 						}
-						if (ValidateMove(totalMovement + 1, totalMovement1 + 1) && HexMap.Instance.ManhattanDistance(xT, yT, totalMovement + 1, totalMovement1 + 1) > currentDistance)
+						if (ValidateMove(currentX + 1, currentY + 1) && HexMap.Instance.ManhattanDistance(xT, yT, currentX + 1, currentY + 1) > currentDistance)
 						{
-							totalMovement1++;
-							totalMovement++;
+							currentY++;
+							currentX++;
 							distanceToTarget++;
 							continue;
 						}
 					}
 					
-					moveTo.x = totalMovement;
-					moveTo.y = totalMovement1;
+					moveTo.x = currentX;
+					moveTo.y = currentY;
 					break;
 				}
 	
 			}
 		}
 		// Written on every exit so moveTo always holds the last hex reached.
-		moveTo.x = totalMovement;
-		moveTo.y = totalMovement1;
+		moveTo.x = currentX;
+		moveTo.y = currentY;
 	}
 	
 	/// <summary>
@@ -340,31 +339,31 @@ public class AIController : MonoBehaviour {
 			if (targetDistance <= rangeToCome)
 			{
 				target.distanceFromDoer = targetDistance;
-				WarUnit buhaha = gameObject.GetComponent<WarUnit>();
-				buhaha.IsIdle = true;
+				WarUnit myUnit = gameObject.GetComponent<WarUnit>();
+				myUnit.IsIdle = true;
 				
 				float myPredictedDamage;
 				int dis = targetDistance;
-				if (buhaha.unitType == WarUnit.UnitType.Artilery)
+				if (myUnit.unitType == WarUnit.UnitType.Artilery)
 					myPredictedDamage = target.DamageArtilery(dis);
-				else if (buhaha.unitType == WarUnit.UnitType.Tank)
+				else if (myUnit.unitType == WarUnit.UnitType.Tank)
 					myPredictedDamage = target.DamageTank(dis);
 				else
 					myPredictedDamage = target.DamageInfantry(dis);
 				
 				// Expected loss. Example: damage 4, target unitSize 2.3 (rounded up to 3), defense
 				// bonus 2 gives 4*3/2 = 6, compared with health*unitSize.
-				float iWillLose = myPredictedDamage * Mathf.CeilToInt(target.unitSize) / HexMap.Instance.GetDefenseBonusAtHex(buhaha.row, buhaha.column);
+				float iWillLose = myPredictedDamage * Mathf.CeilToInt(target.unitSize) / HexMap.Instance.GetDefenseBonusAtHex(myUnit.row, myUnit.column);
 				
-				if (iWillLose > buhaha.health * buhaha.unitSize && gameObject.name != "GOLIATH")
+				if (iWillLose > myUnit.health * myUnit.unitSize && gameObject.name != "GOLIATH")
 				{
 					// Entrenches only where the hex gives cover; otherwise nothing happens and the
 					// method returns false.
-					if (HexMap.Instance.GetDefenseBonusAtHex(buhaha.row, buhaha.column) > 1)
+					if (HexMap.Instance.GetDefenseBonusAtHex(myUnit.row, myUnit.column) > 1)
 					{
-						buhaha.TriggerAbility(WarUnit.SpecialAbilities.Entrench);
+						myUnit.TriggerAbility(WarUnit.SpecialAbilities.Entrench);
 					}
-				} else if (HexMap.Instance.GetLOS(buhaha.row, buhaha.column, target.row, target.column, buhaha.isSPG) > 0 || buhaha.isMobileArtilery || buhaha.unitType == WarUnit.UnitType.Artilery)
+				} else if (HexMap.Instance.GetLOS(myUnit.row, myUnit.column, target.row, target.column, myUnit.isSPG) > 0 || myUnit.isMobileArtilery || myUnit.unitType == WarUnit.UnitType.Artilery)
 				{
 					// Reached only with line of sight, or when this unit is artillery or mobile
 					// artillery.
@@ -436,22 +435,22 @@ public class AIController : MonoBehaviour {
 				break;
 			}
 			
-			float myPredictedDamage3;
-			int iTarget =	attackDistanceForPossibleTarget[bestTarget];
-			WarUnit buhaha = gameObject.GetComponent<WarUnit>();
+			float myPredictedDamage;
+			int distance =	attackDistanceForPossibleTarget[bestTarget];
+			WarUnit myUnit = gameObject.GetComponent<WarUnit>();
 			
-			if (buhaha.unitType == WarUnit.UnitType.Artilery)
-				myPredictedDamage3 = target.DamageArtilery(iTarget);
-			else if (buhaha.unitType == WarUnit.UnitType.Tank)
-				myPredictedDamage3 = target.DamageTank(iTarget);
+			if (myUnit.unitType == WarUnit.UnitType.Artilery)
+				myPredictedDamage = target.DamageArtilery(distance);
+			else if (myUnit.unitType == WarUnit.UnitType.Tank)
+				myPredictedDamage = target.DamageTank(distance);
 			else
-				myPredictedDamage3 = target.DamageInfantry(iTarget);
+				myPredictedDamage = target.DamageInfantry(distance);
 
-			float iWillLose = myPredictedDamage3 * Mathf.CeilToInt(target.unitSize) / HexMap.Instance.GetDefenseBonusAtHex(buhaha.row, buhaha.column);
+			float iWillLose = myPredictedDamage * Mathf.CeilToInt(target.unitSize) / HexMap.Instance.GetDefenseBonusAtHex(myUnit.row, myUnit.column);
 			
 			// Flees or digs in when the expected loss exceeds remaining strength; the unit named
 			// GOLIATH never does.
-			if (iWillLose > buhaha.health * buhaha.unitSize && gameObject.name != "GOLIATH")
+			if (iWillLose > myUnit.health * myUnit.unitSize && gameObject.name != "GOLIATH")
 			{
 				int trgX = target.row;
 				int trgY = target.column;
@@ -459,10 +458,10 @@ public class AIController : MonoBehaviour {
 				int meX = gameObject.GetComponent<WarUnit>().row;
 				int meY = gameObject.GetComponent<WarUnit>().column;
 				
-				if (HexMap.Instance.GetDefenseBonusAtHex(buhaha.row, buhaha.column) > 1)
+				if (HexMap.Instance.GetDefenseBonusAtHex(myUnit.row, myUnit.column) > 1)
 				{
 					DebugVerbose("I will die from fighting " + target.name + ", better entrench");
-					buhaha.TriggerAbility(WarUnit.SpecialAbilities.Entrench);
+					myUnit.TriggerAbility(WarUnit.SpecialAbilities.Entrench);
 				} else
 				{
 					DebugVerbose("I will die from fighting " + target.name + ", better RUN");
@@ -485,86 +484,86 @@ public class AIController : MonoBehaviour {
 	{
 		this.ClearTargets();
 		this.isTargetInRange = false;
-		pos1.Clear();
+		hexQueue.Clear();
 		ClearVisits();
-		pos1.Enqueue(new pos(x, y, 0));
+		hexQueue.Enqueue(new pos(x, y, 0));
 		// Hexes are marked when queued, so each is queued at most once and keeps its shortest step
 		// count.
 		visitedHex[x,y] = 0;
-		while (pos1.Count > 0)
+		while (hexQueue.Count > 0)
 		{
-			pos pps = pos1.Dequeue();
+			pos current = hexQueue.Dequeue();
 			// Lengths leave the queue in nondecreasing order, so every remaining entry is also out
 			// of range.
-			if (pps.length > this.detectionRange)
+			if (current.length > this.detectionRange)
 				break;
-			int valid = HexMap.Instance.IsValidHighlightHex(pps.x, pps.y);
+			int highlight = HexMap.Instance.IsValidHighlightHex(current.x, current.y);
 			
 			int attackDmgRange = gameObject.GetComponent<WarUnit>().DamageRangeTank;
 			
-			if (valid == (int)HexMap.HexHighlight.Enemy || valid == (int)HexMap.HexHighlight.EnemyAmbush || valid == (int)HexMap.HexHighlight.EnemyArtilery)
+			if (highlight == (int)HexMap.HexHighlight.Enemy || highlight == (int)HexMap.HexHighlight.EnemyAmbush || highlight == (int)HexMap.HexHighlight.EnemyArtilery)
 			{
 				// Camouflaged enemies are not offered as targets, but their hex is still expanded.
-				if (!HexMap.Instance.GetWarUnitAtPos(pps.x, pps.y).IsCamouflaged)
+				if (!HexMap.Instance.GetWarUnitAtPos(current.x, current.y).IsCamouflaged)
 				{
-					target = HexMap.Instance.GetWarUnitAtPos(pps.x, pps.y);
-					targetDistance = pps.length;
+					target = HexMap.Instance.GetWarUnitAtPos(current.x, current.y);
+					targetDistance = current.length;
 					AddAsPossibleTarget(target,targetDistance);
 				}
 			}
 
 			// Blocking hexes farther than the tank damage range end the scan in that direction;
 			// nearer ones are looked through.
-			if (valid == (int)HexMap.HexHighlight.NoEntry && pps.length > attackDmgRange)
+			if (highlight == (int)HexMap.HexHighlight.NoEntry && current.length > attackDmgRange)
 			{
 				continue;
 			}
-				if (IsMoveValid(pps.x - 1, pps.y))
+				if (IsMoveValid(current.x - 1, current.y))
 			{
-				visitedHex[pps.x - 1, pps.y] = pps.length + 1;
-				pos1.Enqueue(new pos(pps.x - 1, pps.y, pps.length + 1));
+				visitedHex[current.x - 1, current.y] = current.length + 1;
+				hexQueue.Enqueue(new pos(current.x - 1, current.y, current.length + 1));
 			}
-			if (IsMoveValid(pps.x + 1, pps.y))
+			if (IsMoveValid(current.x + 1, current.y))
 			{
-				visitedHex[pps.x + 1, pps.y] = pps.length + 1;
-				pos1.Enqueue(new pos(pps.x + 1, pps.y, pps.length + 1));
+				visitedHex[current.x + 1, current.y] = current.length + 1;
+				hexQueue.Enqueue(new pos(current.x + 1, current.y, current.length + 1));
 			}
-			if (IsMoveValid(pps.x, pps.y - 1))
+			if (IsMoveValid(current.x, current.y - 1))
 			{
-				visitedHex[pps.x, pps.y - 1] = pps.length + 1;
-				pos1.Enqueue(new pos(pps.x, pps.y - 1, pps.length + 1));
+				visitedHex[current.x, current.y - 1] = current.length + 1;
+				hexQueue.Enqueue(new pos(current.x, current.y - 1, current.length + 1));
 			}
-			if (IsMoveValid(pps.x, pps.y + 1))
+			if (IsMoveValid(current.x, current.y + 1))
 			{
-				visitedHex[pps.x, pps.y + 1] = pps.length + 1;
-				pos1.Enqueue(new pos(pps.x, pps.y + 1, pps.length + 1));
+				visitedHex[current.x, current.y + 1] = current.length + 1;
+				hexQueue.Enqueue(new pos(current.x, current.y + 1, current.length + 1));
 			}
 			
 			// Same parity rule as MoveAtEnemy2: even x adds the y-1 diagonals, odd x the y+1 ones.
-			if (pps.x % 2 == 0)
+			if (current.x % 2 == 0)
 			{
-				if (IsMoveValid(pps.x - 1, pps.y - 1))
+				if (IsMoveValid(current.x - 1, current.y - 1))
 				{
-					visitedHex[pps.x - 1, pps.y - 1] = pps.length + 1;
-					pos1.Enqueue(new pos(pps.x - 1, pps.y - 1, pps.length + 1));
+					visitedHex[current.x - 1, current.y - 1] = current.length + 1;
+					hexQueue.Enqueue(new pos(current.x - 1, current.y - 1, current.length + 1));
 				}
-				if (IsMoveValid(pps.x + 1, pps.y - 1))
+				if (IsMoveValid(current.x + 1, current.y - 1))
 				{
-					visitedHex[pps.x + 1, pps.y - 1] = pps.length + 1;
-					pos1.Enqueue(new pos(pps.x + 1, pps.y - 1, pps.length + 1));
+					visitedHex[current.x + 1, current.y - 1] = current.length + 1;
+					hexQueue.Enqueue(new pos(current.x + 1, current.y - 1, current.length + 1));
 				}
 			}
 			else
 			{
-				if (IsMoveValid(pps.x - 1, pps.y + 1))
+				if (IsMoveValid(current.x - 1, current.y + 1))
 				{
-					visitedHex[pps.x - 1, pps.y + 1] = pps.length + 1;
-					pos1.Enqueue(new pos(pps.x - 1, pps.y + 1, pps.length + 1));
+					visitedHex[current.x - 1, current.y + 1] = current.length + 1;
+					hexQueue.Enqueue(new pos(current.x - 1, current.y + 1, current.length + 1));
 				}
-				if (IsMoveValid(pps.x + 1, pps.y + 1))
+				if (IsMoveValid(current.x + 1, current.y + 1))
 				{
-					visitedHex[pps.x + 1, pps.y + 1] = pps.length + 1;
-					pos1.Enqueue(new pos(pps.x + 1, pps.y + 1, pps.length + 1));
+					visitedHex[current.x + 1, current.y + 1] = current.length + 1;
+					hexQueue.Enqueue(new pos(current.x + 1, current.y + 1, current.length + 1));
 				}
 			}
 			

@@ -54,8 +54,7 @@ public class HexMap : MonoBehaviour
 	{
 		get
 		{
-			bool flag = HexMap.instance == null;
-			if (flag)
+			if (HexMap.instance == null)
 			{
 				HexMap.instance = new GameObject("HexMap").AddComponent<HexMap>();
 			}
@@ -69,8 +68,7 @@ public class HexMap : MonoBehaviour
 	/// </summary>
 	private void OnDestroy()
 	{
-		bool flag = HexMap.instance == this;
-		if (flag)
+		if (HexMap.instance == this)
 		{
 			HexMap.instance = null;
 		}
@@ -109,11 +107,9 @@ public class HexMap : MonoBehaviour
 	/// </summary>
 	public void SignalEndTurn(bool select, bool doneMainObj = false)
 	{
-		bool flag = select;
-		if (flag)
+		if (select)
 		{
-			bool flag2 = this.initialEndButtonScale < 0f;
-			if (flag2)
+			if (this.initialEndButtonScale < 0f)
 			{
 				this.initialEndButtonScale = this.endTurnButton.transform.localScale.x;
 			}
@@ -127,19 +123,16 @@ public class HexMap : MonoBehaviour
 		}
 		else
 		{
-			bool flag3 = this.initialEndButtonScale > 0f;
-			if (flag3)
+			if (this.initialEndButtonScale > 0f)
 			{
 				this.endTurnButton.transform.localScale = new Vector3(this.initialEndButtonScale, this.initialEndButtonScale, this.initialEndButtonScale);
 			}
-			bool flag4 = this.endTurnButton.GetComponent<iTween>();
-			if (flag4)
+			if (this.endTurnButton.GetComponent<iTween>())
 			{
 				iTween.StopByName("endturn");
 			}
 		}
-		bool flag5 = doneMainObj;
-		if (flag5)
+		if (doneMainObj)
 		{
 			tk2dSprite component = this.endTurnButton.transform.FindChild("ButtonGraphic").GetComponent<tk2dSprite>();
 			component.spriteId = 17;
@@ -150,8 +143,7 @@ public class HexMap : MonoBehaviour
 	{
 		// When a saved level is loaded, mine state is restored by matching hex names against the
 		// two saved lists.
-		bool flag = PlayerPrefs.GetInt("LoadedLevel") == 1;
-		if (flag)
+		if (PlayerPrefs.GetInt("LoadedLevel") == 1)
 		{
 			string[] hexagonsThatHaveTheirMinesRemoved = GameSateData.Instance.myData.mapInfo.hexagonsThatHaveTheirMinesRemoved;
 			for (int i = 0; i < this.rows; i++)
@@ -160,8 +152,7 @@ public class HexMap : MonoBehaviour
 				{
 					for (int k = 0; k < hexagonsThatHaveTheirMinesRemoved.Length; k++)
 					{
-						bool flag2 = this.hexagons[i, j].name == hexagonsThatHaveTheirMinesRemoved[k];
-						if (flag2)
+						if (this.hexagons[i, j].name == hexagonsThatHaveTheirMinesRemoved[k])
 						{
 							Object.Destroy(this.hexagons[i, j].hiddenLandMine);
 							this.hexagons[i, j].isFormerHexWithHiddenLandMine = true;
@@ -176,8 +167,7 @@ public class HexMap : MonoBehaviour
 				{
 					for (int n = 0; n < hexagonsThatHaveTheirMinesRemoved.Length; n++)
 					{
-						bool flag3 = this.hexagons[l, m].name == hexagonsThatHaveTheirMinesRemoved[n];
-						if (flag3)
+						if (this.hexagons[l, m].name == hexagonsThatHaveTheirMinesRemoved[n])
 						{
 							this.hexagons[l, m].ShowHiddenMine();
 						}
@@ -196,35 +186,29 @@ public class HexMap : MonoBehaviour
 	{
 		this.ProcessEndTurn();
 		Console.Instance.isOn = (this.selectedUnit == null);
-		bool active = AIPlayer.Instance.Active;
-		if (active)
+		if (AIPlayer.Instance.Active)
 		{
 			Console.Instance.isOn = true;
 		}
-		bool flag = !ObjectivesManager.Instance.loaded;
-		if (flag)
+		if (!ObjectivesManager.Instance.loaded)
 		{
 			Console.Instance.isOn = false;
 		}
 		else
 		{
-			bool flag2 = SupplyDepotBar.Instance;
-			if (flag2)
+			if (SupplyDepotBar.Instance)
 			{
-				bool flag3 = SupplyDepotBar.Instance.GetComponent<iTween>();
-				if (flag3)
+				if (SupplyDepotBar.Instance.GetComponent<iTween>())
 				{
 					Console.Instance.isOn = false;
 				}
-				bool flag4 = SupplyDepotBar.Instance.isEnabled;
-				if (flag4)
+				if (SupplyDepotBar.Instance.isEnabled)
 				{
 					Console.Instance.isOn = false;
 				}
 			}
 		}
-		bool flag5 = Time.timeScale == 0f;
-		if (flag5)
+		if (Time.timeScale == 0f)
 		{
 			Console.Instance.isOn = false;
 		}
@@ -250,8 +234,7 @@ public class HexMap : MonoBehaviour
 			{
 				for (int k = 0; k < this.columns; k++)
 				{
-					bool flag = Vector2.Distance(new Vector2(x, y), new Vector2(this.GetMapPos(j, k).x, this.GetMapPos(j, k).y)) < num4;
-					if (flag)
+					if (Vector2.Distance(new Vector2(x, y), new Vector2(this.GetMapPos(j, k).x, this.GetMapPos(j, k).y)) < num4)
 					{
 						num2 = j;
 						num3 = k;
@@ -259,20 +242,16 @@ public class HexMap : MonoBehaviour
 					}
 				}
 			}
-			bool flag2 = num2 != startX || num3 != startY;
-			if (flag2)
+			if (num2 != startX || num3 != startY)
 			{
-				bool flag3 = num2 != EndX || num3 != EndY;
-				if (flag3)
+				if (num2 != EndX || num3 != EndY)
 				{
 					// Forest, Hills and the BlackFuckingHole type return 0 (fully blocked).
-					bool flag4 = this.hexagons[num2, num3].hexType == HexMap.HexType.Forest || this.hexagons[num2, num3].hexType == HexMap.HexType.Hills;
-					if (flag4)
+					if (this.hexagons[num2, num3].hexType == HexMap.HexType.Forest || this.hexagons[num2, num3].hexType == HexMap.HexType.Hills)
 					{
 						return 0;
 					}
-					bool flag5 = this.hexagons[num2, num3].hexType == HexMap.HexType.BlackFuckingHole;
-					if (flag5)
+					if (this.hexagons[num2, num3].hexType == HexMap.HexType.BlackFuckingHole)
 					{
 						return 0;
 					}
@@ -280,8 +259,7 @@ public class HexMap : MonoBehaviour
 					// isSPG nor a selected Artilery unit applies. The method returns on the first
 					// hit, so a unit nearer the target wins over forest nearer the shooter. It
 					// returns 2 when every sample is clear.
-					bool flag6 = this.selectedUnit && this.units[num2, num3] != null && !isSPG && this.selectedUnit.unitType != WarUnit.UnitType.Artilery;
-					if (flag6)
+					if (this.selectedUnit && this.units[num2, num3] != null && !isSPG && this.selectedUnit.unitType != WarUnit.UnitType.Artilery)
 					{
 						return 1;
 					}
@@ -301,9 +279,8 @@ public class HexMap : MonoBehaviour
 	/// </summary>
 	public float GetDefenseBonusAtHex(int x, int y)
 	{
-		bool flag = x >= this.rows || x < 0 || y >= this.columns || y < 0;
 		float result;
-		if (flag)
+		if (x >= this.rows || x < 0 || y >= this.columns || y < 0)
 		{
 			Debug.LogWarning("Map out of bounds " + x + " " + y);
 			result = 1f;
@@ -349,8 +326,7 @@ public class HexMap : MonoBehaviour
 		{
 			for (int j = 0; j < this.columns; j++)
 			{
-				bool flag = this.units[i, j] == wu;
-				if (flag)
+				if (this.units[i, j] == wu)
 				{
 					return new Vector2((float)i, (float)j);
 				}
@@ -374,16 +350,13 @@ public class HexMap : MonoBehaviour
 
 	public void HighlightAttackHex(bool select, int x, int y, bool forEnemyRange = false)
 	{
-		bool flag = x < this.rows && y < this.columns && x >= 0 && y >= 0;
-		if (flag)
+		if (x < this.rows && y < this.columns && x >= 0 && y >= 0)
 		{
-			bool flag2 = select;
-			if (flag2)
+			if (select)
 			{
 				// The hex's current sprite is saved only the first time it is flagged for enemy
 				// range, and it is restored on deselect.
-				bool flag3 = forEnemyRange && !this.hexagons[x, y].isAttackHighlightedForEnemies;
-				if (flag3)
+				if (forEnemyRange && !this.hexagons[x, y].isAttackHighlightedForEnemies)
 				{
 					this.hexagons[x, y].isAttackHighlightedForEnemies = true;
 					this.hexagons[x, y].oldSpriteToChangeBackTo = this.hexagons[x, y].sprite.spriteId;
@@ -395,8 +368,7 @@ public class HexMap : MonoBehaviour
 			}
 			else
 			{
-				bool flag4 = forEnemyRange && this.hexagons[x, y].isAttackHighlightedForEnemies;
-				if (flag4)
+				if (forEnemyRange && this.hexagons[x, y].isAttackHighlightedForEnemies)
 				{
 					this.hexagons[x, y].isAttackHighlightedForEnemies = false;
 					this.hexagons[x, y].sprite.spriteId = this.hexagons[x, y].oldSpriteToChangeBackTo;
@@ -416,18 +388,15 @@ public class HexMap : MonoBehaviour
 	/// </summary>
 	public void HighlightHex(int select, int x, int y)
 	{
-		bool flag = x < this.rows && y < this.columns && x >= 0 && y >= 0;
-		if (flag)
+		if (x < this.rows && y < this.columns && x >= 0 && y >= 0)
 		{
 			this.hexagons[x, y].isHighLighted = (select != 3);
-			bool flag2 = select == 1;
-			if (flag2)
+			if (select == 1)
 			{
 				select = 3;
 			}
 			this.hexagons[x, y].sprite.spriteId = select;
-			bool flag3 = select == 2 || select == 11;
-			if (flag3)
+			if (select == 2 || select == 11)
 			{
 				this.hexagons[x, y].animation.Play();
 			}
@@ -441,8 +410,7 @@ public class HexMap : MonoBehaviour
 
 	private bool IsOutsideBorder(int i, int j, bool aerial)
 	{
-		bool flag = aerial && this.hexagons[i, j].sprite.spriteId != 3;
-		return flag || !this.hexagons[i, j].isHighLighted;
+		return (aerial && this.hexagons[i, j].sprite.spriteId != 3) || !this.hexagons[i, j].isHighLighted;
 	}
 
 	/// <summary>
@@ -456,8 +424,7 @@ public class HexMap : MonoBehaviour
 
 	public void HighLightMovementBorder(bool select, int width = 3, bool aerial = false)
 	{
-		bool flag = !select;
-		if (flag)
+		if (!select)
 		{
 			VectorLine.Destroy(ref this.spline);
 		}
@@ -471,18 +438,15 @@ public class HexMap : MonoBehaviour
 			{
 				for (int j = 0; j < this.columns; j++)
 				{
-					bool isHighLighted = this.hexagons[i, j].isHighLighted;
-					if (isHighLighted)
+					if (this.hexagons[i, j].isHighLighted)
 					{
 						// In aerial mode, only highlighted hexes that show sprite 3 are outlined.
 						// IsOutsideBorder applies the same test to neighbours.
-						bool flag2 = aerial && this.hexagons[i, j].sprite.spriteId != 3;
-						if (!flag2)
+						if (!(aerial && this.hexagons[i, j].sprite.spriteId != 3))
 						{
 							// Top and bottom rows always add both edge corners, without checking
 							// neighbours.
-							bool flag3 = i == 0;
-							if (flag3)
+							if (i == 0)
 							{
 								Debug.Log("adding UP: " + i + " " + j);
 								list.Add(this.GetMapPos(i, j) + new Vector3(-0.07f, 0.11f, 0f));
@@ -490,8 +454,7 @@ public class HexMap : MonoBehaviour
 							}
 							else
 							{
-								bool flag4 = i == this.rows - 1;
-								if (flag4)
+								if (i == this.rows - 1)
 								{
 									Debug.Log("adding DOWN: " + i + " " + j);
 									list.Add(this.GetMapPos(i, j) + new Vector3(-0.07f, -0.11f, 0f));
@@ -499,11 +462,9 @@ public class HexMap : MonoBehaviour
 								}
 								else
 								{
-									bool flag5 = this.IsOutsideBorder(i + 1, j, aerial);
-									if (flag5)
+									if (this.IsOutsideBorder(i + 1, j, aerial))
 									{
-										bool flag6 = i % 2 == 0;
-										if (flag6)
+										if (i % 2 == 0)
 										{
 											Debug.Log("adding RD: " + i + " " + j);
 											list.Add(this.GetMapPos(i, j) + new Vector3(0.07f, -0.11f, 0f));
@@ -514,11 +475,9 @@ public class HexMap : MonoBehaviour
 											list.Add(this.GetMapPos(i, j) + new Vector3(-0.07f, -0.11f, 0f));
 										}
 									}
-									bool flag7 = this.IsOutsideBorder(i - 1, j, aerial);
-									if (flag7)
+									if (this.IsOutsideBorder(i - 1, j, aerial))
 									{
-										bool flag8 = i % 2 == 0;
-										if (flag8)
+										if (i % 2 == 0)
 										{
 											Debug.Log("adding RU: " + i + " " + j);
 											list.Add(this.GetMapPos(i, j) + new Vector3(0.07f, 0.11f, 0f));
@@ -529,20 +488,16 @@ public class HexMap : MonoBehaviour
 											list.Add(this.GetMapPos(i, j) + new Vector3(-0.07f, 0.11f, 0f));
 										}
 									}
-									bool flag9 = i % 2 == 0;
-									if (flag9)
+									if (i % 2 == 0)
 									{
-										bool flag10 = j > 0;
-										if (flag10)
+										if (j > 0)
 										{
-											bool flag11 = this.IsOutsideBorder(i - 1, j - 1, aerial);
-											if (flag11)
+											if (this.IsOutsideBorder(i - 1, j - 1, aerial))
 											{
 												Debug.Log("adding LU: " + i + " " + j);
 												list.Add(this.GetMapPos(i, j) + new Vector3(-0.07f, 0.11f, 0f));
 											}
-											bool flag12 = this.IsOutsideBorder(i + 1, j - 1, aerial);
-											if (flag12)
+											if (this.IsOutsideBorder(i + 1, j - 1, aerial))
 											{
 												Debug.Log("adding LD: " + i + " " + j);
 												list.Add(this.GetMapPos(i, j) + new Vector3(-0.07f, -0.11f, 0f));
@@ -551,17 +506,14 @@ public class HexMap : MonoBehaviour
 									}
 									else
 									{
-										bool flag13 = j < this.columns - 1;
-										if (flag13)
+										if (j < this.columns - 1)
 										{
-											bool flag14 = this.IsOutsideBorder(i - 1, j + 1, aerial);
-											if (flag14)
+											if (this.IsOutsideBorder(i - 1, j + 1, aerial))
 											{
 												Debug.Log("adding RU: " + i + " " + j);
 												list.Add(this.GetMapPos(i, j) + new Vector3(0.07f, 0.11f, 0f));
 											}
-											bool flag15 = this.IsOutsideBorder(i + 1, j + 1, aerial);
-											if (flag15)
+											if (this.IsOutsideBorder(i + 1, j + 1, aerial))
 											{
 												Debug.Log("adding RD: " + i + " " + j);
 												list.Add(this.GetMapPos(i, j) + new Vector3(0.07f, -0.11f, 0f));
@@ -570,12 +522,10 @@ public class HexMap : MonoBehaviour
 									}
 								}
 							}
-							bool flag16 = j == 0;
-							if (flag16)
+							if (j == 0)
 							{
 								list.Add(this.GetMapPos(i, j) + new Vector3(-0.15f, 0f, 0f));
-								bool flag17 = i % 2 == 0;
-								if (flag17)
+								if (i % 2 == 0)
 								{
 									Debug.Log("adding LEFT: " + i + " " + j);
 									list.Add(this.GetMapPos(i, j) + new Vector3(-0.07f, 0.11f, 0f));
@@ -584,12 +534,10 @@ public class HexMap : MonoBehaviour
 							}
 							else
 							{
-								bool flag18 = j == this.columns - 1;
-								if (flag18)
+								if (j == this.columns - 1)
 								{
 									list.Add(this.GetMapPos(i, j) + new Vector3(0.15f, 0f, 0f));
-									bool flag19 = i % 2 != 0;
-									if (flag19)
+									if (i % 2 != 0)
 									{
 										Debug.Log("adding RIGHT: " + i + " " + j);
 										list.Add(this.GetMapPos(i, j) + new Vector3(0.07f, 0.11f, 0f));
@@ -598,13 +546,11 @@ public class HexMap : MonoBehaviour
 								}
 								else
 								{
-									bool flag20 = this.IsOutsideBorder(i, j - 1, aerial);
-									if (flag20)
+									if (this.IsOutsideBorder(i, j - 1, aerial))
 									{
 										list.Add(this.GetMapPos(i, j) + new Vector3(-0.15f, 0f, 0f));
 									}
-									bool flag21 = this.IsOutsideBorder(i, j + 1, aerial);
-									if (flag21)
+									if (this.IsOutsideBorder(i, j + 1, aerial))
 									{
 										list.Add(this.GetMapPos(i, j) + new Vector3(0.15f, 0f, 0f));
 									}
@@ -614,8 +560,7 @@ public class HexMap : MonoBehaviour
 					}
 				}
 			}
-			bool flag22 = list.Count < 1;
-			if (flag22)
+			if (list.Count < 1)
 			{
 				Debug.LogWarning("Border spline doesn't have enough points. Aborting.");
 			}
@@ -630,8 +575,7 @@ public class HexMap : MonoBehaviour
 					num = 1000f;
 					for (int l = k + 1; l < list.Count; l++)
 					{
-						bool flag23 = Vector3.Distance(list[k], list[l]) < num;
-						if (flag23)
+						if (Vector3.Distance(list[k], list[l]) < num)
 						{
 							num = Vector3.Distance(list[k], list[l]);
 							num2 = l;
@@ -646,8 +590,7 @@ public class HexMap : MonoBehaviour
 					// A jump over 0.6 units (0.8 for the attack border) is collapsed onto the
 					// previous point. This keeps the closed spline from drawing a line across the
 					// gap between two separate regions.
-					bool flag24 = Vector3.Distance(list[m], list[m + 1]) > 0.6f;
-					if (flag24)
+					if (Vector3.Distance(list[m], list[m + 1]) > 0.6f)
 					{
 						list[m + 1] = list[m];
 					}
@@ -655,8 +598,7 @@ public class HexMap : MonoBehaviour
 				// The point array is sized count*3+1 to hold the count*3 segments that MakeSpline
 				// produces. The final true makes the spline a closed loop.
 				this.spline = new VectorLine("Spline", new Vector3[list.Count * 3 + 1], null, (float)width, LineType.Continuous);
-				bool flag25 = !aerial;
-				if (flag25)
+				if (!aerial)
 				{
 					this.spline.material = this.matBorderMove;
 				}
@@ -672,8 +614,7 @@ public class HexMap : MonoBehaviour
 
 	public void HighLightAttackBorder(bool select, int width = 3, bool aerial = false)
 	{
-		bool flag = !select;
-		if (flag)
+		if (!select)
 		{
 			VectorLine.Destroy(ref this.spline2);
 		}
@@ -684,30 +625,25 @@ public class HexMap : MonoBehaviour
 			{
 				for (int j = 0; j < this.columns; j++)
 				{
-					bool isAttackHighlighted = this.hexagons[i, j].isAttackHighlighted;
-					if (isAttackHighlighted)
+					if (this.hexagons[i, j].isAttackHighlighted)
 					{
-						bool flag2 = i == 0;
-						if (flag2)
+						if (i == 0)
 						{
 							list.Add(this.GetMapPos(i, j) + new Vector3(-0.07f, 0.11f, 0f));
 							list.Add(this.GetMapPos(i, j) + new Vector3(0.07f, 0.11f, 0f));
 						}
 						else
 						{
-							bool flag3 = i == this.rows - 1;
-							if (flag3)
+							if (i == this.rows - 1)
 							{
 								list.Add(this.GetMapPos(i, j) + new Vector3(-0.07f, -0.11f, 0f));
 								list.Add(this.GetMapPos(i, j) + new Vector3(0.07f, -0.11f, 0f));
 							}
 							else
 							{
-								bool flag4 = this.IsOutsideAttackBorder(i + 1, j);
-								if (flag4)
+								if (this.IsOutsideAttackBorder(i + 1, j))
 								{
-									bool flag5 = i % 2 == 0;
-									if (flag5)
+									if (i % 2 == 0)
 									{
 										list.Add(this.GetMapPos(i, j) + new Vector3(0.07f, -0.11f, 0f));
 									}
@@ -716,11 +652,9 @@ public class HexMap : MonoBehaviour
 										list.Add(this.GetMapPos(i, j) + new Vector3(-0.07f, -0.11f, 0f));
 									}
 								}
-								bool flag6 = this.IsOutsideAttackBorder(i - 1, j);
-								if (flag6)
+								if (this.IsOutsideAttackBorder(i - 1, j))
 								{
-									bool flag7 = i % 2 == 0;
-									if (flag7)
+									if (i % 2 == 0)
 									{
 										list.Add(this.GetMapPos(i, j) + new Vector3(0.07f, 0.11f, 0f));
 									}
@@ -729,19 +663,15 @@ public class HexMap : MonoBehaviour
 										list.Add(this.GetMapPos(i, j) + new Vector3(-0.07f, 0.11f, 0f));
 									}
 								}
-								bool flag8 = i % 2 == 0;
-								if (flag8)
+								if (i % 2 == 0)
 								{
-									bool flag9 = j > 0;
-									if (flag9)
+									if (j > 0)
 									{
-										bool flag10 = this.IsOutsideAttackBorder(i - 1, j - 1);
-										if (flag10)
+										if (this.IsOutsideAttackBorder(i - 1, j - 1))
 										{
 											list.Add(this.GetMapPos(i, j) + new Vector3(-0.07f, 0.11f, 0f));
 										}
-										bool flag11 = this.IsOutsideAttackBorder(i + 1, j - 1);
-										if (flag11)
+										if (this.IsOutsideAttackBorder(i + 1, j - 1))
 										{
 											list.Add(this.GetMapPos(i, j) + new Vector3(-0.07f, -0.11f, 0f));
 										}
@@ -749,16 +679,13 @@ public class HexMap : MonoBehaviour
 								}
 								else
 								{
-									bool flag12 = j < this.columns - 1;
-									if (flag12)
+									if (j < this.columns - 1)
 									{
-										bool flag13 = this.IsOutsideAttackBorder(i - 1, j + 1);
-										if (flag13)
+										if (this.IsOutsideAttackBorder(i - 1, j + 1))
 										{
 											list.Add(this.GetMapPos(i, j) + new Vector3(0.07f, 0.11f, 0f));
 										}
-										bool flag14 = this.IsOutsideAttackBorder(i + 1, j + 1);
-										if (flag14)
+										if (this.IsOutsideAttackBorder(i + 1, j + 1))
 										{
 											list.Add(this.GetMapPos(i, j) + new Vector3(0.07f, -0.11f, 0f));
 										}
@@ -766,12 +693,10 @@ public class HexMap : MonoBehaviour
 								}
 							}
 						}
-						bool flag15 = j == 0;
-						if (flag15)
+						if (j == 0)
 						{
 							list.Add(this.GetMapPos(i, j) + new Vector3(-0.15f, 0f, 0f));
-							bool flag16 = i % 2 == 0;
-							if (flag16)
+							if (i % 2 == 0)
 							{
 								list.Add(this.GetMapPos(i, j) + new Vector3(-0.07f, 0.11f, 0f));
 								list.Add(this.GetMapPos(i, j) + new Vector3(-0.07f, -0.11f, 0f));
@@ -779,12 +704,10 @@ public class HexMap : MonoBehaviour
 						}
 						else
 						{
-							bool flag17 = j == this.columns - 1;
-							if (flag17)
+							if (j == this.columns - 1)
 							{
 								list.Add(this.GetMapPos(i, j) + new Vector3(0.15f, 0f, 0f));
-								bool flag18 = i % 2 != 0;
-								if (flag18)
+								if (i % 2 != 0)
 								{
 									list.Add(this.GetMapPos(i, j) + new Vector3(0.07f, 0.11f, 0f));
 									list.Add(this.GetMapPos(i, j) + new Vector3(0.07f, -0.11f, 0f));
@@ -792,13 +715,11 @@ public class HexMap : MonoBehaviour
 							}
 							else
 							{
-								bool flag19 = this.IsOutsideAttackBorder(i, j - 1);
-								if (flag19)
+								if (this.IsOutsideAttackBorder(i, j - 1))
 								{
 									list.Add(this.GetMapPos(i, j) + new Vector3(-0.15f, 0f, 0f));
 								}
-								bool flag20 = this.IsOutsideAttackBorder(i, j + 1);
-								if (flag20)
+								if (this.IsOutsideAttackBorder(i, j + 1))
 								{
 									list.Add(this.GetMapPos(i, j) + new Vector3(0.15f, 0f, 0f));
 								}
@@ -807,8 +728,7 @@ public class HexMap : MonoBehaviour
 					}
 				}
 			}
-			bool flag21 = list.Count < 1;
-			if (flag21)
+			if (list.Count < 1)
 			{
 				Debug.LogWarning("Border spline doesn't have enough points. Aborting.");
 			}
@@ -821,8 +741,7 @@ public class HexMap : MonoBehaviour
 					num = 1000f;
 					for (int l = k + 1; l < list.Count; l++)
 					{
-						bool flag22 = Vector3.Distance(list[k], list[l]) < num;
-						if (flag22)
+						if (Vector3.Distance(list[k], list[l]) < num)
 						{
 							num = Vector3.Distance(list[k], list[l]);
 							num2 = l;
@@ -834,8 +753,7 @@ public class HexMap : MonoBehaviour
 				}
 				for (int m = 0; m < list.Count - 1; m++)
 				{
-					bool flag23 = Vector3.Distance(list[m], list[m + 1]) > 0.8f;
-					if (flag23)
+					if (Vector3.Distance(list[m], list[m + 1]) > 0.8f)
 					{
 						list[m + 1] = list[m];
 					}
@@ -854,11 +772,9 @@ public class HexMap : MonoBehaviour
 	private void AddEffectOnSpline()
 	{
 		GameObject gameObject = GameObject.Find("Vector Spline");
-		bool flag = gameObject;
-		if (flag)
+		if (gameObject)
 		{
-			bool flag2 = gameObject.GetComponent<ReduceTransparency>();
-			if (flag2)
+			if (gameObject.GetComponent<ReduceTransparency>())
 			{
 				gameObject.GetComponent<ReduceTransparency>().Restart();
 			}
@@ -906,16 +822,14 @@ public class HexMap : MonoBehaviour
 
 	public bool IsEnemyInHex(int x, int y, WarUnit.Nation nat)
 	{
-		bool flag = x < 0 || y < 0 || x >= this.rows || y >= this.columns;
 		bool result;
-		if (flag)
+		if (x < 0 || y < 0 || x >= this.rows || y >= this.columns)
 		{
 			result = false;
 		}
 		else
 		{
-			bool flag2 = this.units[x, y] != null && this.units[x, y].nationType != nat;
-			result = flag2;
+			result = this.units[x, y] != null && this.units[x, y].nationType != nat;
 		}
 		return result;
 	}
@@ -936,8 +850,7 @@ public class HexMap : MonoBehaviour
 	public void NotifyDeath(int x, int y)
 	{
 		this.units[x, y] = null;
-		bool flag = this.hexagons[x, y].isBridge && this.hexagons[x, y].bridgeLink != null;
-		if (flag)
+		if (this.hexagons[x, y].isBridge && this.hexagons[x, y].bridgeLink != null)
 		{
 			this.units[x, y] = this.hexagons[x, y].bridgeLink;
 		}
@@ -945,9 +858,8 @@ public class HexMap : MonoBehaviour
 
 	public bool IsHighlightedSupplyHex(int x, int y)
 	{
-		bool flag = x < 0 || y < 0 || x >= this.rows || y >= this.columns;
 		bool result;
-		if (flag)
+		if (x < 0 || y < 0 || x >= this.rows || y >= this.columns)
 		{
 			result = false;
 		}
@@ -963,9 +875,8 @@ public class HexMap : MonoBehaviour
 	/// </summary>
 	public bool IsHighlightedSupplyHex_NORMANDY(int x, int y)
 	{
-		bool flag = x < 0 || y < 0 || x >= this.rows || y >= this.columns;
 		bool result;
-		if (flag)
+		if (x < 0 || y < 0 || x >= this.rows || y >= this.columns)
 		{
 			result = false;
 		}
@@ -983,83 +894,70 @@ public class HexMap : MonoBehaviour
 	/// </summary>
 	public bool IsValidPathfindHex(int x, int y)
 	{
-		bool flag = x < 0 || y < 0 || x >= this.rows || y >= this.columns;
 		bool result;
-		if (flag)
+		if (x < 0 || y < 0 || x >= this.rows || y >= this.columns)
 		{
 			result = false;
 		}
 		else
 		{
-			bool flag2 = this.hexagons[x, y].hexType == HexMap.HexType.BlackFuckingHole;
-			if (flag2)
+			if (this.hexagons[x, y].hexType == HexMap.HexType.BlackFuckingHole)
 			{
 				result = false;
 			}
 			else
 			{
-				bool flag3 = Physics.Raycast(this.GetMapPos(x, y) + new Vector3(0f, 0f, -2f), base.transform.TransformDirection(Vector3.back), 10f);
-				if (flag3)
+				if (Physics.Raycast(this.GetMapPos(x, y) + new Vector3(0f, 0f, -2f), base.transform.TransformDirection(Vector3.back), 10f))
 				{
 					result = false;
 				}
 				else
 				{
-					bool flag4 = this.hexagons[x, y].hexType == HexMap.HexType.Blocked;
-					if (flag4)
+					if (this.hexagons[x, y].hexType == HexMap.HexType.Blocked)
 					{
 						result = false;
 					}
 					else
 					{
-						bool flag5 = this.selectedUnit == null;
-						if (flag5)
+						if (this.selectedUnit == null)
 						{
 							result = false;
 						}
 						else
 						{
-							bool flag6 = this.hexagons[x, y].hexType == HexMap.HexType.Forest;
-							if (flag6)
+							if (this.hexagons[x, y].hexType == HexMap.HexType.Forest)
 							{
-								bool flag7 = this.selectedUnit.unitType == WarUnit.UnitType.Tank || this.selectedUnit.unitType == WarUnit.UnitType.Artilery;
-								if (flag7)
+								if (this.selectedUnit.unitType == WarUnit.UnitType.Tank || this.selectedUnit.unitType == WarUnit.UnitType.Artilery)
 								{
 									return false;
 								}
 							}
-							bool flag8 = this.hexagons[x, y].hexType == HexMap.HexType.Hedgehogs;
-							if (flag8)
+							if (this.hexagons[x, y].hexType == HexMap.HexType.Hedgehogs)
 							{
-								bool flag9 = this.selectedUnit.unitType == WarUnit.UnitType.Tank || this.selectedUnit.unitType == WarUnit.UnitType.Artilery;
-								if (flag9)
+								if (this.selectedUnit.unitType == WarUnit.UnitType.Tank || this.selectedUnit.unitType == WarUnit.UnitType.Artilery)
 								{
 									return false;
 								}
 							}
-							bool flag10 = this.hexagons[x, y].isBarbedWire && this.selectedUnit.unitType == WarUnit.UnitType.Infantry;
-							if (flag10)
+							if (this.hexagons[x, y].isBarbedWire && this.selectedUnit.unitType == WarUnit.UnitType.Infantry)
 							{
 								result = false;
 							}
 							else
 							{
-								bool flag11 = this.hexagons[x, y].isWater && !this.selectedUnit.isOnWater;
-								if (flag11)
+								if (this.hexagons[x, y].isWater && !this.selectedUnit.isOnWater)
 								{
 									result = false;
 								}
 								else
 								{
-									bool flag12 = this.units[x, y] == null || this.units[x, y] == this.selectedUnit;
-									if (flag12)
+									if (this.units[x, y] == null || this.units[x, y] == this.selectedUnit)
 									{
 										result = true;
 									}
 									else
 									{
-										bool flag13 = this.units[x, y] != null && this.units[x, y].isBridge;
-										if (flag13)
+										if (this.units[x, y] != null && this.units[x, y].isBridge)
 										{
 											result = true;
 										}
@@ -1084,17 +982,15 @@ public class HexMap : MonoBehaviour
 	/// </summary>
 	public bool IsUnderFog(int x, int y)
 	{
-		bool flag = x < 0 || y < 0 || x >= this.rows || y >= this.columns;
 		bool result;
-		if (flag)
+		if (x < 0 || y < 0 || x >= this.rows || y >= this.columns)
 		{
 			result = true;
 		}
 		else
 		{
 			Hexagon1 component = base.transform.FindChild("Hexagon" + (x * this.columns + y)).GetComponent<Hexagon1>();
-			bool flag2 = component.IsUnderFog();
-			result = flag2;
+			result = component.IsUnderFog();
 		}
 		return result;
 	}
@@ -1109,8 +1005,7 @@ public class HexMap : MonoBehaviour
 
 	public bool IsForestHex(int x, int y)
 	{
-		bool flag = this.hexagons[x, y] == null;
-		if (flag)
+		if (this.hexagons[x, y] == null)
 		{
 			Debug.LogError("error on: " + x + " " + y);
 		}
@@ -1124,68 +1019,58 @@ public class HexMap : MonoBehaviour
 	/// </summary>
 	public int IsValidHighlightHex(int x, int y)
 	{
-		bool flag = this.selectedUnit == null;
 		int result;
-		if (flag)
+		if (this.selectedUnit == null)
 		{
 			result = 0;
 		}
 		else
 		{
-			bool flag2 = x < 0 || y < 0 || x >= this.rows || y >= this.columns || this.hexagons[x, y].hexType == HexMap.HexType.Blocked;
-			if (flag2)
+			if (x < 0 || y < 0 || x >= this.rows || y >= this.columns || this.hexagons[x, y].hexType == HexMap.HexType.Blocked)
 			{
 				result = 0;
 			}
 			else
 			{
-				bool flag3 = this.hexagons[x, y].hexType == HexMap.HexType.BlackFuckingHole;
-				if (flag3)
+				if (this.hexagons[x, y].hexType == HexMap.HexType.BlackFuckingHole)
 				{
 					result = 0;
 				}
 				else
 				{
-					bool flag4 = this.IsUnderFog(x, y);
-					if (flag4)
+					if (this.IsUnderFog(x, y))
 					{
 						result = 0;
 					}
 					else
 					{
-						bool flag5 = this.hexagons[x, y].isWater && !this.selectedUnit.isOnWater;
-						if (flag5)
+						if (this.hexagons[x, y].isWater && !this.selectedUnit.isOnWater)
 						{
 							result = 0;
 						}
 						else
 						{
-							bool flag6 = this.units[x, y] != null;
-							if (flag6)
+							if (this.units[x, y] != null)
 							{
-								bool flag7 = this.units[x, y].nationType == this.selectedUnit.nationType;
-								if (flag7)
+								if (this.units[x, y].nationType == this.selectedUnit.nationType)
 								{
 									result = 3;
 								}
 								else
 								{
-									bool flag8 = this.units[x, y].unitType == WarUnit.UnitType.Infantry;
-									if (flag8)
+									if (this.units[x, y].unitType == WarUnit.UnitType.Infantry)
 									{
 										result = 2;
 									}
 									else
 									{
-										bool flag9 = this.units[x, y].unitType == WarUnit.UnitType.Tank;
-										if (flag9)
+										if (this.units[x, y].unitType == WarUnit.UnitType.Tank)
 										{
 											result = 7;
 										}
 										else
 										{
-											bool flag10 = this.units[x, y].unitType == WarUnit.UnitType.Artilery;
-											if (flag10)
+											if (this.units[x, y].unitType == WarUnit.UnitType.Artilery)
 											{
 												result = 8;
 											}
@@ -1199,59 +1084,48 @@ public class HexMap : MonoBehaviour
 							}
 							else
 							{
-								bool flag11 = this.hexagons[x, y].hexType == HexMap.HexType.Forest;
-								if (flag11)
+								if (this.hexagons[x, y].hexType == HexMap.HexType.Forest)
 								{
-									bool flag12 = this.selectedUnit.unitType == WarUnit.UnitType.Tank || this.selectedUnit.unitType == WarUnit.UnitType.Artilery;
-									if (flag12)
+									if (this.selectedUnit.unitType == WarUnit.UnitType.Tank || this.selectedUnit.unitType == WarUnit.UnitType.Artilery)
 									{
 										return 0;
 									}
 								}
-								bool isBarbedWire = this.hexagons[x, y].isBarbedWire;
-								if (isBarbedWire)
+								if (this.hexagons[x, y].isBarbedWire)
 								{
-									bool flag13 = this.selectedUnit.unitType == WarUnit.UnitType.Infantry;
-									if (flag13)
+									if (this.selectedUnit.unitType == WarUnit.UnitType.Infantry)
 									{
 										return 0;
 									}
 								}
-								bool flag14 = this.units[x, y] == null;
-								if (flag14)
+								if (this.units[x, y] == null)
 								{
-									bool flag15 = this.hexagons[x, y].hexType == HexMap.HexType.Hedgehogs;
-									if (flag15)
+									if (this.hexagons[x, y].hexType == HexMap.HexType.Hedgehogs)
 									{
-										bool flag16 = this.selectedUnit.unitType == WarUnit.UnitType.Tank || this.selectedUnit.unitType == WarUnit.UnitType.Artilery;
-										if (flag16)
+										if (this.selectedUnit.unitType == WarUnit.UnitType.Tank || this.selectedUnit.unitType == WarUnit.UnitType.Artilery)
 										{
 											return 0;
 										}
 									}
-									bool flag17 = this.hexagons[x, y].hexType == HexMap.HexType.Grasslands;
-									if (flag17)
+									if (this.hexagons[x, y].hexType == HexMap.HexType.Grasslands)
 									{
 										result = 1;
 									}
 									else
 									{
-										bool flag18 = this.hexagons[x, y].hexType == HexMap.HexType.Hills || this.hexagons[x, y].hexType == HexMap.HexType.Hedgehogs || this.hexagons[x, y].hexType == HexMap.HexType.Swamp;
-										if (flag18)
+										if (this.hexagons[x, y].hexType == HexMap.HexType.Hills || this.hexagons[x, y].hexType == HexMap.HexType.Hedgehogs || this.hexagons[x, y].hexType == HexMap.HexType.Swamp)
 										{
 											result = 4;
 										}
 										else
 										{
-											bool flag19 = this.hexagons[x, y].hexType == HexMap.HexType.Forest;
-											if (flag19)
+											if (this.hexagons[x, y].hexType == HexMap.HexType.Forest)
 											{
 												result = 5;
 											}
 											else
 											{
-												bool flag20 = this.hexagons[x, y].hexType == HexMap.HexType.Minefields;
-												if (flag20)
+												if (this.hexagons[x, y].hexType == HexMap.HexType.Minefields)
 												{
 													result = 6;
 												}
@@ -1282,37 +1156,32 @@ public class HexMap : MonoBehaviour
 	/// </summary>
 	public bool IsValidSpawnHex(int x, int y)
 	{
-		bool flag = x < 0 || y < 0 || x >= this.rows || y >= this.columns;
 		bool result;
-		if (flag)
+		if (x < 0 || y < 0 || x >= this.rows || y >= this.columns)
 		{
 			result = false;
 		}
 		else
 		{
-			bool flag2 = this.hexagons[x, y].hexType == HexMap.HexType.BlackFuckingHole;
-			if (flag2)
+			if (this.hexagons[x, y].hexType == HexMap.HexType.BlackFuckingHole)
 			{
 				result = false;
 			}
 			else
 			{
-				bool flag3 = Physics.Raycast(this.GetMapPos(x, y) + new Vector3(0f, 0f, -2f), base.transform.TransformDirection(Vector3.back), 10f);
-				if (flag3)
+				if (Physics.Raycast(this.GetMapPos(x, y) + new Vector3(0f, 0f, -2f), base.transform.TransformDirection(Vector3.back), 10f))
 				{
 					result = false;
 				}
 				else
 				{
-					bool flag4 = this.units[x, y] != null;
-					if (flag4)
+					if (this.units[x, y] != null)
 					{
 						result = false;
 					}
 					else
 					{
-						bool flag5 = this.hexagons[x, y].hexType == HexMap.HexType.Blocked;
-						if (flag5)
+						if (this.hexagons[x, y].hexType == HexMap.HexType.Blocked)
 						{
 							result = false;
 						}
@@ -1329,49 +1198,40 @@ public class HexMap : MonoBehaviour
 
 	public void HighLightSpawningHexes(bool select, int x, int y)
 	{
-		bool flag = this.IsValidSpawnHex(x - 1, y);
-		if (flag)
+		if (this.IsValidSpawnHex(x - 1, y))
 		{
 			this.HighlightHex(select ? 4 : 3, x - 1, y);
 		}
-		bool flag2 = this.IsValidSpawnHex(x + 1, y);
-		if (flag2)
+		if (this.IsValidSpawnHex(x + 1, y))
 		{
 			this.HighlightHex(select ? 4 : 3, x + 1, y);
 		}
-		bool flag3 = this.IsValidSpawnHex(x, y - 1);
-		if (flag3)
+		if (this.IsValidSpawnHex(x, y - 1))
 		{
 			this.HighlightHex(select ? 4 : 3, x, y - 1);
 		}
-		bool flag4 = this.IsValidSpawnHex(x, y + 1);
-		if (flag4)
+		if (this.IsValidSpawnHex(x, y + 1))
 		{
 			this.HighlightHex(select ? 4 : 3, x, y + 1);
 		}
-		bool flag5 = x % 2 == 0;
-		if (flag5)
+		if (x % 2 == 0)
 		{
-			bool flag6 = this.IsValidSpawnHex(x - 1, y - 1);
-			if (flag6)
+			if (this.IsValidSpawnHex(x - 1, y - 1))
 			{
 				this.HighlightHex(select ? 4 : 3, x - 1, y - 1);
 			}
-			bool flag7 = this.IsValidSpawnHex(x + 1, y - 1);
-			if (flag7)
+			if (this.IsValidSpawnHex(x + 1, y - 1))
 			{
 				this.HighlightHex(select ? 4 : 3, x + 1, y - 1);
 			}
 		}
 		else
 		{
-			bool flag8 = this.IsValidSpawnHex(x - 1, y + 1);
-			if (flag8)
+			if (this.IsValidSpawnHex(x - 1, y + 1))
 			{
 				this.HighlightHex(select ? 4 : 3, x - 1, y + 1);
 			}
-			bool flag9 = this.IsValidSpawnHex(x + 1, y + 1);
-			if (flag9)
+			if (this.IsValidSpawnHex(x + 1, y + 1))
 			{
 				this.HighlightHex(select ? 4 : 3, x + 1, y + 1);
 			}
@@ -1384,18 +1244,15 @@ public class HexMap : MonoBehaviour
 		{
 			for (int j = 0; j < this.columns; j++)
 			{
-				bool flag = this.units[i, j] != null && this.units[i, j].nationType == this.players[this.currentPlayer].nation && this.ManhattanDistance(this.selectedUnit.row, this.selectedUnit.column, i, j) < 6;
-				if (flag)
+				if (this.units[i, j] != null && this.units[i, j].nationType == this.players[this.currentPlayer].nation && this.ManhattanDistance(this.selectedUnit.row, this.selectedUnit.column, i, j) < 6)
 				{
-					bool flag2 = this.units[i, j].ShowSupplyInfo_NORMANDY(select);
-					if (flag2)
+					if (this.units[i, j].ShowSupplyInfo_NORMANDY(select))
 					{
 						this.HighlightHex(select ? 4 : 3, i, j);
 					}
 					else
 					{
-						bool flag3 = !select;
-						if (flag3)
+						if (!select)
 						{
 							this.HighlightHex(3, i, j);
 							this.units[i, j].ShowSupplyInfo_NORMANDY(select);
@@ -1417,18 +1274,15 @@ public class HexMap : MonoBehaviour
 		{
 			for (int j = 0; j < this.columns; j++)
 			{
-				bool flag = this.units[i, j] != null && this.units[i, j].nationType == this.players[this.currentPlayer].nation && (this.selectedUnit == null || this.ManhattanDistance(this.selectedUnit.row, this.selectedUnit.column, i, j) < 6);
-				if (flag)
+				if (this.units[i, j] != null && this.units[i, j].nationType == this.players[this.currentPlayer].nation && (this.selectedUnit == null || this.ManhattanDistance(this.selectedUnit.row, this.selectedUnit.column, i, j) < 6))
 				{
-					bool flag2 = this.units[i, j].ShowSupplyInfo(select);
-					if (flag2)
+					if (this.units[i, j].ShowSupplyInfo(select))
 					{
 						this.HighlightHex(select ? 4 : 3, i, j);
 					}
 					else
 					{
-						bool flag3 = !select;
-						if (flag3)
+						if (!select)
 						{
 							this.HighlightHex(3, i, j);
 							this.units[i, j].ShowSupplyInfo(select);
@@ -1449,8 +1303,7 @@ public class HexMap : MonoBehaviour
 		{
 			for (int j = 0; j < this.columns; j++)
 			{
-				bool flag = this.units[i, j] == null && this.hexagons[i, j].isParatroop;
-				if (flag)
+				if (this.units[i, j] == null && this.hexagons[i, j].isParatroop)
 				{
 					this.HighlightHex(select ? 4 : 3, i, j);
 				}
@@ -1472,123 +1325,109 @@ public class HexMap : MonoBehaviour
 	{
 		this.comingFromZoneOfControlHex = false;
 		List<Vector2> list = new List<Vector2>();
-		List<Vector3> list2 = new List<Vector3>();
-		// array marks hexes already queued. array2 records, per hex, which of eight direction
+		List<Vector3> queue = new List<Vector3>();
+		// visited marks hexes already queued. reachedBy records, per hex, which of eight direction
 		// codes (0 to 7) reached it; -1 means it was never reached.
-		bool[,] array = new bool[this.rows, this.columns];
-		int[,] array2 = new int[this.rows, this.columns];
-		bool flag = false;
+		bool[,] visited = new bool[this.rows, this.columns];
+		int[,] reachedBy = new int[this.rows, this.columns];
+		bool found = false;
 		for (int i = 0; i < this.rows; i++)
 		{
 			for (int j = 0; j < this.columns; j++)
 			{
-				array2[i, j] = -1;
-				array[i, j] = false;
+				reachedBy[i, j] = -1;
+				visited[i, j] = false;
 			}
 		}
-		// The queue entry's z holds the cost so far. The start gets -1, so its own cost num comes
+		// The queue entry's z holds the cost so far. The start gets -1, so its own cost comes
 		// out as 0.
-		list2.Add(new Vector3((float)startX, (float)startY, -1f));
-		array[startX, startY] = true;
+		queue.Add(new Vector3(startX, startY, -1f));
+		visited[startX, startY] = true;
 		for (;;)
 		{
-			bool flag2 = list2.Count == 0;
-			if (flag2)
+			if (queue.Count == 0)
 			{
 				break;
 			}
-			int num = (int)list2[0].z + 1;
+			int cost = (int)queue[0].z + 1;
 			// The movement-range cap applies only while the human player is active. The AI
 			// searches the whole grid.
-			bool flag3 = (num > movementRange && HumanPlayer.Instance.Active) || !this.IsValidPathfindHex((int)list2[0].x, (int)list2[0].y);
-			if (flag3)
+			if ((cost > movementRange && HumanPlayer.Instance.Active) || !this.IsValidPathfindHex((int)queue[0].x, (int)queue[0].y))
 			{
-				// A hex is dropped only when num > 0, which means the start is always expanded.
+				// A hex is dropped only when cost > 0, which means the start is always expanded.
 				// This holds even when the start hex itself fails IsValidPathfindHex.
-				bool flag4 = num > 0;
-				if (flag4)
+				if (cost > 0)
 				{
-					list2.Remove(list2[0]);
+					queue.Remove(queue[0]);
 					continue;
 				}
 			}
-			bool flag6 = list2[0].x > 0f && !array[(int)list2[0].x - 1, (int)list2[0].y];
-			if (flag6)
+			if (queue[0].x > 0f && !visited[(int)queue[0].x - 1, (int)queue[0].y])
 			{
-				array2[(int)list2[0].x - 1, (int)list2[0].y] = 0;
-				list2.Add(new Vector3(list2[0].x - 1f, list2[0].y, (float)num));
-				array[(int)list2[0].x - 1, (int)list2[0].y] = true;
+				reachedBy[(int)queue[0].x - 1, (int)queue[0].y] = 0;
+				queue.Add(new Vector3(queue[0].x - 1f, queue[0].y, cost));
+				visited[(int)queue[0].x - 1, (int)queue[0].y] = true;
 			}
-			bool flag7 = list2[0].y > 0f && !array[(int)list2[0].x, (int)list2[0].y - 1];
-			if (flag7)
+			if (queue[0].y > 0f && !visited[(int)queue[0].x, (int)queue[0].y - 1])
 			{
-				array2[(int)list2[0].x, (int)list2[0].y - 1] = 1;
-				list2.Add(new Vector3(list2[0].x, list2[0].y - 1f, (float)num));
-				array[(int)list2[0].x, (int)list2[0].y - 1] = true;
+				reachedBy[(int)queue[0].x, (int)queue[0].y - 1] = 1;
+				queue.Add(new Vector3(queue[0].x, queue[0].y - 1f, cost));
+				visited[(int)queue[0].x, (int)queue[0].y - 1] = true;
 			}
-			bool flag8 = list2[0].x < (float)(this.rows - 1) && !array[(int)list2[0].x + 1, (int)list2[0].y];
-			if (flag8)
+			if (queue[0].x < this.rows - 1 && !visited[(int)queue[0].x + 1, (int)queue[0].y])
 			{
-				array2[(int)list2[0].x + 1, (int)list2[0].y] = 2;
-				list2.Add(new Vector3(list2[0].x + 1f, list2[0].y, (float)num));
-				array[(int)list2[0].x + 1, (int)list2[0].y] = true;
+				reachedBy[(int)queue[0].x + 1, (int)queue[0].y] = 2;
+				queue.Add(new Vector3(queue[0].x + 1f, queue[0].y, cost));
+				visited[(int)queue[0].x + 1, (int)queue[0].y] = true;
 			}
-			bool flag9 = list2[0].y < (float)(this.columns - 1) && !array[(int)list2[0].x, (int)list2[0].y + 1];
-			if (flag9)
+			if (queue[0].y < this.columns - 1 && !visited[(int)queue[0].x, (int)queue[0].y + 1])
 			{
-				array2[(int)list2[0].x, (int)list2[0].y + 1] = 3;
-				list2.Add(new Vector3(list2[0].x, list2[0].y + 1f, (float)num));
-				array[(int)list2[0].x, (int)list2[0].y + 1] = true;
+				reachedBy[(int)queue[0].x, (int)queue[0].y + 1] = 3;
+				queue.Add(new Vector3(queue[0].x, queue[0].y + 1f, cost));
+				visited[(int)queue[0].x, (int)queue[0].y + 1] = true;
 			}
 			// Odd rows reach their diagonal neighbours at y+1, and even rows at y-1.
 			// NotifyMovedUnit, HighLightSpawningHexes and EngageInLocalCombat use the same rule.
-			bool flag10 = list2[0].x % 2f == 1f;
-			if (flag10)
+			if (queue[0].x % 2f == 1f)
 			{
-				bool flag11 = list2[0].x > 0f && list2[0].y < (float)(this.columns - 1) && !array[(int)list2[0].x - 1, (int)list2[0].y + 1];
-				if (flag11)
+				if (queue[0].x > 0f && queue[0].y < this.columns - 1 && !visited[(int)queue[0].x - 1, (int)queue[0].y + 1])
 				{
-					array2[(int)list2[0].x - 1, (int)list2[0].y + 1] = 4;
-					list2.Add(new Vector3(list2[0].x - 1f, list2[0].y + 1f, (float)num));
-					array[(int)list2[0].x - 1, (int)list2[0].y + 1] = true;
+					reachedBy[(int)queue[0].x - 1, (int)queue[0].y + 1] = 4;
+					queue.Add(new Vector3(queue[0].x - 1f, queue[0].y + 1f, cost));
+					visited[(int)queue[0].x - 1, (int)queue[0].y + 1] = true;
 				}
-				bool flag12 = list2[0].x < (float)(this.rows - 1) && list2[0].y < (float)(this.columns - 1) && !array[(int)list2[0].x + 1, (int)list2[0].y + 1];
-				if (flag12)
+				if (queue[0].x < this.rows - 1 && queue[0].y < this.columns - 1 && !visited[(int)queue[0].x + 1, (int)queue[0].y + 1])
 				{
-					array2[(int)list2[0].x + 1, (int)list2[0].y + 1] = 5;
-					list2.Add(new Vector3(list2[0].x + 1f, list2[0].y + 1f, (float)num));
-					array[(int)list2[0].x + 1, (int)list2[0].y + 1] = true;
+					reachedBy[(int)queue[0].x + 1, (int)queue[0].y + 1] = 5;
+					queue.Add(new Vector3(queue[0].x + 1f, queue[0].y + 1f, cost));
+					visited[(int)queue[0].x + 1, (int)queue[0].y + 1] = true;
 				}
 			}
 			else
 			{
-				bool flag13 = list2[0].x > 0f && list2[0].y > 0f && !array[(int)list2[0].x - 1, (int)list2[0].y - 1];
-				if (flag13)
+				if (queue[0].x > 0f && queue[0].y > 0f && !visited[(int)queue[0].x - 1, (int)queue[0].y - 1])
 				{
-					array2[(int)list2[0].x - 1, (int)list2[0].y - 1] = 6;
-					list2.Add(new Vector3(list2[0].x - 1f, list2[0].y - 1f, (float)num));
-					array[(int)list2[0].x - 1, (int)list2[0].y - 1] = true;
+					reachedBy[(int)queue[0].x - 1, (int)queue[0].y - 1] = 6;
+					queue.Add(new Vector3(queue[0].x - 1f, queue[0].y - 1f, cost));
+					visited[(int)queue[0].x - 1, (int)queue[0].y - 1] = true;
 				}
-				bool flag14 = list2[0].x < (float)(this.rows - 1) && list2[0].y > 0f && !array[(int)list2[0].x + 1, (int)list2[0].y - 1];
-				if (flag14)
+				if (queue[0].x < this.rows - 1 && queue[0].y > 0f && !visited[(int)queue[0].x + 1, (int)queue[0].y - 1])
 				{
-					array2[(int)list2[0].x + 1, (int)list2[0].y - 1] = 7;
-					list2.Add(new Vector3(list2[0].x + 1f, list2[0].y - 1f, (float)num));
-					array[(int)list2[0].x + 1, (int)list2[0].y - 1] = true;
+					reachedBy[(int)queue[0].x + 1, (int)queue[0].y - 1] = 7;
+					queue.Add(new Vector3(queue[0].x + 1f, queue[0].y - 1f, cost));
+					visited[(int)queue[0].x + 1, (int)queue[0].y - 1] = true;
 				}
 			}
 			// The destination is recognised only when it is dequeued. An invalid destination is
 			// removed before it reaches this check, so it always yields an empty path.
-			bool flag15 = list2[0].x == (float)destX && list2[0].y == (float)destY;
-			if (flag15)
+			if (queue[0].x == destX && queue[0].y == destY)
 			{
-				flag = true;
+				found = true;
 				break;
 			}
-			list2.Remove(list2[0]);
+			queue.Remove(queue[0]);
 		}
-		bool flag16 = flag;
-		if (flag16)
+		if (found)
 		{
 			int num2 = destX;
 			int num3 = destY;
@@ -1596,7 +1435,7 @@ public class HexMap : MonoBehaviour
 			{
 				// Each code undoes the step that reached the hex. Code 0 means the hex was entered
 				// by moving -1 in x, so the walk back increments x.
-				switch (array2[num2, num3])
+				switch (reachedBy[num2, num3])
 				{
 				case 0:
 					list.Add(new Vector2(-1f, 0f));
@@ -1651,15 +1490,13 @@ public class HexMap : MonoBehaviour
 	{
 		int num = 0;
 		Vector2 a = new Vector2((float)xAI, (float)yAI);
-		bool flag = xAI > this.rows || yAI > this.columns || xAI < 0 || yAI < 0;
-		if (flag)
+		if (xAI > this.rows || yAI > this.columns || xAI < 0 || yAI < 0)
 		{
 			num = 10000;
 		}
 		else
 		{
-			bool flag2 = xT > this.rows || yT > this.columns || xT < 0 || yT < 0;
-			if (flag2)
+			if (xT > this.rows || yT > this.columns || xT < 0 || yT < 0)
 			{
 				num = 10000;
 			}
@@ -1671,48 +1508,41 @@ public class HexMap : MonoBehaviour
 				{
 					num2 = 0;
 					num3 = 0;
-					bool flag7 = a.x < (float)xT;
-					if (flag7)
+					if (a.x < xT)
 					{
 						num2 = 1;
 					}
 					else
 					{
-						bool flag8 = a.x > (float)xT;
-						if (flag8)
+						if (a.x > xT)
 						{
 							num2 = -1;
 						}
 					}
-					bool flag9 = a.y < (float)yT;
-					if (flag9)
+					if (a.y < yT)
 					{
 						num3 = 1;
 					}
 					else
 					{
-						bool flag10 = a.y > (float)yT;
-						if (flag10)
+						if (a.y > yT)
 						{
 							num3 = -1;
 						}
 					}
-					bool flag11 = num2 == 0 || num2 == 0;
-					if (flag11)
+					if (num2 == 0 || num2 == 0)
 					{
 						a += new Vector2((float)num2, (float)num3);
 					}
 					else
 					{
-						bool flag12 = a.x % 2f == 1f && num3 == 1;
-						if (flag12)
+						if (a.x % 2f == 1f && num3 == 1)
 						{
 							a += new Vector2((float)num2, (float)num3);
 						}
 						else
 						{
-							bool flag13 = a.x % 2f == 0f && num3 == -1;
-							if (flag13)
+							if (a.x % 2f == 0f && num3 == -1)
 							{
 								a += new Vector2((float)num2, (float)num3);
 							}
@@ -1738,75 +1568,62 @@ public class HexMap : MonoBehaviour
 		Vector2 result = Vector2.zero;
 		int num = this.ManhattanDistance(xAI, yAI, xT, yT);
 		int num2 = this.ManhattanDistance(xAI - 1, yAI, xT, yT);
-		bool flag = num2 > num;
-		if (flag)
+		if (num2 > num)
 		{
 			int num3 = HexMap.Instance.IsValidHighlightHex(xAI - 1, yAI);
-			bool flag2 = num3 != 0 && num3 != 2 && num3 != 3 && num3 != 7 && num3 != 8;
-			if (flag2)
+			if (num3 != 0 && num3 != 2 && num3 != 3 && num3 != 7 && num3 != 8)
 			{
 				num = num2;
 				result = new Vector2(-1f, 0f);
 			}
 		}
 		num2 = this.ManhattanDistance(xAI + 1, yAI, xT, yT);
-		bool flag3 = num2 > num;
-		if (flag3)
+		if (num2 > num)
 		{
 			int num4 = HexMap.Instance.IsValidHighlightHex(xAI + 1, yAI);
-			bool flag4 = num4 != 0 && num4 != 2 && num4 != 3 && num4 != 7 && num4 != 8;
-			if (flag4)
+			if (num4 != 0 && num4 != 2 && num4 != 3 && num4 != 7 && num4 != 8)
 			{
 				num = num2;
 				result = new Vector2(1f, 0f);
 			}
 		}
 		num2 = this.ManhattanDistance(xAI, yAI - 1, xT, yT);
-		bool flag5 = num2 > num;
-		if (flag5)
+		if (num2 > num)
 		{
 			int num5 = HexMap.Instance.IsValidHighlightHex(xAI, yAI - 1);
-			bool flag6 = num5 != 0 && num5 != 2 && num5 != 3 && num5 != 7 && num5 != 8;
-			if (flag6)
+			if (num5 != 0 && num5 != 2 && num5 != 3 && num5 != 7 && num5 != 8)
 			{
 				num = num2;
 				result = new Vector2(0f, -1f);
 			}
 		}
 		num2 = this.ManhattanDistance(xAI, yAI + 1, xT, yT);
-		bool flag7 = num2 > num;
-		if (flag7)
+		if (num2 > num)
 		{
 			int num6 = HexMap.Instance.IsValidHighlightHex(xAI, yAI + 1);
-			bool flag8 = num6 != 0 && num6 != 2 && num6 != 3 && num6 != 7 && num6 != 8;
-			if (flag8)
+			if (num6 != 0 && num6 != 2 && num6 != 3 && num6 != 7 && num6 != 8)
 			{
 				num = num2;
 				result = new Vector2(0f, 1f);
 			}
 		}
-		bool flag9 = xAI % 2 == 1;
-		if (flag9)
+		if (xAI % 2 == 1)
 		{
 			num2 = this.ManhattanDistance(xAI - 1, yAI + 1, xT, yT);
-			bool flag10 = num2 > num;
-			if (flag10)
+			if (num2 > num)
 			{
 				int num7 = HexMap.Instance.IsValidHighlightHex(xAI - 1, yAI + 1);
-				bool flag11 = num7 != 0 && num7 != 2 && num7 != 3 && num7 != 7 && num7 != 8;
-				if (flag11)
+				if (num7 != 0 && num7 != 2 && num7 != 3 && num7 != 7 && num7 != 8)
 				{
 					num = num2;
 					result = new Vector2(-1f, 1f);
 				}
 			}
 			num2 = this.ManhattanDistance(xAI + 1, yAI + 1, xT, yT);
-			bool flag12 = num2 > num;
-			if (flag12)
+			if (num2 > num)
 			{
 				int num8 = HexMap.Instance.IsValidHighlightHex(xAI + 1, yAI + 1);
-				bool flag13 = num8 != 0 && num8 != 2 && num8 != 3 && num8 != 7 && num8 != 8;
-				if (flag13)
+				if (num8 != 0 && num8 != 2 && num8 != 3 && num8 != 7 && num8 != 8)
 				{
 					num = num2;
 					result = new Vector2(1f, 1f);
@@ -1815,28 +1632,23 @@ public class HexMap : MonoBehaviour
 		}
 		else
 		{
-			bool flag14 = xAI % 2 == 0;
-			if (flag14)
+			if (xAI % 2 == 0)
 			{
 				num2 = this.ManhattanDistance(xAI - 1, yAI - 1, xT, yT);
-				bool flag15 = num2 > num;
-				if (flag15)
+				if (num2 > num)
 				{
 					int num9 = HexMap.Instance.IsValidHighlightHex(xAI - 1, yAI - 1);
-					bool flag16 = num9 != 0 && num9 != 2 && num9 != 3 && num9 != 7 && num9 != 8;
-					if (flag16)
+					if (num9 != 0 && num9 != 2 && num9 != 3 && num9 != 7 && num9 != 8)
 					{
 						num = num2;
 						result = new Vector2(-1f, -1f);
 					}
 				}
 				num2 = this.ManhattanDistance(xAI + 1, yAI - 1, xT, yT);
-				bool flag17 = num2 > num;
-				if (flag17)
+				if (num2 > num)
 				{
 					int num10 = HexMap.Instance.IsValidHighlightHex(xAI + 1, yAI - 1);
-					bool flag18 = num10 != 0 && num10 != 2 && num10 != 3 && num10 != 7 && num10 != 8;
-					if (flag18)
+					if (num10 != 0 && num10 != 2 && num10 != 3 && num10 != 7 && num10 != 8)
 					{
 						num = num2;
 						result = new Vector2(1f, -1f);
@@ -1853,25 +1665,19 @@ public class HexMap : MonoBehaviour
 	/// </summary>
 	public void ShowAttackable(bool isShow, int x, int y, int distanceFromAttacker, bool brokenArrow)
 	{
-		bool flag = this.selectedUnit == null;
-		if (!flag)
+		if (!(this.selectedUnit == null))
 		{
-			bool flag2 = x < 0 || y < 0 || x >= this.rows || y >= this.columns;
-			if (!flag2)
+			if (!(x < 0 || y < 0 || x >= this.rows || y >= this.columns))
 			{
-				bool flag3 = this.units[x, y] != null;
-				if (flag3)
+				if (this.units[x, y] != null)
 				{
-					bool flag4 = this.units[x, y].nationType == HumanPlayer.Instance.nation;
-					if (!flag4)
+					if (!(this.units[x, y].nationType == HumanPlayer.Instance.nation))
 					{
-						bool flag5 = this.units[x, y].distanceFromDoer > distanceFromAttacker || distanceFromAttacker == 10000;
-						if (flag5)
+						if (this.units[x, y].distanceFromDoer > distanceFromAttacker || distanceFromAttacker == 10000)
 						{
 							this.units[x, y].distanceFromDoer = distanceFromAttacker;
 							int distance = (distanceFromAttacker != 10000) ? distanceFromAttacker : 1;
-							bool flag6 = this.units[x, y].unitType == WarUnit.UnitType.Tank;
-							if (flag6)
+							if (this.units[x, y].unitType == WarUnit.UnitType.Tank)
 							{
 								// The multiplier is DefenseMultiplier ×10 under smoke screen and
 								// ×0.5 when flanked. For example, 1.2 with both gives 1.2 × 10 ×
@@ -1880,14 +1686,12 @@ public class HexMap : MonoBehaviour
 							}
 							else
 							{
-								bool flag7 = this.units[x, y].unitType == WarUnit.UnitType.Infantry;
-								if (flag7)
+								if (this.units[x, y].unitType == WarUnit.UnitType.Infantry)
 								{
 									this.units[x, y].ShowAttackable(isShow, this.selectedUnit.Health, this.selectedUnit.DamageInfantry(distance), this.selectedUnit.unitSize, this.selectedUnit.unitType, this.selectedUnit.IsEntrenched, this.selectedUnit.AttackModifiers.DefenseMultiplier * (float)((!this.selectedUnit.combatState.IsEnabled(WarUnit.CombatStates.SmokeScreen)) ? 1 : 10) * ((!this.selectedUnit.flanked) ? 1f : 0.5f), brokenArrow);
 								}
 							}
-							bool flag8 = this.units[x, y].unitType == WarUnit.UnitType.Artilery;
-							if (flag8)
+							if (this.units[x, y].unitType == WarUnit.UnitType.Artilery)
 							{
 								this.units[x, y].ShowAttackable(isShow, this.selectedUnit.Health, this.selectedUnit.DamageArtilery(distance), this.selectedUnit.unitSize, this.selectedUnit.unitType, this.selectedUnit.IsEntrenched, this.selectedUnit.AttackModifiers.DefenseMultiplier * (float)((!this.selectedUnit.combatState.IsEnabled(WarUnit.CombatStates.SmokeScreen)) ? 1 : 10) * ((!this.selectedUnit.flanked) ? 1f : 0.5f), brokenArrow);
 							}
@@ -1905,12 +1709,10 @@ public class HexMap : MonoBehaviour
 
 	public int WhatIsSelected(WarUnit sel)
 	{
-		bool flag = this.selectedUnit != null;
 		int result;
-		if (flag)
+		if (this.selectedUnit != null)
 		{
-			bool flag2 = this.selectedUnit == sel;
-			if (flag2)
+			if (this.selectedUnit == sel)
 			{
 				result = 1;
 			}
@@ -1932,19 +1734,16 @@ public class HexMap : MonoBehaviour
 	/// </summary>
 	public void SelectWarUnit(int i, int j, bool select)
 	{
-		bool flag = this.selectedI != i && this.selectedJ != j && !select;
-		if (!flag)
+		if (!(this.selectedI != i && this.selectedJ != j && !select))
 		{
-			bool flag2 = select && this.selectedUnit;
-			if (flag2)
+			if (select && this.selectedUnit)
 			{
 				this.selectedUnit.SelectUnit(false);
 			}
 			this.selectedI = i;
 			this.selectedJ = j;
 			this.selectedUnit = (select ? this.units[i, j] : null);
-			bool flag3 = this.selectedUnit == null;
-			if (flag3)
+			if (this.selectedUnit == null)
 			{
 				HumanPlayer.Instance.ShowSelectionUnderUnits(true);
 			}
@@ -1961,17 +1760,14 @@ public class HexMap : MonoBehaviour
 	/// </summary>
 	public bool SelectUnitInQueue()
 	{
-		bool flag = this.queueUnit;
 		bool result;
-		if (flag)
+		if (this.queueUnit)
 		{
-			bool flag2 = this.selectedUnit;
-			if (flag2)
+			if (this.selectedUnit)
 			{
 				Debug.Log("not!");
 				this.selectedUnit.IsIdle = true;
-				bool flag3 = this.selectedUnit.Target;
-				if (flag3)
+				if (this.selectedUnit.Target)
 				{
 					this.selectedUnit.Target.IsIdle = true;
 				}
@@ -1993,19 +1789,17 @@ public class HexMap : MonoBehaviour
 
 	public void RefreshSelected()
 	{
-		bool flag = this.selectedUnit != null;
-		if (flag)
+		if (this.selectedUnit != null)
 		{
 			this.selectedUnit.RefreshSelect();
 		}
 	}
 
-	public void MovedWarUnit(int x1, int y1, int x2, int y2, WarUnit kiki)
+	public void MovedWarUnit(int x1, int y1, int x2, int y2, WarUnit unit)
 	{
 		this.units[x1, y1] = null;
-		this.units[x2, y2] = kiki;
-		bool flag = this.hexagons[x1, y1].isBridge && this.hexagons[x1, y1].bridgeLink != null;
-		if (flag)
+		this.units[x2, y2] = unit;
+		if (this.hexagons[x1, y1].isBridge && this.hexagons[x1, y1].bridgeLink != null)
 		{
 			this.units[x1, y1] = this.hexagons[x1, y1].bridgeLink;
 		}
@@ -2022,65 +1816,52 @@ public class HexMap : MonoBehaviour
 	/// </summary>
 	public void NotifyMovedUnit(int x, int y, bool coming, WarUnit.Nation nation)
 	{
-		bool flag = x > 0;
-		if (flag)
+		if (x > 0)
 		{
 			this.hexagons[x - 1, y].NotifyUnitNear(coming ? 1 : -1, nation);
-			bool flag2 = this.units[x - 1, y];
-			if (flag2)
+			if (this.units[x - 1, y])
 			{
 				this.units[x - 1, y].NotifyUnitNear(coming ? 1 : -1, nation);
 			}
 		}
-		bool flag3 = x < this.rows - 1;
-		if (flag3)
+		if (x < this.rows - 1)
 		{
 			this.hexagons[x + 1, y].NotifyUnitNear(coming ? 1 : -1, nation);
-			bool flag4 = this.units[x + 1, y];
-			if (flag4)
+			if (this.units[x + 1, y])
 			{
 				this.units[x + 1, y].NotifyUnitNear(coming ? 1 : -1, nation);
 			}
 		}
-		bool flag5 = y > 0;
-		if (flag5)
+		if (y > 0)
 		{
 			this.hexagons[x, y - 1].NotifyUnitNear(coming ? 1 : -1, nation);
-			bool flag6 = this.units[x, y - 1];
-			if (flag6)
+			if (this.units[x, y - 1])
 			{
 				this.units[x, y - 1].NotifyUnitNear(coming ? 1 : -1, nation);
 			}
 		}
-		bool flag7 = y < this.columns - 1;
-		if (flag7)
+		if (y < this.columns - 1)
 		{
 			this.hexagons[x, y + 1].NotifyUnitNear(coming ? 1 : -1, nation);
-			bool flag8 = this.units[x, y + 1];
-			if (flag8)
+			if (this.units[x, y + 1])
 			{
 				this.units[x, y + 1].NotifyUnitNear(coming ? 1 : -1, nation);
 			}
 		}
-		bool flag9 = x % 2 == 0;
-		if (flag9)
+		if (x % 2 == 0)
 		{
-			bool flag10 = x > 0 && y > 0;
-			if (flag10)
+			if (x > 0 && y > 0)
 			{
 				this.hexagons[x - 1, y - 1].NotifyUnitNear(coming ? 1 : -1, nation);
-				bool flag11 = this.units[x - 1, y - 1];
-				if (flag11)
+				if (this.units[x - 1, y - 1])
 				{
 					this.units[x - 1, y - 1].NotifyUnitNear(coming ? 1 : -1, nation);
 				}
 			}
-			bool flag12 = x < this.rows - 1 && y > 0;
-			if (flag12)
+			if (x < this.rows - 1 && y > 0)
 			{
 				this.hexagons[x + 1, y - 1].NotifyUnitNear(coming ? 1 : -1, nation);
-				bool flag13 = this.units[x + 1, y - 1];
-				if (flag13)
+				if (this.units[x + 1, y - 1])
 				{
 					this.units[x + 1, y - 1].NotifyUnitNear(coming ? 1 : -1, nation);
 				}
@@ -2088,22 +1869,18 @@ public class HexMap : MonoBehaviour
 		}
 		else
 		{
-			bool flag14 = x > 0 && y < this.columns - 1;
-			if (flag14)
+			if (x > 0 && y < this.columns - 1)
 			{
 				this.hexagons[x - 1, y + 1].NotifyUnitNear(coming ? 1 : -1, nation);
-				bool flag15 = this.units[x - 1, y + 1];
-				if (flag15)
+				if (this.units[x - 1, y + 1])
 				{
 					this.units[x - 1, y + 1].NotifyUnitNear(coming ? 1 : -1, nation);
 				}
 			}
-			bool flag16 = x < this.rows - 1 && y < this.columns - 1;
-			if (flag16)
+			if (x < this.rows - 1 && y < this.columns - 1)
 			{
 				this.hexagons[x + 1, y + 1].NotifyUnitNear(coming ? 1 : -1, nation);
-				bool flag17 = this.units[x + 1, y + 1];
-				if (flag17)
+				if (this.units[x + 1, y + 1])
 				{
 					this.units[x + 1, y + 1].NotifyUnitNear(coming ? 1 : -1, nation);
 				}
@@ -2117,8 +1894,7 @@ public class HexMap : MonoBehaviour
 	/// </summary>
 	public void MoveTo(int x, int y, bool isNormalMovement = true)
 	{
-		bool flag = this.isEndingTurn;
-		if (flag)
+		if (this.isEndingTurn)
 		{
 			Debug.Log("No more action after end turn!", this.selectedUnit);
 		}
@@ -2126,24 +1902,20 @@ public class HexMap : MonoBehaviour
 		{
 			int row = this.selectedUnit.row;
 			int column = this.selectedUnit.column;
-			bool flag2 = row == x && column == y;
-			if (flag2)
+			if (row == x && column == y)
 			{
 				Debug.Log("Useless move :<", this.selectedUnit);
 			}
 			else
 			{
-				bool flag3 = this.players[this.currentPlayer] == AIPlayer.Instance;
-				if (flag3)
+				if (this.players[this.currentPlayer] == AIPlayer.Instance)
 				{
-					bool flag4 = this.selectedUnit.MoveTo(x, y, true);
-					if (flag4)
+					if (this.selectedUnit.MoveTo(x, y, true))
 					{
 						// A Russian AI unit's final cell is read from its AIController.moveTo. The
 						// grid then records where the unit actually went rather than the requested
 						// x, y.
-						bool flag5 = this.selectedUnit.nationType == WarUnit.Nation.Russian;
-						if (flag5)
+						if (this.selectedUnit.nationType == WarUnit.Nation.Russian)
 						{
 							x = (int)this.selectedUnit.GetComponent<AIController>().moveTo.x;
 							y = (int)this.selectedUnit.GetComponent<AIController>().moveTo.y;
@@ -2155,8 +1927,7 @@ public class HexMap : MonoBehaviour
 						// If the vacated hex is a bridge, its bridge unit is put back into the
 						// grid cell. Bridges are themselves WarUnits, and a unit standing on one
 						// replaces it in units.
-						bool flag6 = this.hexagons[row, column].isBridge && this.hexagons[row, column].bridgeLink != null;
-						if (flag6)
+						if (this.hexagons[row, column].isBridge && this.hexagons[row, column].bridgeLink != null)
 						{
 							this.units[row, column] = this.hexagons[row, column].bridgeLink;
 						}
@@ -2169,8 +1940,7 @@ public class HexMap : MonoBehaviour
 				}
 				else
 				{
-					bool flag7 = this.selectedUnit.MoveTo(x, y, isNormalMovement);
-					if (flag7)
+					if (this.selectedUnit.MoveTo(x, y, isNormalMovement))
 					{
 						// The undo entry is registered with the origin before the grid changes.
 						UndoSystem.Instance.RegisterMove(this.selectedUnit, row, column);
@@ -2178,8 +1948,7 @@ public class HexMap : MonoBehaviour
 						this.units[x, y] = this.selectedUnit;
 						this.selectedI = x;
 						this.selectedJ = y;
-						bool flag8 = this.hexagons[row, column].isBridge && this.hexagons[row, column].bridgeLink != null;
-						if (flag8)
+						if (this.hexagons[row, column].isBridge && this.hexagons[row, column].bridgeLink != null)
 						{
 							this.units[row, column] = this.hexagons[row, column].bridgeLink;
 						}
@@ -2196,8 +1965,7 @@ public class HexMap : MonoBehaviour
 		{
 			for (int j = 0; j < this.columns; j++)
 			{
-				bool flag = this.units[i, j] == unit;
-				if (flag)
+				if (this.units[i, j] == unit)
 				{
 					this.units[i, j] = null;
 					Debug.Log("Setting " + unit.name + " to " + x1 + " " + y1 + " instead of " + i + " " + j);
@@ -2217,8 +1985,7 @@ public class HexMap : MonoBehaviour
 	{
 		this.units[hic.row, hic.column] = null;
 		this.units[x, y] = hic;
-		bool flag = this.hexagons[hic.row, hic.column].isBridge && this.hexagons[hic.row, hic.column].bridgeLink != null;
-		if (flag)
+		if (this.hexagons[hic.row, hic.column].isBridge && this.hexagons[hic.row, hic.column].bridgeLink != null)
 		{
 			this.units[hic.row, hic.column] = this.hexagons[hic.row, hic.column].bridgeLink;
 		}
@@ -2230,33 +1997,29 @@ public class HexMap : MonoBehaviour
 	/// </summary>
 	public bool Action(WarUnit doer, WarUnit receiver)
 	{
-		bool flag = this.isEndingTurn;
 		bool result;
-		if (flag)
+		if (this.isEndingTurn)
 		{
 			Debug.Log("Action canceled: ending turn");
 			result = false;
 		}
 		else
 		{
-			bool flag2 = doer == receiver;
-			if (flag2)
+			if (doer == receiver)
 			{
 				Debug.Log("Action canceled: cannot action on self");
 				result = false;
 			}
 			else
 			{
-				bool flag3 = !doer.IsIdle;
-				if (flag3)
+				if (!doer.IsIdle)
 				{
 					Debug.Log("Action canceled: " + doer.name + " not idle");
 					result = false;
 				}
 				else
 				{
-					bool flag4 = !receiver.IsIdle;
-					if (flag4)
+					if (!receiver.IsIdle)
 					{
 						Debug.Log("Action canceled: " + receiver.name + " not idle", doer);
 						result = false;
@@ -2289,8 +2052,7 @@ public class HexMap : MonoBehaviour
 		this.CheckForNearbyArtilery(x + 1, y, receiver.nationType);
 		this.CheckForNearbyArtilery(x, y - 1, receiver.nationType);
 		this.CheckForNearbyArtilery(x, y + 1, receiver.nationType);
-		bool flag = x % 2 == 0;
-		if (flag)
+		if (x % 2 == 0)
 		{
 			this.CheckForNearbyArtilery(x - 1, y - 1, receiver.nationType);
 			this.CheckForNearbyArtilery(x + 1, y - 1, receiver.nationType);
@@ -2300,8 +2062,7 @@ public class HexMap : MonoBehaviour
 			this.CheckForNearbyArtilery(x - 1, y + 1, receiver.nationType);
 			this.CheckForNearbyArtilery(x + 1, y + 1, receiver.nationType);
 		}
-		bool flag2 = this.supportArtileryUnit != null;
-		if (flag2)
+		if (this.supportArtileryUnit != null)
 		{
 			Debug.Log("support!");
 			this.supportArtileryUnit.NotIdle();
@@ -2316,19 +2077,15 @@ public class HexMap : MonoBehaviour
 
 	public void CheckForNearbyArtilery(int x, int y, WarUnit.Nation nation)
 	{
-		bool flag = x < 0 || y < 0 || x >= this.rows || y >= this.columns;
-		if (!flag)
+		if (!(x < 0 || y < 0 || x >= this.rows || y >= this.columns))
 		{
 			// Only the first match is kept, so neighbour order decides which artillery supports:
 			// up, down, left, right, then the diagonals.
-			bool flag2 = this.supportArtileryUnit != null;
-			if (!flag2)
+			if (!(this.supportArtileryUnit != null))
 			{
-				bool flag3 = this.units[x, y] == null;
-				if (!flag3)
+				if (!(this.units[x, y] == null))
 				{
-					bool flag4 = this.units[x, y].nationType == nation && this.units[x, y].unitType == WarUnit.UnitType.Artilery;
-					if (flag4)
+					if (this.units[x, y].nationType == nation && this.units[x, y].unitType == WarUnit.UnitType.Artilery)
 					{
 						this.supportArtileryUnit = this.units[x, y];
 					}
@@ -2348,8 +2105,7 @@ public class HexMap : MonoBehaviour
 	/// </summary>
 	public void DestroyBarbedWireAtHex(int x, int y)
 	{
-		bool isBarbedWire = this.hexagons[x, y].isBarbedWire;
-		if (isBarbedWire)
+		if (this.hexagons[x, y].isBarbedWire)
 		{
 			this.hexagons[x, y].isBarbedWire = false;
 			ScrollTextManager.Instance.ShowShrapnel(this.hexagons[x, y].transform.position);
@@ -2359,11 +2115,9 @@ public class HexMap : MonoBehaviour
 
 	public void ShowDiffusableMineAtHex(int x, int y, bool show)
 	{
-		bool flag = x < 0 || y < 0 || x >= this.rows || y >= this.columns;
-		if (!flag)
+		if (!(x < 0 || y < 0 || x >= this.rows || y >= this.columns))
 		{
-			bool flag2 = this.hexagons[x, y].hiddenLandMine != null;
-			if (flag2)
+			if (this.hexagons[x, y].hiddenLandMine != null)
 			{
 				this.hexagons[x, y].ShowDiffusableMine(show);
 			}
@@ -2372,11 +2126,9 @@ public class HexMap : MonoBehaviour
 
 	public void ShowHiddenMineAtHex(int x, int y)
 	{
-		bool flag = x < 0 || y < 0 || x >= this.rows || y >= this.columns;
-		if (!flag)
+		if (!(x < 0 || y < 0 || x >= this.rows || y >= this.columns))
 		{
-			bool flag2 = this.hexagons[x, y].hiddenLandMine != null;
-			if (flag2)
+			if (this.hexagons[x, y].hiddenLandMine != null)
 			{
 				this.hexagons[x, y].ShowHiddenMine();
 			}
@@ -2389,11 +2141,9 @@ public class HexMap : MonoBehaviour
 	/// </summary>
 	public void DestroyHiddenMineAtHex(int x, int y)
 	{
-		bool flag = x < 0 || y < 0 || x >= this.rows || y >= this.columns;
-		if (!flag)
+		if (!(x < 0 || y < 0 || x >= this.rows || y >= this.columns))
 		{
-			bool flag2 = this.hexagons[x, y].hiddenLandMine != null;
-			if (flag2)
+			if (this.hexagons[x, y].hiddenLandMine != null)
 			{
 				ScrollTextManager.Instance.ShowShrapnel(this.hexagons[x, y].transform.position);
 				Object.Destroy(this.hexagons[x, y].hiddenLandMine);
@@ -2413,11 +2163,9 @@ public class HexMap : MonoBehaviour
 	/// </summary>
 	public void RegisterWatch(bool select, int x, int y, WarUnit.UnitType watchForUnit, WarUnit watcher)
 	{
-		bool flag = watchForUnit == WarUnit.UnitType.Infantry;
-		if (flag)
+		if (watchForUnit == WarUnit.UnitType.Infantry)
 		{
-			bool flag2 = select;
-			if (flag2)
+			if (select)
 			{
 				this.hexagons[x, y].FireOnInfantry += new Hexagon1.RegisterWatch(watcher.FireOnWatchedHexagon);
 			}
@@ -2426,11 +2174,9 @@ public class HexMap : MonoBehaviour
 				this.hexagons[x, y].FireOnInfantry -= new Hexagon1.RegisterWatch(watcher.FireOnWatchedHexagon);
 			}
 		}
-		bool flag3 = watchForUnit == WarUnit.UnitType.Tank;
-		if (flag3)
+		if (watchForUnit == WarUnit.UnitType.Tank)
 		{
-			bool flag4 = select;
-			if (flag4)
+			if (select)
 			{
 				this.hexagons[x, y].FireOnTank += new Hexagon1.RegisterWatch(watcher.FireOnWatchedHexagon);
 			}
@@ -2439,11 +2185,9 @@ public class HexMap : MonoBehaviour
 				this.hexagons[x, y].FireOnTank -= new Hexagon1.RegisterWatch(watcher.FireOnWatchedHexagon);
 			}
 		}
-		bool flag5 = watchForUnit == WarUnit.UnitType.Artilery;
-		if (flag5)
+		if (watchForUnit == WarUnit.UnitType.Artilery)
 		{
-			bool flag6 = select;
-			if (flag6)
+			if (select)
 			{
 				this.hexagons[x, y].FireOnArtilery += new Hexagon1.RegisterWatch(watcher.FireOnWatchedHexagon);
 			}
@@ -2461,11 +2205,9 @@ public class HexMap : MonoBehaviour
 	/// </summary>
 	public void ProcessActions()
 	{
-		bool flag = this.actions.Count == 0;
-		if (!flag)
+		if (!(this.actions.Count == 0))
 		{
-			bool flag2 = this.currentProcessingAction.events <= 0;
-			if (flag2)
+			if (this.currentProcessingAction.events <= 0)
 			{
 				this.ProcessAction();
 			}
@@ -2482,11 +2224,9 @@ public class HexMap : MonoBehaviour
 			" ",
 			this.currentProcessingAction.actionType
 		}), base.gameObject);
-		bool flag = this.currentProcessingAction.actionType == HexMap.ActionType.Attack;
-		if (flag)
+		if (this.currentProcessingAction.actionType == HexMap.ActionType.Attack)
 		{
-			bool flag2 = !this.currentProcessingAction.receiver.isDying;
-			if (flag2)
+			if (!this.currentProcessingAction.receiver.isDying)
 			{
 				base.StartCoroutine(this.currentProcessingAction.doer.Attack(this.currentProcessingAction.receiver, true, this.currentProcessingAction.distanceFromDoer, false));
 			}
@@ -2500,25 +2240,21 @@ public class HexMap : MonoBehaviour
 		}
 		else
 		{
-			bool flag3 = this.currentProcessingAction.actionType == HexMap.ActionType.EndTurn;
-			if (flag3)
+			if (this.currentProcessingAction.actionType == HexMap.ActionType.EndTurn)
 			{
-				bool flag4 = this.selectedUnit != null;
-				if (flag4)
+				if (this.selectedUnit != null)
 				{
 					this.selectedUnit.SelectUnit(false);
 				}
 				// Units reset only after the last player in the array ends, which means once per
 				// full round.
-				bool flag5 = this.currentPlayer == this.players.Length - 1;
-				if (flag5)
+				if (this.currentPlayer == this.players.Length - 1)
 				{
 					for (int i = 0; i < this.rows; i++)
 					{
 						for (int j = 0; j < this.columns; j++)
 						{
-							bool flag6 = this.units[i, j] != null;
-							if (flag6)
+							if (this.units[i, j] != null)
 							{
 								this.units[i, j].ResetTurn();
 							}
@@ -2533,8 +2269,7 @@ public class HexMap : MonoBehaviour
 			}
 			else
 			{
-				bool flag7 = this.currentProcessingAction.actionType == HexMap.ActionType.Moving;
-				if (flag7)
+				if (this.currentProcessingAction.actionType == HexMap.ActionType.Moving)
 				{
 					this.selectedUnit = this.currentProcessingAction.doer;
 					this.currentProcessingAction.doer.MoveTo(this.currentProcessingAction.x, this.currentProcessingAction.y, true);
@@ -2570,11 +2305,9 @@ public class HexMap : MonoBehaviour
 	/// </summary>
 	public void ProcessEndTurn()
 	{
-		bool flag = this.isEndingTurn;
-		if (flag)
+		if (this.isEndingTurn)
 		{
-			bool flag2 = this.isDoneWithMainObjective;
-			if (flag2)
+			if (this.isDoneWithMainObjective)
 			{
 				base.StartCoroutine(ObjectivesManager.Instance.Win());
 				this.isEndingTurn = false;
@@ -2586,8 +2319,7 @@ public class HexMap : MonoBehaviour
 				{
 					for (int j = 0; j < this.columns; j++)
 					{
-						bool flag3 = this.units[i, j] != null && !this.units[i, j].IsIdle;
-						if (flag3)
+						if (this.units[i, j] != null && !this.units[i, j].IsIdle)
 						{
 							return;
 						}
@@ -2595,16 +2327,14 @@ public class HexMap : MonoBehaviour
 				}
 				// On the last player's turn, the objectives' EndTurn is called and every unit's
 				// turn is reset before play wraps.
-				bool flag4 = this.currentPlayer == this.players.Length - 1;
-				if (flag4)
+				if (this.currentPlayer == this.players.Length - 1)
 				{
 					ObjectivesManager.Instance.EndTurn();
 					for (int k = 0; k < this.rows; k++)
 					{
 						for (int l = 0; l < this.columns; l++)
 						{
-							bool flag5 = this.units[k, l] != null;
-							if (flag5)
+							if (this.units[k, l] != null)
 							{
 								this.units[k, l].ResetTurn();
 							}
@@ -2614,8 +2344,7 @@ public class HexMap : MonoBehaviour
 				SupplyDepotBar.Instance.Toggle("Untoggle");
 				// SelectedUnitPrefab reports the selected unit or an open station or depot, and
 				// DeselectAll closes either. The unit is remembered in lastSelectedUnit first.
-				bool flag6 = SelectedUnitPrefab.Instance.GetSelected() != null;
-				if (flag6)
+				if (SelectedUnitPrefab.Instance.GetSelected() != null)
 				{
 					this.lastSelectedUnit = this.selectedUnit;
 					InputManager.Instance.DeselectAll();
@@ -2633,8 +2362,7 @@ public class HexMap : MonoBehaviour
 	/// </summary>
 	public void EndTurn(string aux = "")
 	{
-		bool flag = this.initialEndButtonScale < 0f;
-		if (flag)
+		if (this.initialEndButtonScale < 0f)
 		{
 			this.initialEndButtonScale = this.endTurnButton.transform.localScale.x;
 		}
@@ -2682,8 +2410,7 @@ public class HexMap : MonoBehaviour
 			this.receiver = r;
 			this.actionType = a;
 			this.id = index;
-			bool flag = this.actionType == HexMap.ActionType.Attack;
-			if (flag)
+			if (this.actionType == HexMap.ActionType.Attack)
 			{
 				this.events = 2;
 			}

@@ -92,9 +92,9 @@ public class WarUnit : MonoBehaviour
     public float[] tankDamage;
     public float[] infantryDamage;
     public float[] artileryDamage;
-    tk2dSpriteCollectionData truck_coll_data;
+    tk2dSpriteCollectionData water_coll_data;
     tk2dSpriteCollectionData my_coll_data;
-    tk2dSpriteCollectionData truck_coll_data2;
+    tk2dSpriteCollectionData truck_coll_data;
     public WarUnit Target;
     public int row;
     public int column;
@@ -130,7 +130,7 @@ public class WarUnit : MonoBehaviour
     public Levels[] levels;
     public SpecialAbilities Ability1;
     public SpecialAbilities Ability2;
-    public AM AttackModifiers;
+    public AttackModifierSet AttackModifiers;
     public CombatState combatState;
     public String printableName;
     int kv1Counter = -99;
@@ -144,12 +144,12 @@ public class WarUnit : MonoBehaviour
         movementSpeed = 300.0f;
         if (gameObject.GetComponent<ObjectHandler>() == null)
         {
-            ObjectHandler oc = gameObject.AddComponent<ObjectHandler>();
+            ObjectHandler handler = gameObject.AddComponent<ObjectHandler>();
             if (nationType == Nation.Russian)
             {
-                oc.delay = 0.6f;
+                handler.delay = 0.6f;
             }
-            oc.Object_Name = name;
+            handler.Object_Name = name;
         }
 
         movementLeft = MovementRange;
@@ -229,7 +229,7 @@ public class WarUnit : MonoBehaviour
         {
             firepoint[i] = transform.FindChild("FirePoints").FindChild("FirePoint" + i).transform;
         }
-        sprite = (tk2dSprite)gameObject.GetComponent<tk2dSprite>();
+        sprite = gameObject.GetComponent<tk2dSprite>();
         movementList = new List<Vector2>();
 
         if (name == "arm_train") mapOffset += new Vector3(0, 0, .5f);
@@ -265,7 +265,7 @@ public class WarUnit : MonoBehaviour
         Invoke("UpdateSurroundingUnits", 0.2f);
         if (GameObject.Find("Transport") != null)
         {
-            truck_coll_data2 = GameObject.Find("Transport").GetComponent<tk2dSprite>().Collection;
+            truck_coll_data = GameObject.Find("Transport").GetComponent<tk2dSprite>().Collection;
         }
         // Units that start on water use the landing sprite set and cannot use abilities until they
         // reach the coast.
@@ -274,13 +274,13 @@ public class WarUnit : MonoBehaviour
             isOnWater = true;
             if (name == "Sherman")
             {
-                truck_coll_data = GameObject.Find("SermanWater").GetComponent<tk2dSprite>().Collection;
+                water_coll_data = GameObject.Find("SermanWater").GetComponent<tk2dSprite>().Collection;
             }
             else
             {
-                truck_coll_data = GameObject.Find("LandingCraft").GetComponent<tk2dSprite>().Collection;
+                water_coll_data = GameObject.Find("LandingCraft").GetComponent<tk2dSprite>().Collection;
             }
-            sprite.SetSprite(truck_coll_data, truck_coll_data.GetSpriteIdByName("1"));
+            sprite.SetSprite(water_coll_data, water_coll_data.GetSpriteIdByName("1"));
             interfaceUnit.SetAbility(1, false);
             interfaceUnit.SetAbility(2, false);
         }
@@ -289,13 +289,13 @@ public class WarUnit : MonoBehaviour
 
     private void UpdateSurroundingUnits()
     {
-        Vector2 val = HexMap.Instance.UpdateSurroundingUnits(row, column);
-        russiansNearHex = (int)val.x;
-        germansNearHex = (int)val.y;
+        Vector2 nearCounts = HexMap.Instance.UpdateSurroundingUnits(row, column);
+        russiansNearHex = (int)nearCounts.x;
+        germansNearHex = (int)nearCounts.y;
     }
-    public void SetOwnership(Player playah)
+    public void SetOwnership(Player player)
     {
-        owningPlayer = playah;
+        owningPlayer = player;
     }
     void UpdateModifierIcons()
     {
@@ -407,16 +407,16 @@ public class WarUnit : MonoBehaviour
         // below 10.
         int sizeCeil = Mathf.CeilToInt(unitSizeAuxAnimation);
 
-        int s = sizeCeil / 10;
-        if (s < 1) unitSizeText1.text = " ";
-        else unitSizeText1.text = s.ToString();
-        unitSizeText2.text = (Mathf.CeilToInt(sizeCeil) % 10).ToString();
+        int tens = sizeCeil / 10;
+        if (tens < 1) unitSizeText1.text = " ";
+        else unitSizeText1.text = tens.ToString();
+        unitSizeText2.text = (sizeCeil % 10).ToString();
 
         // The life bar's height is the fractional soldier, scaled to 13. Example: 7.25 gives 3.25.
         // A whole-number size shows a full 13 so the bar never looks empty.
-        float t = 13f * (unitSizeAuxAnimation == Mathf.FloorToInt(unitSizeAuxAnimation) ? 1f : (unitSizeAuxAnimation - Mathf.FloorToInt(unitSizeAuxAnimation)));
+        float barHeight = 13f * (unitSizeAuxAnimation == Mathf.FloorToInt(unitSizeAuxAnimation) ? 1f : (unitSizeAuxAnimation - Mathf.FloorToInt(unitSizeAuxAnimation)));
 
-        life_bar.dimensions = new Vector2(life_bar.dimensions.x, t);
+        life_bar.dimensions = new Vector2(life_bar.dimensions.x, barHeight);
         // Colour rule: red when flanked or on terrain with a bonus below 1, white on neutral
         // terrain (bonus exactly 1), green when the terrain gives a bonus.
         if (flanked)
@@ -483,59 +483,59 @@ public class WarUnit : MonoBehaviour
             // The heading is measured from the +x axis and split into six 60° sectors around 0°,
             // 60°, 120°, 180°, 240° and 300°. Each sector picks one facing frame; frames 6 to 11
             // are the extra set for walking.
-            float i = Utils.AngleSigned(moveDir, new Vector3(1.0f, 0, 0), new Vector3(0, 0, -1));
+            float angle = Utils.AngleSigned(moveDir, new Vector3(1.0f, 0, 0), new Vector3(0, 0, -1));
             if (usesExtraFrames && !isTransport)
             {
                 if (nationType == Nation.German)
                 {
-                    if (i < 30 || i > 330)
+                    if (angle < 30 || angle > 330)
                     {
                         sprite.spriteId = sprite.GetSpriteIdByName("6");
                     }
-                    else if (i < 90)
+                    else if (angle < 90)
                     {
                         sprite.spriteId = sprite.GetSpriteIdByName("11");
                     }
-                    else if (i < 150)
+                    else if (angle < 150)
                     {
                         sprite.spriteId = sprite.GetSpriteIdByName("10");
                     }
-                    else if (i < 210)
+                    else if (angle < 210)
                     {
                         sprite.spriteId = sprite.GetSpriteIdByName("9");
                     }
-                    else if (i < 270)
+                    else if (angle < 270)
                     {
                         sprite.spriteId = sprite.GetSpriteIdByName("8");
                     }
-                    else if (i < 330)
+                    else if (angle < 330)
                     {
                         sprite.spriteId = sprite.GetSpriteIdByName("7");
                     }
                 }
                 if (nationType == Nation.Russian)
                 {
-                    if (i < 30 || i > 330)
+                    if (angle < 30 || angle > 330)
                     {
                         sprite.spriteId = sprite.GetSpriteIdByName("6");
                     }
-                    else if (i < 90)
+                    else if (angle < 90)
                     {
                         sprite.spriteId = sprite.GetSpriteIdByName("11");
                     }
-                    else if (i < 150)
+                    else if (angle < 150)
                     {
                         sprite.spriteId = sprite.GetSpriteIdByName("10");
                     }
-                    else if (i < 210)
+                    else if (angle < 210)
                     {
                         sprite.spriteId = sprite.GetSpriteIdByName("9");
                     }
-                    else if (i < 270)
+                    else if (angle < 270)
                     {
                         sprite.spriteId = sprite.GetSpriteIdByName("8");
                     }
-                    else if (i < 330)
+                    else if (angle < 330)
                     {
                         sprite.spriteId = sprite.GetSpriteIdByName("7");
                     }
@@ -544,27 +544,27 @@ public class WarUnit : MonoBehaviour
             }
             else
             {
-                if (i < 30 || i > 330)
+                if (angle < 30 || angle > 330)
                 {
                     sprite.spriteId = sprite.GetSpriteIdByName("0");
                 }
-                else if (i < 90)
+                else if (angle < 90)
                 {
                     sprite.spriteId = sprite.GetSpriteIdByName("5");
                 }
-                else if (i < 150)
+                else if (angle < 150)
                 {
                     sprite.spriteId = sprite.GetSpriteIdByName("4");
                 }
-                else if (i < 210)
+                else if (angle < 210)
                 {
                     sprite.spriteId = sprite.GetSpriteIdByName("3");
                 }
-                else if (i < 270)
+                else if (angle < 270)
                 {
                     sprite.spriteId = sprite.GetSpriteIdByName("2");
                 }
-                else if (i < 330)
+                else if (angle < 330)
                 {
                     sprite.spriteId = sprite.GetSpriteIdByName("1");
                 }
@@ -841,14 +841,12 @@ public class WarUnit : MonoBehaviour
             {
 
                 Vector2 goal = new Vector2(row, column);
-                int cuts = 0;
                 if (MovementLeft > 0 && movementList.Count > MovementLeft)
                 {
                     movementList.RemoveRange(0, (movementList.Count) - MovementLeft);
                 }
                 for (int i = movementList.Count - 1; i >= 0; i--)
                 {
-                    cuts++;
                     goal += movementList[i];
                 }
 
@@ -1195,10 +1193,10 @@ public class WarUnit : MonoBehaviour
         if (currentColumn < 0 || currentRow < 0 || currentColumn >= 100 || currentRow >= 100) return;
         // Breadth-first search from the unit's own hex, so each hex is reached first at its true
         // hex distance. The row and column arguments are not used as the start.
-        pos1 = new Queue<pos>();
+        hexQueue = new Queue<pos>();
         int prevRow = row;
         int prevColumn = column;
-        pos1.Clear();
+        hexQueue.Clear();
 
         visitedHex1 = new int[50, 50];
         for (int i = 0; i < 50; i++)
@@ -1209,12 +1207,12 @@ public class WarUnit : MonoBehaviour
             }
         }
 
-        pos1.Enqueue(new pos(row, prevColumn, 0));
+        hexQueue.Enqueue(new pos(row, prevColumn, 0));
         visitedHex1[prevRow, prevColumn] = 0;
 
-        while (pos1.Count > 0)
+        while (hexQueue.Count > 0)
         {
-            pos x = pos1.Dequeue();
+            pos x = hexQueue.Dequeue();
             // Since the queue comes out in order of distance, the first hex beyond every range
             // means all hexes in range are done, and the border is drawn then.
             if (x.length > DamageRangeTank && x.length > DamageRangeInfantry && x.length > DamageRangeArtilery)
@@ -1276,34 +1274,34 @@ public class WarUnit : MonoBehaviour
             if (IsMoveValid(x.x - 1, x.y))
             {
                 visitedHex1[x.x - 1, x.y] = x.length + 1;
-                pos1.Enqueue(new pos(x.x - 1, x.y, x.length + 1));
+                hexQueue.Enqueue(new pos(x.x - 1, x.y, x.length + 1));
             }
             if (IsMoveValid(x.x + 1, x.y))
             {
                 visitedHex1[x.x + 1, x.y] = x.length + 1;
-                pos1.Enqueue(new pos(x.x + 1, x.y, x.length + 1));
+                hexQueue.Enqueue(new pos(x.x + 1, x.y, x.length + 1));
             }
             if (IsMoveValid(x.x, x.y - 1))
             {
                 visitedHex1[x.x, x.y - 1] = x.length + 1;
-                pos1.Enqueue(new pos(x.x, x.y - 1, x.length + 1));
+                hexQueue.Enqueue(new pos(x.x, x.y - 1, x.length + 1));
             }
             if (IsMoveValid(x.x, x.y + 1))
             {
                 visitedHex1[x.x, x.y + 1] = x.length + 1;
-                pos1.Enqueue(new pos(x.x, x.y + 1, x.length + 1));
+                hexQueue.Enqueue(new pos(x.x, x.y + 1, x.length + 1));
             }
             if (x.x % 2 == 0)
             {
                 if (IsMoveValid(x.x - 1, x.y - 1))
                 {
                     visitedHex1[x.x - 1, x.y - 1] = x.length + 1;
-                    pos1.Enqueue(new pos(x.x - 1, x.y - 1, x.length + 1));
+                    hexQueue.Enqueue(new pos(x.x - 1, x.y - 1, x.length + 1));
                 }
                 if (IsMoveValid(x.x + 1, x.y - 1))
                 {
                     visitedHex1[x.x + 1, x.y - 1] = x.length + 1;
-                    pos1.Enqueue(new pos(x.x + 1, x.y - 1, x.length + 1));
+                    hexQueue.Enqueue(new pos(x.x + 1, x.y - 1, x.length + 1));
                 }
             }
             else
@@ -1311,12 +1309,12 @@ public class WarUnit : MonoBehaviour
                 if (IsMoveValid(x.x - 1, x.y + 1))
                 {
                     visitedHex1[x.x - 1, x.y + 1] = x.length + 1;
-                    pos1.Enqueue(new pos(x.x - 1, x.y + 1, x.length + 1));
+                    hexQueue.Enqueue(new pos(x.x - 1, x.y + 1, x.length + 1));
                 }
                 if (IsMoveValid(x.x + 1, x.y + 1))
                 {
                     visitedHex1[x.x + 1, x.y + 1] = x.length + 1;
-                    pos1.Enqueue(new pos(x.x + 1, x.y + 1, x.length + 1));
+                    hexQueue.Enqueue(new pos(x.x + 1, x.y + 1, x.length + 1));
                 }
             }
         }
@@ -1544,33 +1542,33 @@ public class WarUnit : MonoBehaviour
 
         if (desiredSprite >= 6) desiredSprite -= 6;
         if (desiredSprite < 0) desiredSprite += 6;
-        int sprAux = Convert.ToInt32(sprite.Collection.spriteDefinitions[sprite.spriteId].name);
+        int currentSprite = Convert.ToInt32(sprite.Collection.spriteDefinitions[sprite.spriteId].name);
  
-        int dee = 1;
+        int turnStep = 1;
 
         // This picks the shorter way round the six facings. When the target frame is less than
         // three steps below, or more than three steps above, the loop counts down. Example: from 1
         // to 5 the gap is 4, so it steps 1, 0, 5 (two steps) instead of 1, 2, 3, 4, 5.
-        if ((sprAux > desiredSprite && sprAux - desiredSprite < 3) || (sprAux < desiredSprite && desiredSprite - sprAux > 3)) dee = -1;
+        if ((currentSprite > desiredSprite && currentSprite - desiredSprite < 3) || (currentSprite < desiredSprite && desiredSprite - currentSprite > 3)) turnStep = -1;
 
-        while (sprAux != desiredSprite)
+        while (currentSprite != desiredSprite)
         {
-            sprAux += dee;
+            currentSprite += turnStep;
             // Wraps the facing index into 0 to 5 so stepping past either end continues round the
             // circle.
-            if (sprAux >= 6)
+            if (currentSprite >= 6)
             {
-                sprAux = 0;
+                currentSprite = 0;
             }
-            else if (sprAux <= -1)
+            else if (currentSprite <= -1)
             {
-                sprAux = 5;
+                currentSprite = 5;
             }
 
             // One frame per step. A higher turretRotationSpeed shortens the wait: at 2 each step
             // takes 0.075 s, so a half turn of three steps takes about 0.23 s.
             yield return new WaitForSeconds(0.15f / turretRotationSpeed);
-            if (sprite) sprite.spriteId = sprite.GetSpriteIdByName(sprAux.ToString());
+            if (sprite) sprite.spriteId = sprite.GetSpriteIdByName(currentSprite.ToString());
         }
     }
     public IEnumerator RotateTowardsTarget_Kv1Boss(WarUnit target)
@@ -1648,31 +1646,31 @@ public class WarUnit : MonoBehaviour
             desiredSprite = old_sprite;
         }
 
-        int sprAux = Convert.ToInt32(sprite.Collection.spriteDefinitions[sprite.spriteId].name);
+        int currentSprite = Convert.ToInt32(sprite.Collection.spriteDefinitions[sprite.spriteId].name);
 
-        int dee = 1;
+        int turnStep = 1;
 
         // This boss uses frames 24 to 35, a ring of twelve facings. As with the six-frame version,
         // it turns the shorter way round: down when the target is less than six frames below, or
         // more than six above.
-        if ((sprAux > desiredSprite && sprAux - desiredSprite < 6) || (sprAux < desiredSprite && desiredSprite - sprAux > 6)) dee = -1;
+        if ((currentSprite > desiredSprite && currentSprite - desiredSprite < 6) || (currentSprite < desiredSprite && desiredSprite - currentSprite > 6)) turnStep = -1;
 
-        while (sprAux != desiredSprite)
+        while (currentSprite != desiredSprite)
         {
-            sprAux += dee;
+            currentSprite += turnStep;
             // Wraps the boss facing within 24 to 35. A value above 35 restarts at 24, and
             // anything below 24 restarts at 35.
-            if (sprAux > 35)
+            if (currentSprite > 35)
             {
-                sprAux = 24;
+                currentSprite = 24;
             }
-            else if (sprAux < 24)
+            else if (currentSprite < 24)
             {
-                sprAux = 35;
+                currentSprite = 35;
             }
 
             yield return new WaitForSeconds(0.15f / turretRotationSpeed);
-            if (sprite) sprite.spriteId = sprite.GetSpriteIdByName(sprAux.ToString());
+            if (sprite) sprite.spriteId = sprite.GetSpriteIdByName(currentSprite.ToString());
         }
     }
     //return the length in seconds of the effect
@@ -1875,17 +1873,17 @@ public class WarUnit : MonoBehaviour
 
         }
 
-        float kiki = ShowEffect("fire");
+        float effectLength = ShowEffect("fire");
 
         // The effect's length is split in two: damage lands halfway through and the rest plays out
         // afterwards.
-        yield return new WaitForSeconds(kiki / 2f);
-        if (aux1 < aux2)
+        yield return new WaitForSeconds(effectLength / 2f);
+        if (hitRoll < hitThreshold)
         {
             // Total damage is the per-soldier damage times the attacker's rounded-up size.
             // Example: 30 per soldier from a unit of 6.2 gives 30 × 7 = 210. The return value is
             // the losses caused, which Attack uses to weight the XP it grants.
-            multiplier = target.RecieveDamage(calculatedDamage * Mathf.CeilToInt(unitSize), true);
+            lossesCaused = target.RecieveDamage(calculatedDamage * Mathf.CeilToInt(unitSize), true);
         }
 
         if (unitType == UnitType.Artilery || isMobileArtilery || name == "Mortar")
@@ -1906,7 +1904,7 @@ public class WarUnit : MonoBehaviour
             RecieveDamage(10000f, false);
             renderer.enabled = false;
         }
-        yield return new WaitForSeconds(kiki / 2f);
+        yield return new WaitForSeconds(effectLength / 2f);
     }
     public IEnumerator Attack(WarUnit target, bool firstAttack, int attackRange, bool isSupportFireFromArtilery = false)
     {
@@ -1996,27 +1994,27 @@ public class WarUnit : MonoBehaviour
             isBrokenArrowAttack = true;
             calculatedDamage *= 0.5f;
         }
-        // Hit roll. aux1 is a uniform value in [0, 10) and aux2 is the accuracy divided by ten, so
-        // a hit needs aux1 < aux2. Example: accuracy 85 gives aux2 8.5, which is about an 85% hit
+        // Hit roll. hitRoll is a uniform value in [0, 10) and hitThreshold is the accuracy divided by ten, so
+        // a hit needs hitRoll < hitThreshold. Example: accuracy 85 gives hitThreshold 8.5, which is about an 85% hit
         // chance. Accuracy of 100 or more always hits.
-        aux1 = UnityEngine.Random.Range(0f, 100f) % 10f;
-        aux2 = Accuracy / 10;
-        // At range 1 aux1 becomes -1, and -1 is below any aux2 that is not negative, so adjacent
+        hitRoll = UnityEngine.Random.Range(0f, 100f) % 10f;
+        hitThreshold = Accuracy / 10;
+        // At range 1 hitRoll becomes -1, and -1 is below any hitThreshold that is not negative, so adjacent
         // attacks hit whenever accuracy is not negative.
-        if (attackRange == 1) aux1 = -1;
+        if (attackRange == 1) hitRoll = -1;
         // After a German miss the "missedHit" flag is set. The next German attack then takes this
-        // branch even if the roll failed, and the flag is cleared again. The branch sets aux1 below
-        // aux2, so FiringAnimation and the XP award below count it as the hit it is.
-        if (aux1 < aux2 || (PlayerPrefs.GetInt("missedHit" + nationType.ToString()) == 1 && nationType == Nation.German))
+        // branch even if the roll failed, and the flag is cleared again. The branch sets hitRoll below
+        // hitThreshold, so FiringAnimation and the XP award below count it as the hit it is.
+        if (hitRoll < hitThreshold || (PlayerPrefs.GetInt("missedHit" + nationType.ToString()) == 1 && nationType == Nation.German))
         {
             if (nationType == Nation.German) PlayerPrefs.SetInt("missedHit" + nationType.ToString(), 0);
-            aux1 = aux2 - 1;
+            hitRoll = hitThreshold - 1;
 
 
-            // Critical roll. aux3 is a whole number from 0 to 99. The test needs an even tens
+            // Critical roll. criticalRoll is a whole number from 0 to 99. The test needs an even tens
             // digit and a units digit of 0, so only 0, 20, 40, 60 and 80 qualify, a 5% chance.
-            float aux3 = UnityEngine.Random.Range(0, 100);
-            if (((int)aux3 / 10) % 2 == 0 && ((int)aux3 % 10 == 0) && PlayerPrefs.GetInt("criticalHit" + nationType.ToString()) == 0)
+            int criticalRoll = UnityEngine.Random.Range(0, 100);
+            if ((criticalRoll / 10) % 2 == 0 && (criticalRoll % 10 == 0) && PlayerPrefs.GetInt("criticalHit" + nationType.ToString()) == 0)
             {
                 isCriticalHit = true;
                 if (nationType == Nation.German) PlayerPrefs.SetInt("criticalHit" + nationType.ToString(), 1);
@@ -2066,12 +2064,12 @@ public class WarUnit : MonoBehaviour
         yield return StartCoroutine(FiringAnimation(target));
         // XP is awarded only on a hit and only to German units. It is the per-soldier damage times
         // the losses caused, and it is saved to the profile so it survives between missions.
-        if (aux1 < aux2)
+        if (hitRoll < hitThreshold)
         {
             if (nationType == Nation.German)
             {
-                xp += calculatedDamage * multiplier;
-                PlayerProfile.Instance.AddXP(gameObject, calculatedDamage * multiplier);
+                xp += calculatedDamage * lossesCaused;
+                PlayerProfile.Instance.AddXP(gameObject, calculatedDamage * lossesCaused);
             }
         }
         else
@@ -2162,7 +2160,6 @@ public class WarUnit : MonoBehaviour
         string sufix = string.Empty;
         string suffix2 = string.Empty;
         string suffix3 = string.Empty;
-        string suffix4 = string.Empty;
         if (Target)
         {
             if (Target.AttackModifiers.isAPCRAttack)
@@ -2252,10 +2249,10 @@ public class WarUnit : MonoBehaviour
             }
             if (name == "Hetzer" || name == "Js2")
             {
-                int kk = UnityEngine.Random.Range(0, 100);
+                int roll = UnityEngine.Random.Range(0, 100);
                 // Values above 50 that are also even (52, 54 … 98) make 24 of the 100 possible
                 // rolls, so these units deflect 24% of mitigable hits.
-                if (kk > 50 && kk % 2 == 0)
+                if (roll > 50 && roll % 2 == 0)
                 {
                     ScrollTextManager.Instance.ShowText(transform.position, "Deflected");
                     if (nationType == Nation.German)
@@ -2277,9 +2274,9 @@ public class WarUnit : MonoBehaviour
                 // when the roll is 0 to 29.
                 if (deflectAgainstTank > 0 && Target.unitType == UnitType.Tank)
                 {
-                    int kk = UnityEngine.Random.Range(0, 100);
+                    int roll = UnityEngine.Random.Range(0, 100);
 
-                    if (kk < deflectAgainstTank)
+                    if (roll < deflectAgainstTank)
                     {
                         ScrollTextManager.Instance.ShowText(transform.position, "Deflected");
                         PlayerPrefs.SetInt("deflectedHit" + nationType.ToString(), 1);
@@ -2301,8 +2298,8 @@ public class WarUnit : MonoBehaviour
                 }
                 else if (deflectAgainstInfantry > 0 && Target.unitType == UnitType.Infantry)
                 {
-                    int kk = UnityEngine.Random.Range(0, 100);
-                    if (kk < deflectAgainstInfantry)
+                    int roll = UnityEngine.Random.Range(0, 100);
+                    if (roll < deflectAgainstInfantry)
                     {
 
                         ScrollTextManager.Instance.ShowText(transform.position, "Deflected");
@@ -2339,12 +2336,12 @@ public class WarUnit : MonoBehaviour
         // Damage is pooled hit points. The remaining size is the pool left divided by health per
         // soldier. Example: unitSize 10 and Health 100 give a pool of 1000. After 250 damage the
         // pool is 750, so unitSizeAux is 7.5 and the losses are 2.5.
-        float _losses = unitSize * Health - damage;
+        float poolLeft = unitSize * Health - damage;
         // The objectives tally is capped at the pool the unit still had, so overkill is not
         // counted.
         ObjectivesManager.Instance.DamageReceived(nationType, damage < unitSize * Health ? damage : unitSize * Health);
 
-        unitSizeAux = _losses / Health;
+        unitSizeAux = poolLeft / Health;
         // A size of zero or below means the unit is destroyed. The full pre-hit size is reported
         // as the losses, and the result is committed at once instead of waiting for the exchange
         // to end.
@@ -2649,7 +2646,7 @@ public class WarUnit : MonoBehaviour
     public bool CheckEnemySurroundings()
     {
 
-        pos1 = new Queue<pos>();
+        hexQueue = new Queue<pos>();
         visitedHex1 = new int[HexMap.Instance.rows, HexMap.Instance.columns];
         for (int i = 0; i < HexMap.Instance.rows; i++)
         {
@@ -2658,11 +2655,11 @@ public class WarUnit : MonoBehaviour
                 visitedHex1[i, j] = -1000;
             }
         }
-        pos1.Enqueue(new pos(row, column, 0));
+        hexQueue.Enqueue(new pos(row, column, 0));
 
-        while (pos1.Count > 0)
+        while (hexQueue.Count > 0)
         {
-            pos x = pos1.Dequeue();
+            pos x = hexQueue.Dequeue();
             // The search radius is 3. An enemy within it that is not camouflaged blocks
             // camouflage, and a search that ends with none allows it.
             if (x.length > 3) return true;
@@ -2679,34 +2676,34 @@ public class WarUnit : MonoBehaviour
             if (IsMoveValid(x.x - 1, x.y))
             {
                 visitedHex1[x.x - 1, x.y] = x.length + 1;
-                pos1.Enqueue(new pos(x.x - 1, x.y, x.length + 1));
+                hexQueue.Enqueue(new pos(x.x - 1, x.y, x.length + 1));
             }
             if (IsMoveValid(x.x + 1, x.y))
             {
                 visitedHex1[x.x + 1, x.y] = x.length + 1;
-                pos1.Enqueue(new pos(x.x + 1, x.y, x.length + 1));
+                hexQueue.Enqueue(new pos(x.x + 1, x.y, x.length + 1));
             }
             if (IsMoveValid(x.x, x.y - 1))
             {
                 visitedHex1[x.x, x.y - 1] = x.length + 1;
-                pos1.Enqueue(new pos(x.x, x.y - 1, x.length + 1));
+                hexQueue.Enqueue(new pos(x.x, x.y - 1, x.length + 1));
             }
             if (IsMoveValid(x.x, x.y + 1))
             {
                 visitedHex1[x.x, x.y + 1] = x.length + 1;
-                pos1.Enqueue(new pos(x.x, x.y + 1, x.length + 1));
+                hexQueue.Enqueue(new pos(x.x, x.y + 1, x.length + 1));
             }
             if (x.x % 2 == 0)
             {
                 if (IsMoveValid(x.x - 1, x.y - 1))
                 {
                     visitedHex1[x.x - 1, x.y - 1] = x.length + 1;
-                    pos1.Enqueue(new pos(x.x - 1, x.y - 1, x.length + 1));
+                    hexQueue.Enqueue(new pos(x.x - 1, x.y - 1, x.length + 1));
                 }
                 if (IsMoveValid(x.x + 1, x.y - 1))
                 {
                     visitedHex1[x.x + 1, x.y - 1] = x.length + 1;
-                    pos1.Enqueue(new pos(x.x + 1, x.y - 1, x.length + 1));
+                    hexQueue.Enqueue(new pos(x.x + 1, x.y - 1, x.length + 1));
                 }
             }
             else
@@ -2714,12 +2711,12 @@ public class WarUnit : MonoBehaviour
                 if (IsMoveValid(x.x - 1, x.y + 1))
                 {
                     visitedHex1[x.x - 1, x.y + 1] = x.length + 1;
-                    pos1.Enqueue(new pos(x.x - 1, x.y + 1, x.length + 1));
+                    hexQueue.Enqueue(new pos(x.x - 1, x.y + 1, x.length + 1));
                 }
                 if (IsMoveValid(x.x + 1, x.y + 1))
                 {
                     visitedHex1[x.x + 1, x.y + 1] = x.length + 1;
-                    pos1.Enqueue(new pos(x.x + 1, x.y + 1, x.length + 1));
+                    hexQueue.Enqueue(new pos(x.x + 1, x.y + 1, x.length + 1));
                 }
             }
         }
@@ -2727,7 +2724,7 @@ public class WarUnit : MonoBehaviour
     }
     public void AddHexagonsToWatch(bool select)
     {
-        pos1 = new Queue<pos>();
+        hexQueue = new Queue<pos>();
         visitedHex1 = new int[HexMap.Instance.rows, HexMap.Instance.columns];
         for (int i = 0; i < HexMap.Instance.rows; i++)
         {
@@ -2736,12 +2733,12 @@ public class WarUnit : MonoBehaviour
                 visitedHex1[i, j] = -1000;
             }
         }
-        pos1.Enqueue(new pos(row, column, 0));
+        hexQueue.Enqueue(new pos(row, column, 0));
 
 
-        while (pos1.Count > 0)
+        while (hexQueue.Count > 0)
         {
-            pos x = pos1.Dequeue();
+            pos x = hexQueue.Dequeue();
             // Each hex is registered once per target type whose range covers it, so watch fire
             // answers each type only within that type's range.
             if (x.length > DamageRangeArtilery && x.length > DamageRangeInfantry && x.length > DamageRangeTank) return;
@@ -2760,34 +2757,34 @@ public class WarUnit : MonoBehaviour
             if (IsMoveValid(x.x - 1, x.y))
             {
                 visitedHex1[x.x - 1, x.y] = x.length + 1;
-                pos1.Enqueue(new pos(x.x - 1, x.y, x.length + 1));
+                hexQueue.Enqueue(new pos(x.x - 1, x.y, x.length + 1));
             }
             if (IsMoveValid(x.x + 1, x.y))
             {
                 visitedHex1[x.x + 1, x.y] = x.length + 1;
-                pos1.Enqueue(new pos(x.x + 1, x.y, x.length + 1));
+                hexQueue.Enqueue(new pos(x.x + 1, x.y, x.length + 1));
             }
             if (IsMoveValid(x.x, x.y - 1))
             {
                 visitedHex1[x.x, x.y - 1] = x.length + 1;
-                pos1.Enqueue(new pos(x.x, x.y - 1, x.length + 1));
+                hexQueue.Enqueue(new pos(x.x, x.y - 1, x.length + 1));
             }
             if (IsMoveValid(x.x, x.y + 1))
             {
                 visitedHex1[x.x, x.y + 1] = x.length + 1;
-                pos1.Enqueue(new pos(x.x, x.y + 1, x.length + 1));
+                hexQueue.Enqueue(new pos(x.x, x.y + 1, x.length + 1));
             }
             if (x.x % 2 == 0)
             {
                 if (IsMoveValid(x.x - 1, x.y - 1))
                 {
                     visitedHex1[x.x - 1, x.y - 1] = x.length + 1;
-                    pos1.Enqueue(new pos(x.x - 1, x.y - 1, x.length + 1));
+                    hexQueue.Enqueue(new pos(x.x - 1, x.y - 1, x.length + 1));
                 }
                 if (IsMoveValid(x.x + 1, x.y - 1))
                 {
                     visitedHex1[x.x + 1, x.y - 1] = x.length + 1;
-                    pos1.Enqueue(new pos(x.x + 1, x.y - 1, x.length + 1));
+                    hexQueue.Enqueue(new pos(x.x + 1, x.y - 1, x.length + 1));
                 }
             }
             else
@@ -2795,12 +2792,12 @@ public class WarUnit : MonoBehaviour
                 if (IsMoveValid(x.x - 1, x.y + 1))
                 {
                     visitedHex1[x.x - 1, x.y + 1] = x.length + 1;
-                    pos1.Enqueue(new pos(x.x - 1, x.y + 1, x.length + 1));
+                    hexQueue.Enqueue(new pos(x.x - 1, x.y + 1, x.length + 1));
                 }
                 if (IsMoveValid(x.x + 1, x.y + 1))
                 {
                     visitedHex1[x.x + 1, x.y + 1] = x.length + 1;
-                    pos1.Enqueue(new pos(x.x + 1, x.y + 1, x.length + 1));
+                    hexQueue.Enqueue(new pos(x.x + 1, x.y + 1, x.length + 1));
                 }
             }
         }
@@ -2879,13 +2876,13 @@ public class WarUnit : MonoBehaviour
             isTransport = !isTransport;
             movementLeft = MovementRange;
             HighlighMovement(true, MovementRange, row, column);
-            tk2dUIItem icon1 = transform.FindChild("Interface").transform.FindChild("Ability2").GetComponent<tk2dUIItem>();
-            tk2dSprite spr = transform.FindChild("Interface").transform.FindChild("Ability1").transform.FindChild("ButtonGraphic").GetComponent<tk2dSprite>();
+            tk2dUIItem ability2Button = transform.FindChild("Interface").transform.FindChild("Ability2").GetComponent<tk2dUIItem>();
+            tk2dSprite ability1Graphic = transform.FindChild("Interface").transform.FindChild("Ability1").transform.FindChild("ButtonGraphic").GetComponent<tk2dSprite>();
             if (isTransport)
             {
-                sprite.SetSprite(truck_coll_data2, truck_coll_data2.GetSpriteIdByName("1"));
-                icon1.Enable(false);
-                spr.SetSprite(spr.GetSpriteIdByName("abil_transportup"));
+                sprite.SetSprite(truck_coll_data, truck_coll_data.GetSpriteIdByName("1"));
+                ability2Button.Enable(false);
+                ability1Graphic.SetSprite(ability1Graphic.GetSpriteIdByName("abil_transportup"));
 
             }
             else
@@ -2893,10 +2890,10 @@ public class WarUnit : MonoBehaviour
                 // Ability 2 becomes usable again only from level 1.
                 if (Level > 0)
                 {
-                    icon1.Enable(true);
+                    ability2Button.Enable(true);
                 }
                 sprite.SetSprite(my_coll_data, my_coll_data.GetSpriteIdByName("1"));
-                spr.SetSprite(spr.GetSpriteIdByName("abil_transportdn"));
+                ability1Graphic.SetSprite(ability1Graphic.GetSpriteIdByName("abil_transportdn"));
                 HighLightAttack(true, 0, row, column);
             }
             return;
@@ -3002,7 +2999,7 @@ public class WarUnit : MonoBehaviour
     [System.Serializable]
     public class CombatState
     {
-        WarUnit thiS;
+        WarUnit unit;
         CombatStates currentState;
         int retaliationsThisTurn;
         float integrityLostThisTurn;
@@ -3016,10 +3013,10 @@ public class WarUnit : MonoBehaviour
 
 
 
-        public CombatState(WarUnit this1)
+        public CombatState(WarUnit owner)
         {
             currentState = CombatStates.ReturnFire;
-            thiS = this1;
+            unit = owner;
             retaliationsThisTurn = 0;
             integrityLostThisTurn = 0.0f;
             supressedTurns = 0;
@@ -3082,7 +3079,7 @@ public class WarUnit : MonoBehaviour
         {
             // Elite units cannot be suppressed. Fatigue, and being knocked out or suppressed,
             // exclude each other: whichever comes first blocks the others.
-            if (st == CombatStates.Supressed && thiS.isElite) return;
+            if (st == CombatStates.Supressed && unit.isElite) return;
             if (IsEnabled(st)) return;
             if (IsEnabled(CombatStates.CombatFatigue))
             {
@@ -3098,7 +3095,7 @@ public class WarUnit : MonoBehaviour
                 Disable(CombatStates.ReturnFire);
                 supressedTurns = 1;
                 // Suppression starts an immediate retreat away from the unit's Target.
-                thiS.StartSuppressedFallback();
+                unit.StartSuppressedFallback();
             }
             if (st == CombatStates.CombatFatigue)
             {
@@ -3106,13 +3103,13 @@ public class WarUnit : MonoBehaviour
                 combatiFatigueTurns = 1;
                 // Fatigue halves damage; Disable doubles it back. This only balances out if the
                 // multipliers have not been reset in between.
-                thiS.AttackModifiers.DamageMultiplierInfantry *= 0.5f;
-                thiS.AttackModifiers.DamageMultiplierTank *= 0.5f;
-                ScrollTextManager.Instance.ShowText(thiS.transform.position, st.ToString());
+                unit.AttackModifiers.DamageMultiplierInfantry *= 0.5f;
+                unit.AttackModifiers.DamageMultiplierTank *= 0.5f;
+                ScrollTextManager.Instance.ShowText(unit.transform.position, st.ToString());
             }
             if (st == CombatStates.ShellShocked)
             {
-                ScrollTextManager.Instance.ShowText(thiS.transform.position, "Shell Shocked");
+                ScrollTextManager.Instance.ShowText(unit.transform.position, "Shell Shocked");
                 shellshockedTurns = 1;
                 Disable(CombatStates.ReturnFire);
             }
@@ -3130,8 +3127,8 @@ public class WarUnit : MonoBehaviour
                 currentState ^= st;
                 if (st == CombatStates.CombatFatigue)
                 {
-                    thiS.AttackModifiers.DamageMultiplierInfantry *= 2f;
-                    thiS.AttackModifiers.DamageMultiplierTank *= 2f;
+                    unit.AttackModifiers.DamageMultiplierInfantry *= 2f;
+                    unit.AttackModifiers.DamageMultiplierTank *= 2f;
                 }
                 if (st == CombatStates.SmokeScreen)
                 {
@@ -3153,12 +3150,12 @@ public class WarUnit : MonoBehaviour
         {
             retaliationsThisTurn++;
             // The third retaliation in a turn brings on fatigue. Kv1Boss is exempt.
-            if (retaliationsThisTurn == 3 && thiS.name != "Kv1Boss")
+            if (retaliationsThisTurn == 3 && unit.name != "Kv1Boss")
             {
                 if (PlayerPrefs.GetInt("bubbleInfo_fatigue") == 0 && BubbleInfo.Instance != null)
                 {
                     PlayerPrefs.SetInt("bubbleInfo_fatigue", 1);
-                    BubbleInfo.Instance.ShowText(TextManager.GetText("bubbleInfo_fatigue"), thiS.transform.position, "CombatFatigue");
+                    BubbleInfo.Instance.ShowText(TextManager.GetText("bubbleInfo_fatigue"), unit.transform.position, "CombatFatigue");
                 }
                 Enable(WarUnit.CombatStates.CombatFatigue);
                 Disable(WarUnit.CombatStates.ReturnFire);
@@ -3186,7 +3183,7 @@ public class WarUnit : MonoBehaviour
         SmokeScreen = 512,
     }
 
-    public struct AM
+    public struct AttackModifierSet
     {
         public int RangeTank;
         public int RangeInfantry;
@@ -3254,18 +3251,18 @@ public class WarUnit : MonoBehaviour
     {
         if (HexMap.Instance.showDebugInfo)
         {
-            Vector3 txt = Camera.main.WorldToScreenPoint(transform.position);
+            Vector3 screenPos = Camera.main.WorldToScreenPoint(transform.position);
             if (!IsIdle)
             {
                 GUI.color = Color.red;
                 if (nationType == Nation.Russian && Target)
                 {
-                    GUI.Label(new Rect(txt.x - 25, Screen.height - txt.y - 90, 150, 50), "T: " + Target.name);
+                    GUI.Label(new Rect(screenPos.x - 25, Screen.height - screenPos.y - 90, 150, 50), "T: " + Target.name);
                 }
 
             }
 
-            GUI.Label(new Rect(txt.x - 25, Screen.height - txt.y - 60, 150, 50), "g:" + germansNearHex + " r:" + russiansNearHex);
+            GUI.Label(new Rect(screenPos.x - 25, Screen.height - screenPos.y - 60, 150, 50), "g:" + germansNearHex + " r:" + russiansNearHex);
         }
     }
     private struct pos
@@ -3280,7 +3277,7 @@ public class WarUnit : MonoBehaviour
             length = c;
         }
     }
-    private Queue<pos> pos1;
+    private Queue<pos> hexQueue;
     public enum UnitType
     {
         Tank,
@@ -3318,9 +3315,9 @@ public class WarUnit : MonoBehaviour
     private bool isBrokenArrowAttack;
 
     private float calculatedDamage;
-    private float aux1;
-    private float aux2;
-    private float multiplier;
+    private float hitRoll;
+    private float hitThreshold;
+    private float lossesCaused;
     public Vector3 moveDir;
     private bool isNormalMovement;
     private int old_sprite;
@@ -3478,7 +3475,7 @@ public class WarUnit : MonoBehaviour
         {
             TextMesh data = icon_supplyCost.GetComponentInChildren<TextMesh>();
             // Ammo and fuel cost 30 each when below maximum, 0, 30 or 60 in total.
-            data.text = Mathf.CeilToInt((ammo < maxAmmo ? 30 : 0) + (fuel < maxFuel ? 30 : 0)).ToString();
+            data.text = ((ammo < maxAmmo ? 30 : 0) + (fuel < maxFuel ? 30 : 0)).ToString();
         }
         return true;
     }
@@ -3506,13 +3503,13 @@ public class WarUnit : MonoBehaviour
             // A transport's health per soldier is a fixed 75. German units at level 2 or above get
             // 20% more health per soldier: 100 becomes 120.
             if (isTransport) return 75f;
-            float cnt = 1f;
+            float factor = 1f;
 
             if (Level >= 2 && nationType == Nation.German)
             {
-                cnt = 1.20f;
+                factor = 1.20f;
             }
-            return health * cnt;
+            return health * factor;
         }
     }
 
@@ -3546,22 +3543,22 @@ public class WarUnit : MonoBehaviour
         // attacker cuts damage to a tenth.
         if (i > 0 && i <= tankDamage.Length)
         {
-            float cnt = 1f;
+            float factor = 1f;
             if (Level == 3 && nationType == Nation.German)
             {
-                cnt = 1.15f;
+                factor = 1.15f;
             }
             if (name == "PanzerShreck")
             {
-                cnt += 0.15f * Level;
+                factor += 0.15f * Level;
             }
             if (combatState.IsEnabled(CombatStates.SmokeScreen))
             {
-                cnt /= 10f;
+                factor /= 10f;
             }
             // A multiplier of 0 is treated as unset and the base value is used.
-            if (AttackModifiers.DamageMultiplierTank == 0) return Mathf.FloorToInt(tankDamage[i - 1] * cnt);
-            return Mathf.FloorToInt(tankDamage[i - 1] * AttackModifiers.DamageMultiplierTank * cnt);
+            if (AttackModifiers.DamageMultiplierTank == 0) return Mathf.FloorToInt(tankDamage[i - 1] * factor);
+            return Mathf.FloorToInt(tankDamage[i - 1] * AttackModifiers.DamageMultiplierTank * factor);
         }
         else
         {
@@ -3573,23 +3570,23 @@ public class WarUnit : MonoBehaviour
     {
         if ((i > 0 && i <= infantryDamage.Length) || AttackModifiers.isSniperAttack)
         {
-            float cnt = 1f;
+            float factor = 1f;
             if (Level == 3 && nationType == Nation.German)
             {
-                cnt = 1.15f;
+                factor = 1.15f;
             }
             if (name == "PanzerShreck")
             {
-                cnt += 0.15f * Level;
+                factor += 0.15f * Level;
             }
             if (combatState.IsEnabled(CombatStates.SmokeScreen))
             {
-                cnt /= 10f;
+                factor /= 10f;
             }
             // A sniper shot uses the range-1 value at any distance and is not rounded down.
-            if (AttackModifiers.isSniperAttack) return (infantryDamage[0] * AttackModifiers.DamageMultiplierInfantry) * cnt;
-            if (AttackModifiers.DamageMultiplierInfantry == 0) return Mathf.FloorToInt(infantryDamage[i - 1] * cnt);
-            return Mathf.FloorToInt(infantryDamage[i - 1] * AttackModifiers.DamageMultiplierInfantry * cnt);
+            if (AttackModifiers.isSniperAttack) return (infantryDamage[0] * AttackModifiers.DamageMultiplierInfantry) * factor;
+            if (AttackModifiers.DamageMultiplierInfantry == 0) return Mathf.FloorToInt(infantryDamage[i - 1] * factor);
+            return Mathf.FloorToInt(infantryDamage[i - 1] * AttackModifiers.DamageMultiplierInfantry * factor);
         }
         else
         {
@@ -3601,22 +3598,22 @@ public class WarUnit : MonoBehaviour
     {
         if (i > 0 && i <= artileryDamage.Length)
         {
-            float cnt = 1f;
+            float factor = 1f;
             if (Level == 3 && nationType == Nation.German)
             {
-                cnt = 1.15f;
+                factor = 1.15f;
             }
             if (name == "PanzerShreck")
             {
-                cnt += 0.15f * Level;
+                factor += 0.15f * Level;
             }
             if (combatState.IsEnabled(CombatStates.SmokeScreen))
             {
-                cnt /= 10f;
+                factor /= 10f;
             }
 
             // Artillery targets use the tank multiplier, and their range uses RangeTank too.
-            return Mathf.FloorToInt(artileryDamage[i - 1] * AttackModifiers.DamageMultiplierTank * cnt);
+            return Mathf.FloorToInt(artileryDamage[i - 1] * AttackModifiers.DamageMultiplierTank * factor);
         }
         else
         {
@@ -3733,10 +3730,10 @@ public class WarUnit : MonoBehaviour
         }
         HexMap.Instance.HighlightHex(3, row, column);
         Vector2 retreatDirection = HexMap.Instance.MoveFromTarget(row, column, Target.row, Target.column);
-        int cumPos = HexMap.Instance.IsValidHighlightHex(row + (int)retreatDirection.x, column + (int)retreatDirection.y);
+        int retreatHexCode = HexMap.Instance.IsValidHighlightHex(row + (int)retreatDirection.x, column + (int)retreatDirection.y);
         // No retreat into an impassable or occupied hex (codes 0, 2, 3, 7, 8). The unit then stays
         // put and is released.
-        if (cumPos == 0 || cumPos == 2 || cumPos == 3 || cumPos == 7 || cumPos == 8)
+        if (retreatHexCode == 0 || retreatHexCode == 2 || retreatHexCode == 3 || retreatHexCode == 7 || retreatHexCode == 8)
         {
             IsIdle = true;
         }
