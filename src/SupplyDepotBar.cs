@@ -81,7 +81,7 @@ public class SupplyDepotBar : MonoBehaviour
 		if(this.name == "SupplyDepotBar2")//bottom bar
 		{
 			// Below orthographic size 1.5 the bar sits higher (-0.925) and is never scaled up.
-			if((float)guiCamera.camera.orthographicSize < 1.5f)
+			if(guiCamera.camera.orthographicSize < 1.5f)
 				this.transform.localPosition = new Vector3(0f,-0.925f,10f);
 			else
 			{
@@ -129,7 +129,7 @@ public class SupplyDepotBar : MonoBehaviour
 				t_instance.name = "Tooltip";
 				
 				//update unit's tooltip info orthereise
-				ObjectHandler OH_t = tButtons[i].gameObject.AddComponent<ObjectHandler>();
+				tButtons[i].gameObject.AddComponent<ObjectHandler>();
 		
 				//fill tooltip
 				TextMesh textMesh1 = t_instance.transform.FindChild("Title").FindChild("text").GetComponent<TextMesh>();
@@ -139,8 +139,8 @@ public class SupplyDepotBar : MonoBehaviour
 				
 				// Inactive children are included (the true argument) so hidden tooltip parts also
 				// get layer 11.
-				Transform[] children5 = t_instance.GetComponentsInChildren<Transform>(true);
-				foreach (Transform child in children5)
+				Transform[] children = t_instance.GetComponentsInChildren<Transform>(true);
+				foreach (Transform child in children)
 				{
 					child.gameObject.layer = 11;
 				}
@@ -165,7 +165,7 @@ public class SupplyDepotBar : MonoBehaviour
 						t_instance.name = "Tooltip";
 						
 						//update unit's tooltip info orthereise
-						ObjectHandler OH_t = tButtons[i].gameObject.AddComponent<ObjectHandler>();
+						tButtons[i].gameObject.AddComponent<ObjectHandler>();
 				
 						//fill tooltip
 						TextMesh textMesh1 = t_instance.transform.FindChild("Title").FindChild("text").GetComponent<TextMesh>();
@@ -173,8 +173,8 @@ public class SupplyDepotBar : MonoBehaviour
 						textMesh1 = t_instance.transform.FindChild("0").GetComponent<TextMesh>();
 						textMesh1.text = TextManager.GetText("Para_info");
 						
-						Transform[] children5 = t_instance.GetComponentsInChildren<Transform>(true);
-						foreach (Transform child in children5)
+						Transform[] children = t_instance.GetComponentsInChildren<Transform>(true);
+						foreach (Transform child in children)
 						{
 							child.gameObject.layer = 11;
 						}
@@ -191,7 +191,7 @@ public class SupplyDepotBar : MonoBehaviour
 						t_instance.name = "Tooltip";
 						
 						//update unit's tooltip info orthereise
-						ObjectHandler OH_t = tButtons[i].gameObject.AddComponent<ObjectHandler>();
+						tButtons[i].gameObject.AddComponent<ObjectHandler>();
 				
 						//fill tooltip
 						TextMesh textMesh1 = t_instance.transform.FindChild("Title").FindChild("text").GetComponent<TextMesh>();
@@ -199,8 +199,8 @@ public class SupplyDepotBar : MonoBehaviour
 						textMesh1 = t_instance.transform.FindChild("0").GetComponent<TextMesh>();
 						textMesh1.text = TextManager.GetText("Airtrike_info");
 						
-						Transform[] children5 = t_instance.GetComponentsInChildren<Transform>(true);
-						foreach (Transform child in children5)
+						Transform[] children = t_instance.GetComponentsInChildren<Transform>(true);
+						foreach (Transform child in children)
 						{
 							child.gameObject.layer = 11;
 						}
@@ -217,16 +217,16 @@ public class SupplyDepotBar : MonoBehaviour
 					
 						t_instance.name = "Tooltip";
 					
-						Transform[] children5 = t_instance.GetComponentsInChildren<Transform>(true);
-						foreach (Transform child in children5)
+						Transform[] children = t_instance.GetComponentsInChildren<Transform>(true);
+						foreach (Transform child in children)
 						{
 							child.gameObject.layer = 11;
 						}
 						
 						//update unit's tooltip info orthereise
-						ObjectHandler OH = tButtons[i].gameObject.AddComponent<ObjectHandler>();
-						OH.thisUnit = reinforcements[i-1].unit;
-						OH.UpdateTooltipInfo();
+						ObjectHandler objectHandler = tButtons[i].gameObject.AddComponent<ObjectHandler>();
+						objectHandler.thisUnit = reinforcements[i-1].unit;
+						objectHandler.UpdateTooltipInfo();
 					}
 				}
 			}
@@ -627,44 +627,44 @@ public class SupplyDepotBar : MonoBehaviour
 		//post in objectives stats the amount of reinforcements the player has spent
 		ObjectivesManager.Instance.ReinforcementsUsed( reinforcements[this.old_selected - 1].cost );
 		
-		WarUnit temp2 = Instantiate(reinforcements[this.old_selected - 1].unit, HexMap.Instance.GetMapPos(this.destX, this.destY), Quaternion.identity) as WarUnit;
-		HexMap.Instance.players[HexMap.Instance.currentPlayer].AssignWarUnitOwnership(temp2);
+		WarUnit spawnedUnit = Instantiate(reinforcements[this.old_selected - 1].unit, HexMap.Instance.GetMapPos(this.destX, this.destY), Quaternion.identity) as WarUnit;
+		HexMap.Instance.players[HexMap.Instance.currentPlayer].AssignWarUnitOwnership(spawnedUnit);
 		//after buying supplies
 		UpdateButtonStates();
-		temp2.name = reinforcements[this.old_selected - 1].unit.name;
-		temp2.row = this.destX;
-		temp2.column = this.destY;
+		spawnedUnit.name = reinforcements[this.old_selected - 1].unit.name;
+		spawnedUnit.row = this.destX;
+		spawnedUnit.column = this.destY;
 		// New units start at full size 10 and cannot act until the next turn.
-		temp2.unitSize = 10f;
-		temp2.maxUnitSize = 10f;
-		temp2.isDoneAttackingThisTurn = true;
-		temp2.movementLeft = -3;
-		this.newSpawn = temp2;
+		spawnedUnit.unitSize = 10f;
+		spawnedUnit.maxUnitSize = 10f;
+		spawnedUnit.isDoneAttackingThisTurn = true;
+		spawnedUnit.movementLeft = -3;
+		this.newSpawn = spawnedUnit;
 		// DisableAbils reads newSpawn 0.1 s later, so a second spawn in that window retargets it
 		// to the newer unit.
 		Invoke("DisableAbils",0.10f);
 	}
-	public void SpawnUnitFromParachute(int destX_new, int destY_new, int selectedStuff)
+	public void SpawnUnitFromParachute(int destX_new, int destY_new, int slot)
 	{
 		//post in objectives stats the amount of reinforcements the player has gotten
 		
 		ObjectivesManager.Instance.RecruitUnit();
 		
 		//post in objectives stats the amount of reinforcements the player has spent
-		ObjectivesManager.Instance.ReinforcementsUsed( reinforcements[selectedStuff - 1].cost );
+		ObjectivesManager.Instance.ReinforcementsUsed( reinforcements[slot - 1].cost );
 		
-		WarUnit temp2 = Instantiate(reinforcements[selectedStuff - 1].unit, HexMap.Instance.GetMapPos(destX_new, destY_new), Quaternion.identity) as WarUnit;
-		HexMap.Instance.players[HexMap.Instance.currentPlayer].AssignWarUnitOwnership(temp2);
+		WarUnit spawnedUnit = Instantiate(reinforcements[slot - 1].unit, HexMap.Instance.GetMapPos(destX_new, destY_new), Quaternion.identity) as WarUnit;
+		HexMap.Instance.players[HexMap.Instance.currentPlayer].AssignWarUnitOwnership(spawnedUnit);
 		//after buying supplies
 		UpdateButtonStates();
-		temp2.name = reinforcements[selectedStuff - 1].unit.name;
-		temp2.row = destX_new;
-		temp2.column = destY_new;
-		temp2.unitSize = 10f;
-		temp2.maxUnitSize = 10f;
-		temp2.isDoneAttackingThisTurn = true;
-		temp2.movementLeft = -3;
-		this.newSpawn = temp2;
+		spawnedUnit.name = reinforcements[slot - 1].unit.name;
+		spawnedUnit.row = destX_new;
+		spawnedUnit.column = destY_new;
+		spawnedUnit.unitSize = 10f;
+		spawnedUnit.maxUnitSize = 10f;
+		spawnedUnit.isDoneAttackingThisTurn = true;
+		spawnedUnit.movementLeft = -3;
+		this.newSpawn = spawnedUnit;
 		
 		Invoke("DisableAbils",0.10f);
 	
