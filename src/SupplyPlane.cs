@@ -63,20 +63,20 @@ public class SupplyPlane : MonoBehaviour {
 			}
 			
 
-			GameObject o;
+			GameObject drop;
 			if(isCarryingParatroopers)//paratroopers
 			{
-				o = (GameObject)Instantiate(Resources.Load("ParatroopersAir"),transform.position, Quaternion.identity);
-				o.GetComponent<SupplyParatrooper>().destination = HexMap.Instance.GetMapPos((int)destination[index-1].x,(int)destination[index-1].y) + new Vector3(0.0f, 0.0f, -3.0f);
-				o.GetComponent<SupplyParatrooper>().destX = (int)destination[0].x;
-				o.GetComponent<SupplyParatrooper>().destY = (int)destination[0].y;
-				o.GetComponent<SupplyParatrooper>().selectedItem = selectedItem;
+				drop = (GameObject)Instantiate(Resources.Load("ParatroopersAir"),transform.position, Quaternion.identity);
+				drop.GetComponent<SupplyParatrooper>().destination = HexMap.Instance.GetMapPos((int)destination[index-1].x,(int)destination[index-1].y) + new Vector3(0.0f, 0.0f, -3.0f);
+				drop.GetComponent<SupplyParatrooper>().destX = (int)destination[0].x;
+				drop.GetComponent<SupplyParatrooper>().destY = (int)destination[0].y;
+				drop.GetComponent<SupplyParatrooper>().selectedItem = selectedItem;
 			} 
 			else 
 			{
-				o = (GameObject)Instantiate(Resources.Load("SupplyPara"),transform.position, Quaternion.identity);
-				o.GetComponent<SupplyPara>().destination = HexMap.Instance.GetMapPos((int)destination[index-1].x,(int)destination[index-1].y) + new Vector3(0.0f, 0.0f, -3.0f);
-				o.GetComponent<SupplyPara>().target = target;
+				drop = (GameObject)Instantiate(Resources.Load("SupplyPara"),transform.position, Quaternion.identity);
+				drop.GetComponent<SupplyPara>().destination = HexMap.Instance.GetMapPos((int)destination[index-1].x,(int)destination[index-1].y) + new Vector3(0.0f, 0.0f, -3.0f);
+				drop.GetComponent<SupplyPara>().target = target;
 			}
 
 			hasDeployed = true;
