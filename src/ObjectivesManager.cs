@@ -253,8 +253,8 @@ public class ObjectivesManager : MonoBehaviour
         if (cloudsEffect)
             cloudsEffect.GetComponent<Renderer>().enabled = false;
         guiCamera = GameObject.Find("CameraGUI");
-        TooltipHandler thandler = guiCamera.AddComponent<TooltipHandler>();
-        thandler.isGui = true;
+        TooltipHandler tooltipHandler = guiCamera.AddComponent<TooltipHandler>();
+        tooltipHandler.isGui = true;
         guiCamera.transform.FindChild("SupplyDepotBar").gameObject.SetActive(false);
         guiCamera.camera.orthographicSize = 1.05f;
         
