@@ -112,7 +112,7 @@ public class RailStation : MonoBehaviour
 		return false;
 	}
 	
-	public void Conquered(Player playah)
+	public void Conquered(Player player)
 	{
 	}
 }

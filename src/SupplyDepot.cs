@@ -146,7 +146,7 @@ public class SupplyDepot : MonoBehaviour
 		
 		return false;
 	}
-	public void Conquered( Player playah )
+	public void Conquered( Player player )
 	{
 	
 	}
