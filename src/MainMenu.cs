@@ -324,7 +324,7 @@ public class MainMenu : MonoBehaviour {
 
         // The six profile slots "1".."6" hold the labels that InputProfileName reads.
         // The saved profiles' names fill them in order; the rest keep their labels.
-        string[] names = PlayerProfile.Instance.GetProfilesNames1();
+        string[] names = PlayerProfile.Instance.GetProfilesNames();
 
         for (int i = 0; i < profiles.Length; i++) {
 
@@ -761,7 +761,7 @@ public class MainMenu : MonoBehaviour {
             // An empty name is not kept: the input stays open.
             if (GUI.Button(new Rect(10, 150, 200, 30), TextManager.GetText("Button.Confirm")) && profiles[isInputingProfile].text != string.Empty) {
 
-                PlayerProfile.Instance.NewProfile1(profiles[isInputingProfile].text);
+                PlayerProfile.Instance.NewProfile(profiles[isInputingProfile].text);
 
                 isInputingProfile = -1;
 

@@ -67,13 +67,13 @@ public class PlayerProfile : MonoBehaviour
 			PlayerPrefs.SetFloat(unitName + "_XP", PlayerPrefs.GetFloat(unitName + "_XP", 0) + xp);
 	}	
 	
-	public void CompleteMission1(string mission)
+	public void CompleteMission(string mission)
 	{
 		if (cp == null)
 			cp = (CampaignProfiles)Resources.Load("CampaignProfile");	
 		
 		// The mission is marked on the current profile, not on the last one made.
-		CampaignProfiles.CampaignProfile current = GetCurrentProfile1();
+		CampaignProfiles.CampaignProfile current = GetCurrentProfile();
 		for (int i = 0; i < current.missions.Length; i++)
 		{
 			if (mission == current.missions[i].mission)
@@ -85,7 +85,7 @@ public class PlayerProfile : MonoBehaviour
 	}
 	
 	[ContextMenu ("New profile1")]
-	public CampaignProfiles.CampaignProfile NewProfile1(string profileName)
+	public CampaignProfiles.CampaignProfile NewProfile(string profileName)
 	{
 		if (cp == null)
 			cp = (CampaignProfiles)Resources.Load("CampaignProfile");	
@@ -101,14 +101,14 @@ public class PlayerProfile : MonoBehaviour
 		return cp.profiles[cp.noOfProfiles];		
 	}
 	
-	public int GetCurrentProfileIndex1() //Returns the index of the current profile selected.
+	public int GetCurrentProfileIndex() //Returns the index of the current profile selected.
 	{
 		if (cp == null)
 			cp = (CampaignProfiles)Resources.Load("CampaignProfile");		
 		
 		int currProfile = -1;
 		
-		// Searches the whole array, whereas GetCurrentProfile1 stops at noOfProfiles.
+		// Searches the whole array, whereas GetCurrentProfile stops at noOfProfiles.
 		for (int i = 0; i < cp.profiles.Length; i++)
 		{
 			if (cp.currentProfile == cp.profiles[i].profileName)
@@ -121,14 +121,14 @@ public class PlayerProfile : MonoBehaviour
 		return -1;
 	}
 
-	public CampaignProfiles.CampaignProfile GetCurrentProfile1() //Returns the current profile selected.
+	public CampaignProfiles.CampaignProfile GetCurrentProfile() //Returns the current profile selected.
 	{
 		if (cp == null)
 			cp = (CampaignProfiles)Resources.Load("CampaignProfile");		
 		
 		if (cp.noOfProfiles == -1) //Create a new profile.
 		{
-			return NewProfile1("Default");
+			return NewProfile("Default");
 		}
 		
 		for (int i = 0; i < cp.noOfProfiles + 1; i++)
@@ -143,7 +143,7 @@ public class PlayerProfile : MonoBehaviour
 		return cp.profiles[0];
 	}
 	
-	public int GetProfilesNumber1()
+	public int GetProfilesNumber()
 	{
 		if (cp == null)
 			cp = (CampaignProfiles)Resources.Load("CampaignProfile");
@@ -151,7 +151,7 @@ public class PlayerProfile : MonoBehaviour
 		return cp.noOfProfiles + 1;
 	}
 	
-	public string[] GetProfilesNames1()
+	public string[] GetProfilesNames()
 	{
 		if (cp == null)
 			cp = (CampaignProfiles)Resources.Load("CampaignProfile");
@@ -170,7 +170,7 @@ public class PlayerProfile : MonoBehaviour
 		return names;
 	}
 	
-	public void SelectProfileByName1(string profileName)
+	public void SelectProfileByName(string profileName)
 	{
 		if (cp == null)
 			cp = (CampaignProfiles)Resources.Load("CampaignProfile");		
