@@ -77,20 +77,20 @@ public class GameSateData : MonoBehaviour
 		WarUnit[] unitsToSaveG = HumanPlayer.Instance.GetUnitsToSave();
 		WarUnit[] unitsToSaveR = AIPlayer.Instance.GetUnitsToSave();
 		
-		Hexagon1[,] cp = HexMap.Instance.GetAllHexagons();		
+		Hexagon1[,] hexagons = HexMap.Instance.GetAllHexagons();		
 		List<string> markedHexagons = new List<string>();
-		int currMaxX = cp.GetLength(0);
-		int currMaxY = cp.GetLength(1);
+		int currMaxX = hexagons.GetLength(0);
+		int currMaxY = hexagons.GetLength(1);
 		
 		for (int i = 0; i < currMaxX; i++)
 		{
 			for (int j = 0; j < currMaxY; j++)
 			{
-				if (cp[i, j].isFormerHexWithHiddenLandMine)
+				if (hexagons[i, j].isFormerHexWithHiddenLandMine)
 				{
 					// Hexes are recorded by GameObject name, so names must be unique and the same
 					// between save and load.
-					markedHexagons.Add(cp[i,j].name);
+					markedHexagons.Add(hexagons[i,j].name);
 				}
 			}
 		}		
@@ -103,9 +103,9 @@ public class GameSateData : MonoBehaviour
 		{
 			for (int j = 0; j < currMaxY; j++)
 			{
-				if (cp[i, j].isShowingItsHiddenLandmine)
+				if (hexagons[i, j].isShowingItsHiddenLandmine)
 				{
-					markedHexagons.Add(cp[i,j].name);
+					markedHexagons.Add(hexagons[i,j].name);
 				}
 			}
 		}		

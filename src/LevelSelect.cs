@@ -114,7 +114,7 @@ public class LevelSelect : MonoBehaviour {
         Time.timeScale = 1;
 
 
-		int k = 0;
+		int prestige = 0;
 
 		missions = new GameObject[currentProfile.missions.Length];
 
@@ -135,11 +135,11 @@ public class LevelSelect : MonoBehaviour {
 
                 // Prestige shown on the map is the sum over all missions; missions never played
                 // add 0.
-                k += PlayerPrefs.GetInt(currentProfile.missions[i].mission + "_PrestigePoints");
+                prestige += PlayerPrefs.GetInt(currentProfile.missions[i].mission + "_PrestigePoints");
 			}
         }
 
-        GameObject.Find("PrestigeText").GetComponent<TextMesh>().text = "Prestige: " + k.ToString();
+        GameObject.Find("PrestigeText").GetComponent<TextMesh>().text = "Prestige: " + prestige.ToString();
 
 		enabledMissions = 0;
 

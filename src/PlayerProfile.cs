@@ -106,15 +106,12 @@ public class PlayerProfile : MonoBehaviour
 		if (cp == null)
 			cp = (CampaignProfiles)Resources.Load("CampaignProfile");		
 		
-		int currProfile = -1;
-		
 		// Searches the whole array, whereas GetCurrentProfile stops at noOfProfiles.
 		for (int i = 0; i < cp.profiles.Length; i++)
 		{
 			if (cp.currentProfile == cp.profiles[i].profileName)
 			{
-				currProfile = i;
-				return currProfile;
+				return i;
 			}
 		}		
 		

@@ -31,10 +31,10 @@ public class ScrollerTest : MonoBehaviour {
 			HexMap.Instance.CheckoutEventToActionID();
 		}		
 		
-		Vector3 aux = Camera.main.WorldToScreenPoint(new Vector3(transform.position.x, transform.position.y, 0.1f));
+		Vector3 screenPoint = Camera.main.WorldToScreenPoint(new Vector3(transform.position.x, transform.position.y, 0.1f));
 		// GUI y grows downward, hence Screen.height minus y. The label sits 100 px left of and 30
 		// px above the point.
-		initScreenPos = new Vector2(aux.x - 100, Screen.height - aux.y - 30);
+		initScreenPos = new Vector2(screenPoint.x - 100, Screen.height - screenPoint.y - 30);
 	}
 	
 	void FixedUpdate()
