@@ -43,11 +43,11 @@ public class GameStateXML : MonoBehaviour
 	    return XmlizedString;
 	}
 	
-	public static object DeserializeObject(string pXmlizedString, string myType)
+	public static object DeserializeObject(string pXmlizedString, string typeName)
 	{	
-		Type ty;
-		ty = Type.GetType(myType);
-	    XmlSerializer xs = new XmlSerializer(ty);
+		Type myType;
+		myType = Type.GetType(typeName);
+	    XmlSerializer xs = new XmlSerializer(myType);
 	    MemoryStream memoryStream = new MemoryStream(StringToUTF8ByteArray(pXmlizedString));
 	    return xs.Deserialize(memoryStream);
 	}
@@ -59,15 +59,15 @@ public class GameStateXML : MonoBehaviour
 			
 		StreamWriter writer; 
 	    // Any existing file is deleted and recreated, so the save is replaced whole.
-	    FileInfo t = new FileInfo( _DataPath + "/" + _FileName);
-	    if(!t.Exists)
+	    FileInfo file = new FileInfo( _DataPath + "/" + _FileName);
+	    if(!file.Exists)
 	    {
-	        writer = t.CreateText();
+	        writer = file.CreateText();
 	    }
 	    else
 	    {
-	        t.Delete();
-	        writer = t.CreateText();
+	        file.Delete();
+	        writer = file.CreateText();
 	    }
 	    writer.Write(_data);
 	    writer.Close();
@@ -77,9 +77,9 @@ public class GameStateXML : MonoBehaviour
 	{
 		string _DataPath = Application.persistentDataPath;
 		// Throws if the file does not exist.
-		StreamReader r = File.OpenText( _DataPath + "/" + _FileName);
-		string _info = r.ReadToEnd();
-		r.Close();
+		StreamReader reader = File.OpenText( _DataPath + "/" + _FileName);
+		string _info = reader.ReadToEnd();
+		reader.Close();
 		return _info;
 	}
 }

@@ -44,7 +44,7 @@ public class LoadingScreen : MonoBehaviour {
 
 
 
-    public int i;
+    public int tipNumber;
 
 
 
@@ -125,7 +125,7 @@ public class LoadingScreen : MonoBehaviour {
 
 
 
-        i = PlayerPrefs.GetInt("tipsNumber");
+        tipNumber = PlayerPrefs.GetInt("tipsNumber");
 
     }
 
@@ -150,7 +150,7 @@ public class LoadingScreen : MonoBehaviour {
 
                     (PlayerPrefs.GetInt("tipsNumber") + 1) % 18);
 
-                this.i = PlayerPrefs.GetInt("tipsNumber");
+                this.tipNumber = PlayerPrefs.GetInt("tipsNumber");
 
 
 

@@ -454,19 +454,19 @@ public class MainMenu : MonoBehaviour {
 
     public void GoLeft(string arg) {
 
-        int u = 1;
+        int steps = 1;
 
 
 
-        // TryParse sets u to 0 when parsing fails, so the initial 1 does not survive; the check
+        // TryParse sets steps to 0 when parsing fails, so the initial 1 does not survive; the check
         // below turns 0 back into one step.
-        int.TryParse(arg, out u);
+        int.TryParse(arg, out steps);
 
 
 
-        if (u == 0) {
+        if (steps == 0) {
 
-            u = 1;
+            steps = 1;
 
         }
 
@@ -476,7 +476,7 @@ public class MainMenu : MonoBehaviour {
 
         args.Add("time", 0.3f);
 
-        args.Add("amount", new Vector3(-7.0f, 0, 0) * u);
+        args.Add("amount", new Vector3(-7.0f, 0, 0) * steps);
 
         args.Add("easetype", iTween.EaseType.easeInOutBack);
 
@@ -485,24 +485,24 @@ public class MainMenu : MonoBehaviour {
 
 
         // Each step is 7 world units, so "5" moves the menu 35 units to the left.
-        transform.Translate(new Vector3(-7.0f, 0, 0) * u);
+        transform.Translate(new Vector3(-7.0f, 0, 0) * steps);
     }
 
 
 
     public void GoRight(string arg) {
 
-        int u = 1;
+        int steps = 1;
 
 
 
-        int.TryParse(arg, out u);
+        int.TryParse(arg, out steps);
 
 
 
-        if (u == 0) {
+        if (steps == 0) {
 
-            u = 1;
+            steps = 1;
 
         }
 
@@ -512,7 +512,7 @@ public class MainMenu : MonoBehaviour {
 
         args.Add("time", 0.3f);
 
-        args.Add("amount", new Vector3(7.0f, 0, 0) * u);
+        args.Add("amount", new Vector3(7.0f, 0, 0) * steps);
 
         args.Add("easetype", iTween.EaseType.easeInOutBack);
 
@@ -520,7 +520,7 @@ public class MainMenu : MonoBehaviour {
 
 
 
-        transform.Translate(new Vector3(7.0f, 0, 0) * u);
+        transform.Translate(new Vector3(7.0f, 0, 0) * steps);
     }
 
 
@@ -610,15 +610,15 @@ public class MainMenu : MonoBehaviour {
 
         // int.Parse throws on a non-numeric arg, so callers must pass a signed integer string such
         // as "1", "-1" or "0".
-        int da = int.Parse(arg);
+        int step = int.Parse(arg);
 
 
 
         // The step is applied only if the result stays within 1..3; for example 3 + 1 is rejected
         // and difficulty stays 3, while 2 + (-1) gives 1.
-        if (dif + da <= 3 && dif + da >= 1) {
+        if (dif + step <= 3 && dif + step >= 1) {
 
-            dif += da;
+            dif += step;
 
         }
 
