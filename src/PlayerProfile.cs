@@ -19,14 +19,14 @@ public class PlayerProfile : MonoBehaviour
 	    }
 	}
 
-	private CampaignProfiles cp = null; //The main profile with the mission set.
+	private CampaignProfiles campaign = null; //The main profile with the mission set.
 	
 	private void Start() 
 	{
 		if (instance == null)
 			instance = this;	
 		
-		cp = (CampaignProfiles)Resources.Load("CampaignProfile");
+		campaign = (CampaignProfiles)Resources.Load("CampaignProfile");
 	}
 	
 	private void Update()
@@ -69,8 +69,8 @@ public class PlayerProfile : MonoBehaviour
 	
 	public void CompleteMission(string mission)
 	{
-		if (cp == null)
-			cp = (CampaignProfiles)Resources.Load("CampaignProfile");	
+		if (campaign == null)
+			campaign = (CampaignProfiles)Resources.Load("CampaignProfile");	
 		
 		// The mission is marked on the current profile, not on the last one made.
 		CampaignProfiles.CampaignProfile current = GetCurrentProfile();
@@ -87,29 +87,29 @@ public class PlayerProfile : MonoBehaviour
 	[ContextMenu ("New profile1")]
 	public CampaignProfiles.CampaignProfile NewProfile(string profileName)
 	{
-		if (cp == null)
-			cp = (CampaignProfiles)Resources.Load("CampaignProfile");	
+		if (campaign == null)
+			campaign = (CampaignProfiles)Resources.Load("CampaignProfile");	
 		
 		// Increments, then writes at the new index. The profiles array is not grown here, so it
 		// must already have room. The new profile becomes current.
-		cp.noOfProfiles++;
+		campaign.noOfProfiles++;
 			
-		cp.profiles[cp.noOfProfiles] = new CampaignProfiles.CampaignProfile();
-		cp.profiles[cp.noOfProfiles].profileName = profileName;
+		campaign.profiles[campaign.noOfProfiles] = new CampaignProfiles.CampaignProfile();
+		campaign.profiles[campaign.noOfProfiles].profileName = profileName;
 			
-		cp.currentProfile = profileName;
-		return cp.profiles[cp.noOfProfiles];		
+		campaign.currentProfile = profileName;
+		return campaign.profiles[campaign.noOfProfiles];		
 	}
 	
 	public int GetCurrentProfileIndex() //Returns the index of the current profile selected.
 	{
-		if (cp == null)
-			cp = (CampaignProfiles)Resources.Load("CampaignProfile");		
+		if (campaign == null)
+			campaign = (CampaignProfiles)Resources.Load("CampaignProfile");		
 		
 		// Searches the whole array, whereas GetCurrentProfile stops at noOfProfiles.
-		for (int i = 0; i < cp.profiles.Length; i++)
+		for (int i = 0; i < campaign.profiles.Length; i++)
 		{
-			if (cp.currentProfile == cp.profiles[i].profileName)
+			if (campaign.currentProfile == campaign.profiles[i].profileName)
 			{
 				return i;
 			}
@@ -120,48 +120,48 @@ public class PlayerProfile : MonoBehaviour
 
 	public CampaignProfiles.CampaignProfile GetCurrentProfile() //Returns the current profile selected.
 	{
-		if (cp == null)
-			cp = (CampaignProfiles)Resources.Load("CampaignProfile");		
+		if (campaign == null)
+			campaign = (CampaignProfiles)Resources.Load("CampaignProfile");		
 		
-		if (cp.noOfProfiles == -1) //Create a new profile.
+		if (campaign.noOfProfiles == -1) //Create a new profile.
 		{
 			return NewProfile("Default");
 		}
 		
-		for (int i = 0; i < cp.noOfProfiles + 1; i++)
+		for (int i = 0; i < campaign.noOfProfiles + 1; i++)
 		{
-			if (cp.currentProfile == cp.profiles[i].profileName)
+			if (campaign.currentProfile == campaign.profiles[i].profileName)
 			{
-				return cp.profiles[i];
+				return campaign.profiles[i];
 			}
 		}		
 		
 		// An unmatched currentProfile falls back to the first profile.
-		return cp.profiles[0];
+		return campaign.profiles[0];
 	}
 	
 	public int GetProfilesNumber()
 	{
-		if (cp == null)
-			cp = (CampaignProfiles)Resources.Load("CampaignProfile");
+		if (campaign == null)
+			campaign = (CampaignProfiles)Resources.Load("CampaignProfile");
 		
-		return cp.noOfProfiles + 1;
+		return campaign.noOfProfiles + 1;
 	}
 	
 	public string[] GetProfilesNames()
 	{
-		if (cp == null)
-			cp = (CampaignProfiles)Resources.Load("CampaignProfile");
+		if (campaign == null)
+			campaign = (CampaignProfiles)Resources.Load("CampaignProfile");
 		
 		// Returns null rather than an empty array when there are no profiles.
-		if (cp.noOfProfiles < 0)
+		if (campaign.noOfProfiles < 0)
 			return null;
 		
-		string[] names = new string[cp.noOfProfiles + 1];
+		string[] names = new string[campaign.noOfProfiles + 1];
 		
-		for (int i = 0; i < cp.noOfProfiles + 1; i++)
+		for (int i = 0; i < campaign.noOfProfiles + 1; i++)
 		{
-			names[i] = cp.profiles[i].profileName;			
+			names[i] = campaign.profiles[i].profileName;			
 		}
 		
 		return names;
@@ -169,11 +169,11 @@ public class PlayerProfile : MonoBehaviour
 	
 	public void SelectProfileByName(string profileName)
 	{
-		if (cp == null)
-			cp = (CampaignProfiles)Resources.Load("CampaignProfile");		
+		if (campaign == null)
+			campaign = (CampaignProfiles)Resources.Load("CampaignProfile");		
 		
 		// The name is not checked against existing profiles.
-		cp.currentProfile = profileName;
+		campaign.currentProfile = profileName;
 	}	
 	
 	private void OnDestroy()
