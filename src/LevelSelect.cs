@@ -236,6 +236,8 @@ public class LevelSelect : MonoBehaviour {
         }
 
 
+        // A mission started here is played anew; only the Load below restores the save.
+        PlayerPrefs.SetInt("LoadedLevel", 0);
 
         if (arg == "loadMission") {
 

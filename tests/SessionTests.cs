@@ -110,6 +110,10 @@ public class InGameMenuTests : MissionPlay
 		Do("click UICamera/Load", "wait 0.1");
 		Assert.Equal(Brest, Scene);
 		Assert.True(Active("Briefing"));
+		// a Load left at its briefing is not restored into a mission the map starts anew
+		Do("click Briefing/back", "wait 0.1", "click LevelSelect/mission_01_Brest", "wait 1");
+		Assert.Equal((Brest, 3), (Scene, Obj("Units/Pz38t").GetComponent<WarUnit>().column));
+		Do("click Briefing/back", "wait 0.1", "click UICamera/Load", "wait 0.1");
 		Do("click Briefing/start", "wait 2.5");
 		tank = Obj("Units/Pz38t").GetComponent<WarUnit>();
 		enemy = Obj("Units/Soviet/T26").GetComponent<WarUnit>();
