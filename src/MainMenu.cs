@@ -348,6 +348,8 @@ public class MainMenu : MonoBehaviour {
 
         }
 
+        // The difficulty buttons show the pictures of the saved difficulty.
+        this.SetDifficulty("0");
 
 
     }

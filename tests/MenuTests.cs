@@ -69,6 +69,9 @@ public class MainMenuTests : Play
 		Do("click MainMenu/Difficulty level2/Prev");
 		Assert.Equal(2, PlayerPrefs.GetInt("Difficulty"));
 		Assert.Equal("Normal", Text("MainMenu/Difficulty level/1"));
+		// the menu loaded again shows the kept difficulty's pictures
+		Start("main_menu");
+		Assert.Equal("pr_normal", Obj("MainMenu/Difficulty level/Next/ButtonGraphic").GetComponent<tk2dSprite>().CurrentSprite.name);
 		NoExceptions();
 	}
 
